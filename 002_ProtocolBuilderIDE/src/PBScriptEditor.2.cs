@@ -6,9 +6,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 
-using ApplicationSettings;
-using ScriptCompilerWrapped;
-using ScriptDebugger;
 using MK.Windows.Forms;
 
 namespace ProtocolBuilderIDE
@@ -22,7 +19,7 @@ namespace ProtocolBuilderIDE
 		/// </summary>
 		private void VisualizeCOM()
 		{
-            llX = new ProtocolBuilderIDE.Comm.LoadLedComm();
+            llX = new Comm.LoadLedComm();
             // Right alignment puts the LED at the far end of the status strip. The left-aligned
             // "COM:" label stays at the start, so the two are not adjacent.
             llX.Alignment = System.Windows.Forms.ToolStripItemAlignment.Right;

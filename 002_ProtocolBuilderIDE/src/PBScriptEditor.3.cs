@@ -18,7 +18,6 @@ using ConfigEditor;
 using MK.Controls;
 using CALNELIA.Options;
 using ProtocolBuilderIDE.Properties;
-using MKDataChart;
 using MKTabControl;
 using System.Security.Cryptography;
 using System.Text;
@@ -35,10 +34,10 @@ namespace ProtocolBuilderIDE
             // The order of the images fixes the ImageIndex values 0 to 3 used by the tabs below;
             // the Monitor tab reuses index 0.
             ImageList il = new ImageList();
-            il.Images.Add(Properties.Resources.Properties);
-            il.Images.Add(Properties.Resources.script);
-            il.Images.Add(Properties.Resources.toolStripButton5_Image);
-            il.Images.Add(Properties.Resources.trace);
+            il.Images.Add(ProtocolBuilderIDE.Properties.Resources.Properties);
+            il.Images.Add(ProtocolBuilderIDE.Properties.Resources.script);
+            il.Images.Add(ProtocolBuilderIDE.Properties.Resources.toolStripButton5_Image);
+            il.Images.Add(ProtocolBuilderIDE.Properties.Resources.trace);
             mkTabControl1.ImageList = il;
 
             // Alignment: Top, Bottom
@@ -117,23 +116,23 @@ namespace ProtocolBuilderIDE
             tabProperties.TabIndex = 0;
             tabProperties.Text = "Properties";
             tabProperties.IsClosable = false;
-            tabProperties.Controls.Add(this.pgProps);
-            this.pgProps.Dock = DockStyle.Fill;
+            tabProperties.Controls.Add(pgProps);
+            pgProps.Dock = DockStyle.Fill;
 
             //hide output textbox
             txtOutput = new TextBox();
             txtOutput.Visible = false;
             //output textbox
-            this.txtOutput.ReadOnly = true;
-            this.txtOutput.BorderStyle = System.Windows.Forms.BorderStyle.None;
-            this.txtOutput.Dock = System.Windows.Forms.DockStyle.Bottom;
-            this.txtOutput.Location = new System.Drawing.Point(0, 289);
-            this.txtOutput.Name = "txtOutput";
-            this.txtOutput.Multiline = true;
-            this.txtOutput.ScrollBars = ScrollBars.Vertical;
-            this.txtOutput.Size = new System.Drawing.Size(506, 131);
-            this.txtOutput.TabIndex = 12;
-            tabProperties.Controls.Add(this.txtOutput);
+            txtOutput.ReadOnly = true;
+            txtOutput.BorderStyle = System.Windows.Forms.BorderStyle.None;
+            txtOutput.Dock = System.Windows.Forms.DockStyle.Bottom;
+            txtOutput.Location = new System.Drawing.Point(0, 289);
+            txtOutput.Name = "txtOutput";
+            txtOutput.Multiline = true;
+            txtOutput.ScrollBars = ScrollBars.Vertical;
+            txtOutput.Size = new System.Drawing.Size(506, 131);
+            txtOutput.TabIndex = 12;
+            tabProperties.Controls.Add(txtOutput);
 
             // Tabs appear in the order they are added: Properties, Script, Output, Logging,
             // Monitor.
@@ -143,7 +142,7 @@ namespace ProtocolBuilderIDE
             // 
             tabScript = new MKTabControl.TabPageEx();
             tabScript.BackColor = System.Drawing.SystemColors.Window;
-            tabProperties.Font = new System.Drawing.Font("Arial", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(162)));
+            tabScript.Font = new System.Drawing.Font("Arial", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(162)));
             tabScript.ImageIndex = 1;
             tabScript.Name = "Script";
             tabScript.Size = new System.Drawing.Size(645, 373);
@@ -179,7 +178,7 @@ namespace ProtocolBuilderIDE
             // 
             tabOutput = new MKTabControl.TabPageEx();
             tabOutput.BackColor = System.Drawing.SystemColors.Window;
-            tabProperties.Font = new System.Drawing.Font("Arial", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(162)));
+            tabOutput.Font = new System.Drawing.Font("Arial", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(162)));
             tabOutput.ImageIndex = 2;
             tabOutput.Name = "Output";
             tabOutput.Size = new System.Drawing.Size(645, 373);

@@ -15,7 +15,6 @@ using FarsiLibrary.Win;
 using ColoredTextBoxNS;
 using Microsoft.CSharp;
 using NJFLib.Controls;
-using ApplicationSettingsNS;
 using ConfigEditor;
 
 namespace ProtocolBuilderIDE {

@@ -1,16 +1,9 @@
 namespace ProtocolBuilderIDE
 {
-    using ApplicationSettings;
     using Comm;
     using FarsiLibrary.Win;
-    using Dortazo.Scripter.DataChart;
-    using Dortazo.Scripter.TabStrip;
-    using MK.ConfigEditor;
-    using MK.ConfigEditor.DataDictionary;
     using MK.Controls;
-    using MK.WaitWindow;
-    using ScriptControll;
-    using ScriptEditor;
+    using TraceInterface;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
@@ -566,7 +559,7 @@ namespace ProtocolBuilderIDE
                         this.tsb_StartContinousTracingX.Enabled = this.m_mniStartContinousTracingX.Enabled = false;
                         this.tsb_stopTracingX.Enabled = m_mnistopTracingX.Enabled = false;
                         this.toolStripButtonConfigEditorX.Enabled = this.m_mniScriptCongifurationEditorX.Enabled = true;
-                        this.pgProps.Enabled = true;
+                        pgProps.Enabled = true;
                     }
                     else
                     {
@@ -585,7 +578,7 @@ namespace ProtocolBuilderIDE
                         tsb_StartSingleTracingX.Enabled = m_mniStartSingleTracingX.Enabled = true;
                         tsb_StartContinousTracingX.Enabled = m_mniStartContinousTracingX.Enabled = true;
                         this.toolStripButtonConfigEditorX.Enabled = this.m_mniScriptCongifurationEditorX.Enabled = false;
-                        this.pgProps.Enabled = false;
+                        pgProps.Enabled = false;
                     }
 
                     // When the config editor reports no port, the label keeps the last port shown.

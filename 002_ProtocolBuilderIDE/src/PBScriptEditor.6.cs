@@ -7,16 +7,10 @@ using System.IO.Ports;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using ApplicationSettings;
 using ColoredTextBoxNS;
 using FarsiLibrary.Win;
 using NJFLib.Controls;
-using ProtocolBuilderIDE.Devices;
-using ScriptEditor;
-using ScriptEditor.ConfigEditor;
-using ScriptEditor.ScriptCollector;
 using WaitWindowNS;
-using Logger = ScriptEditor.Logger;
 
 namespace ProtocolBuilderIDE
 {

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
-using ColoredTextBoxNS.Export;
 using System.Threading;
-using ScriptCompilerWrapped;
 using System.Diagnostics;
 
 namespace ProtocolBuilderIDE {
@@ -1047,8 +1045,8 @@ namespace ProtocolBuilderIDE {
             {
                 fctb2.TextChanged += new EventHandler<ColoredTextBoxNS.TextChangedEventArgs>(fctb2_TextChanged);
                 styleOutput = new GifImageStyle(fctb2);
-                styleOutput.ImagesByText.Add(":ST", Properties.Resources.DebugStepOver);
-                styleOutput.ImagesByText.Add(":CT", Properties.Resources.multiTrace);                
+                styleOutput.ImagesByText.Add(":ST", ProtocolBuilderIDE.Properties.Resources.DebugStepOver);
+                styleOutput.ImagesByText.Add(":CT", ProtocolBuilderIDE.Properties.Resources.multiTrace);                
                 styleOutput.StartAnimation();
                 this.fctb2.OnTextChanged();
 

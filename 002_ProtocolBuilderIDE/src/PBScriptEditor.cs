@@ -7,19 +7,14 @@ using System.Xml;
 using System.Reflection;
 using MyXaml.Core;
 using System.Collections;
-using GifImage;
 using System.Diagnostics;
 using MK.Windows.Forms;
 using MK.Controls;
 using DataChartNS;
-using FarsiUISetting;
 using CALNELIA.Options;
 using ConfigEditor;
 using TraceInterface;
 using GenericCommandLink;
-using ApplicationSettings;
-using KBError;
-using RegistrySettings;
 using ColoredTextBoxNS;
 using FarsiLibrary.Win;
 
@@ -81,7 +76,7 @@ namespace ProtocolBuilderIDE
         protected bool m_bDebugStop;
         protected int m_iTraceType;
         protected bool m_bDebuging = false;
-        private enum ComStatus{Offline,Online,None};
+        private enum ComStatus{Offline,Online,None,Run,Stop,Download,Connect,Disconnect};
         private ComStatus m_strComStatus;
         private enum Section{ Config, Init, Run, Error, Fatal, None};
         private Section m_strSection;

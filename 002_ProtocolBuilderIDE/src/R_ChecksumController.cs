@@ -1,4 +1,4 @@
-using CALNELIA.Windows.Forms.XmlTree;
+using MK.Windows.Forms.XmlTree;
 using System.Data;
 using System.Reflection;
 using System.Windows.Forms;

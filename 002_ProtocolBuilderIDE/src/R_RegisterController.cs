@@ -1,5 +1,5 @@
 using System;
-using CALNELIA.Windows.Forms.XmlTree;
+using MK.Windows.Forms.XmlTree;
 using System.Data;
 using System.Reflection;
 using System.Windows.Forms;

@@ -1,6 +1,6 @@
 using System.Data;
 using System.Windows.Forms;
-using CALNELIA.Windows.Forms.XmlTree;
+using MK.Windows.Forms.XmlTree;
 
 namespace ProtocolBuilderIDE
 {
