@@ -123,6 +123,10 @@ namespace ProtocolBuilderIDE
         private ColoredTextBoxNS.TextStyle buildErrorStyle = new ColoredTextBoxNS.TextStyle(
            Brushes.Red, null, FontStyle.Underline);
         private string m_sExe = string.Empty;
+        /// <summary>
+        /// The regex special characters; each match is escaped so an image key is matched literally.
+        /// </summary>
+        static string RegexSpecSymbolsPattern = @"[\^\$\[\]\(\)\.\\\*\+\|\?\{\}]";
         #endregion
         protected ArrayList listRecent = new ArrayList();
         protected string m_BuildFileName = String.Empty;
