@@ -197,7 +197,7 @@ namespace ProtocolBuilderIDE
             ts.Items.Add(tsb_stopTracingX);
             toolStripButtonConfigEditorX = new ToolStripButton(ProtocolBuilderIDE.Properties.Resources.settings);
             toolStripButtonConfigEditorX.ToolTipText = "Settings...";
-            toolStripButtonConfigEditorX.Click += new System.EventHandler(toolStripButtonConfigEditor_ClickX);
+            toolStripButtonConfigEditorX.Click += new System.EventHandler(OnSettings);
 			ts.Items.Add(toolStripButtonConfigEditorX);
 			// The button is kept but hidden. Settings stays reachable from the File menu, which
 			// uses a different handler.
@@ -242,7 +242,7 @@ namespace ProtocolBuilderIDE
 			File_MenuStrip.Items.Add(saveAsToolStripMenuItemX);
 			File_MenuStrip.Items.Add(new ToolStripSeparator());
             m_mniScriptCongifurationEditorX = new ToolStripMenuItem("Se&ttings...", ProtocolBuilderIDE.Properties.Resources.settings);
-			m_mniScriptCongifurationEditorX.Click+= new EventHandler(m_mniScriptCongifurationEditor_ClickX);
+			m_mniScriptCongifurationEditorX.Click+= new EventHandler(OnSettings);
 			File_MenuStrip.Items.Add(m_mniScriptCongifurationEditorX);
             m_mniOptionsX = new ToolStripMenuItem("O&ptions...", ProtocolBuilderIDE.Properties.Resources.AppOption);
 			m_mniOptionsX.Click+= new EventHandler(m_mniOptions_ClickX);

@@ -1029,7 +1029,7 @@ namespace ProtocolBuilderIDE
                 }
                 catch
                 {
-                    LogTemp("Device reset failed. Please check the connection!", err);
+                    Log("Device reset failed. Please check the connection!", err);
                 }
             }
             else
