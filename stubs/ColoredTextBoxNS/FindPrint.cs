@@ -1,0 +1,170 @@
+// Stand-in for the outside code-editor library (find/replace dialog and printing): a small replacement written from its callers.
+using System;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+
+namespace ColoredTextBoxNS
+{
+    /// <summary>Print settings. Header/Footer codes: &amp;w title, &amp;p page number, &amp;b next part (left&amp;bcentre&amp;bright).</summary>
+    public class PrintDialogSettings
+    {
+        public string Title { get; set; } = "";
+        public string Header { get; set; } = "";
+        public string Footer { get; set; } = "";
+        public bool ShowPrintPreviewDialog { get; set; } = true;
+    }
+
+    /// <summary>Prints the text of a box page by page with header and footer.</summary>
+    static class Printer
+    {
+        public static void Print(ColoredTextBox tb, PrintDialogSettings s)
+        {
+            var lines = tb.Lines;
+            int line = 0, page = 0;
+            var doc = new PrintDocument { DocumentName = s.Title };
+            doc.BeginPrint += (o, e) => { line = 0; page = 0; };
+            doc.PrintPage += (o, e) =>
+            {
+                page++;
+                Graphics g = e.Graphics;
+                Rectangle m = e.MarginBounds;
+                float h = tb.Font.GetHeight(g);
+                DrawCodes(g, tb.Font, s.Header, s.Title, page, new RectangleF(m.Left, m.Top - 2 * h, m.Width, h));
+                for (float y = m.Top; line < lines.Count && y + h <= m.Bottom; y += h)
+                    g.DrawString(lines[line++], tb.Font, Brushes.Black, m.Left, y);
+                DrawCodes(g, tb.Font, s.Footer, s.Title, page, new RectangleF(m.Left, m.Bottom + h, m.Width, h));
+                e.HasMorePages = line < lines.Count;
+            };
+            try
+            {
+                if (s.ShowPrintPreviewDialog)
+                    using (var dlg = new PrintPreviewDialog { Document = doc, Width = 800, Height = 600 })
+                        dlg.ShowDialog(tb.FindForm());
+                else
+                    using (var dlg = new PrintDialog { Document = doc })
+                        if (dlg.ShowDialog(tb.FindForm()) == DialogResult.OK) doc.Print();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Print", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+        }
+
+        /// <summary>Expands the codes and draws the parts left, centred and right.</summary>
+        internal static string[] Expand(string codes, string title, int page)
+        {
+            return (codes ?? "").Replace("&w", title).Replace("&p", page.ToString()).Split(new[] { "&b" }, StringSplitOptions.None);
+        }
+
+        static void DrawCodes(Graphics g, Font f, string codes, string title, int page, RectangleF r)
+        {
+            string[] parts = Expand(codes, title, page);
+            var al = parts.Length == 1 ? new[] { StringAlignment.Near }
+                : parts.Length == 2 ? new[] { StringAlignment.Near, StringAlignment.Far }
+                : new[] { StringAlignment.Near, StringAlignment.Center, StringAlignment.Far };
+            for (int i = 0; i < parts.Length && i < 3; i++)
+                using (var sf = new StringFormat { Alignment = al[i] })
+                    g.DrawString(parts[i], f, Brushes.Black, r, sf);
+        }
+    }
+
+    /// <summary>The Find / Replace dialog of a box.</summary>
+    class FindForm : Form
+    {
+        readonly ColoredTextBox tb;
+        readonly TextBox tbFind = new TextBox(), tbReplace = new TextBox();
+        readonly CheckBox cbCase = new CheckBox { Text = "Match case" }, cbWord = new CheckBox { Text = "Whole word" }, cbRegex = new CheckBox { Text = "Regex" };
+        readonly Button btReplace = new Button { Text = "Replace" }, btAll = new Button { Text = "Replace all" };
+        readonly Label lbReplace = new Label { Text = "Replace:" };
+
+        public FindForm(ColoredTextBox tb)
+        {
+            this.tb = tb;
+            FormBorderStyle = FormBorderStyle.FixedToolWindow;
+            ShowInTaskbar = false;
+            ClientSize = new Size(360, 120);
+            StartPosition = FormStartPosition.CenterParent;
+            var btFind = new Button { Text = "Find next" };
+            var btClose = new Button { Text = "Close" };
+            Put(new Label { Text = "Find:" }, 8, 10, 60); Put(tbFind, 70, 8, 180); Put(btFind, 260, 6, 90);
+            Put(lbReplace, 8, 38, 60); Put(tbReplace, 70, 36, 180); Put(btReplace, 260, 34, 90);
+            Put(cbCase, 8, 64, 90); Put(cbWord, 100, 64, 90); Put(cbRegex, 192, 64, 60); Put(btAll, 260, 62, 90);
+            Put(btClose, 260, 90, 90);
+            btFind.Click += (s, e) => FindNext();
+            btReplace.Click += (s, e) => Replace();
+            btAll.Click += (s, e) => ReplaceAll();
+            btClose.Click += (s, e) => Hide();
+            AcceptButton = btFind;
+            CancelButton = btClose;
+            FormClosing += (s, e) => { if (e.CloseReason == CloseReason.UserClosing) { e.Cancel = true; Hide(); } };
+        }
+
+        void Put(Control c, int x, int y, int w) { c.SetBounds(x, y, w, 24); Controls.Add(c); }
+
+        public void Open(bool replace, string text)
+        {
+            Text = replace ? "Replace" : "Find";
+            lbReplace.Visible = tbReplace.Visible = btReplace.Visible = btAll.Visible = replace;
+            if (text != null) tbFind.Text = text;
+            if (!Visible) Show(tb.FindForm());
+            Activate();
+            tbFind.Focus();
+        }
+
+        Regex Pattern
+        {
+            get
+            {
+                string p = cbRegex.Checked ? tbFind.Text : Regex.Escape(tbFind.Text);
+                if (cbWord.Checked) p = @"\b" + p + @"\b";
+                return new Regex(p, cbCase.Checked ? RegexOptions.None : RegexOptions.IgnoreCase);
+            }
+        }
+
+        /// <summary>Selects the next match after the selection, wrapping to the top.</summary>
+        public bool FindNext()
+        {
+            if (tbFind.Text.Length == 0) return false;
+            string text = tb.Text;
+            int from = tb.PlaceToPosition(tb.Selection.To);
+            Regex re;
+            try { re = Pattern; } catch (ArgumentException ex) { MessageBox.Show(this, ex.Message); return false; }
+            Match m = re.Match(text, Math.Min(from, text.Length));
+            if (!m.Success || m.Length == 0) m = re.Match(text);
+            if (!m.Success || m.Length == 0)
+            {
+                MessageBox.Show(this, "Not found: " + tbFind.Text, Text);
+                return false;
+            }
+            tb.Selection.Start = tb.PositionToPlace(m.Index);
+            tb.Selection.End = tb.PositionToPlace(m.Index + m.Length);
+            tb.DoSelectionVisible();
+            return true;
+        }
+
+        void Replace()
+        {
+            if (tb.ReadOnly) return;
+            string sel = tb.Selection.Text;
+            Match m = Pattern.Match(sel);
+            if (sel.Length > 0 && m.Success && m.Index == 0 && m.Length == sel.Length)
+                tb.InsertText(cbRegex.Checked ? m.Result(tbReplace.Text) : tbReplace.Text);
+            FindNext();
+        }
+
+        void ReplaceAll()
+        {
+            if (tb.ReadOnly || tbFind.Text.Length == 0) return;
+            Regex re = Pattern;
+            int n = re.Matches(tb.Text).Count;
+            if (n > 0)
+            {
+                tb.Selection.SelectAll();
+                tb.InsertText(re.Replace(tb.Text, cbRegex.Checked ? tbReplace.Text : tbReplace.Text.Replace("$", "$$")));
+            }
+            MessageBox.Show(this, n + " occurrence(s) replaced.", Text);
+        }
+    }
+}

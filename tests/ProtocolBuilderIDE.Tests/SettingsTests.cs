@@ -1,0 +1,171 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using CALNELIA.Configuration;
+using CALNELIA.Options;
+using ConfigEditor;
+using GenericCommandLink;
+using Microsoft.Win32;
+using RegistryUtilityNS;
+using Xunit;
+
+namespace ProtocolBuilderIDE.Tests
+{
+    /// <summary>
+    /// Start-up wizard modes, the serial link settings in the registry and the Options store.
+    /// </summary>
+    public class SettingsTests
+    {
+        private static readonly string[] RsPaths = { @"PB\Com", @"PB\RS\Port", @"PB\RS\Baud", @"PB\RS\Parity", @"PB\RS\StopBits" };
+
+        private static T Find<T>(Control parent, string name) where T : Control
+        {
+            return parent.Controls.OfType<T>().First(c => c.Name == name);
+        }
+
+        /// <summary>Shows the dialog modally and runs the user's action once it is on screen.</summary>
+        private static DialogResult ShowAndDo(Form f, Action action)
+        {
+            EventHandler h = (s, e) => { if (f.Visible) f.BeginInvoke(action); };
+            f.VisibleChanged += h;
+            try { return f.ShowDialog(); } finally { f.VisibleChanged -= h; }
+        }
+
+        [Fact]
+        public void Wizard_EachLinkGivesTheModeTheFormChecks_CloseBoxIsExit()
+        {
+            var cases = new[] { Tuple.Create("cmdEdit", 0), Tuple.Create("cmdEditor", 1), Tuple.Create("cmdExit", -1), Tuple.Create("", -1) };
+            foreach (var c in cases)
+            {
+                using (FormWizard w = new FormWizard())
+                {
+                    ShowAndDo(w, () => { if (c.Item1 == "") w.Close(); else Find<GenericCmdLinkCtrl>(w, c.Item1).PerformClick(); });
+                    Assert.Equal(c.Item2, w.GetScriptManagerMode());
+                }
+            }
+            Assert.Equal(0, (int)FormWizard.eMode.edit);
+            Assert.Equal(-1, (int)FormWizard.eMode.exit);
+        }
+
+        [Fact]
+        public void Settings_OkWritesWhatSetCommDataToDebuggerReads_CancelKeepsTheChoice()
+        {
+            RegistryUtility reg = new RegistryUtility(frmConfigEditor.RegistryCompany);
+            object[] saved = RsPaths.Select(p => reg[p]).ToArray();
+            try
+            {
+                frmConfigEditor f = new frmConfigEditor();
+                f.Feldbus = "Modbus RTU";
+                DialogResult res = ShowAndDo(f, () =>
+                {
+                    Find<ComboBox>(f, "cbPort").Text = "COM7";
+                    Find<ComboBox>(f, "cbBaud").SelectedItem = "19200";
+                    Find<ComboBox>(f, "cbParity").SelectedItem = "Even";
+                    Find<ComboBox>(f, "cbStopBits").SelectedItem = "2";
+                    Find<Button>(f, "btnOK").PerformClick();
+                });
+                Assert.Equal(DialogResult.OK, res);
+                RegistryUtility r = new RegistryUtility(frmConfigEditor.RegistryCompany);
+                Assert.Equal(new object[] { "0", "COM7", "19200", "Even", "2" }, RsPaths.Select(p => r[p]).ToArray());
+                Assert.Equal("COM7", f.ComPort);
+
+                ShowAndDo(f, () =>
+                {
+                    Find<ComboBox>(f, "cbBaud").SelectedItem = "110";
+                    Find<Button>(f, "btnCancel").PerformClick();
+                });
+                frmConfigEditor._comPortSettings s = f.GetGomPortSettings();
+                Assert.False(f.IsDisposed);
+                Assert.Equal(frmConfigEditor.BaudRates.br19200, s.enBaud_p);
+                Assert.Equal(frmConfigEditor.Parities.Even, s.enParity_p);
+                Assert.Equal(frmConfigEditor.StopBits.sb2, s.enStopBit_p);
+                Assert.Equal("19200", r[@"PB\RS\Baud"]);
+                f.Dispose();
+            }
+            finally
+            {
+                for (int i = 0; i < RsPaths.Length; i++)
+                {
+                    int cut = RsPaths[i].LastIndexOf('\\');
+                    using (RegistryKey k = Registry.CurrentUser.CreateSubKey(@"Software\" + frmConfigEditor.RegistryCompany + @"\" + RsPaths[i].Substring(0, cut)))
+                    {
+                        if (saved[i] != null) k.SetValue(RsPaths[i].Substring(cut + 1), saved[i]);
+                        else k.DeleteValue(RsPaths[i].Substring(cut + 1), false);
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void InitializeRS_TakesTheRegistryStrings_EmptyOrUnknownKeepsTheSetting()
+        {
+            using (frmConfigEditor f = new frmConfigEditor())
+            {
+                f.InitializeRS("COM3", "38400", "Odd", "2");
+                f.InitializeRS("", "", "odd", "3");
+                frmConfigEditor._comPortSettings s = f.GetGomPortSettings();
+                Assert.Equal("COM3", f.ComPort);
+                Assert.Equal(frmConfigEditor.BaudRates.br38400, s.enBaud_p);
+                Assert.Equal(frmConfigEditor.Parities.Odd, s.enParity_p);
+                Assert.Equal(frmConfigEditor.StopBits.sb2, s.enStopBit_p);
+            }
+        }
+
+        [Fact]
+        public void Registry_AbsentIsNull_OneSegmentNamesTheKey_NullStoresEmpty()
+        {
+            string company = "SettingsTests" + Guid.NewGuid().ToString("N");
+            try
+            {
+                RegistryUtility r = new RegistryUtility(company);
+                Assert.Null(r[@"PB\RecentFiles"]);
+                r["PB"] = "";
+                r[@"PB\RecentFiles"] = null;
+                r[@"PB\RS\Baud"] = "9600";
+                RegistryUtility again = new RegistryUtility(company);
+                Assert.Equal("", again[@"PB\RecentFiles"]);
+                Assert.Equal("9600", again[@"PB\RS\Baud"]);
+                Assert.Null(again[@"PB\RS\Parity"]);
+                Assert.Null(again[@"PB\Nothing\Here"]);
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(@"Software\" + company, false);
+            }
+        }
+
+        [Fact]
+        public void Options_OkSavesAfterClose_AZeroComesBackAsZero()
+        {
+            string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ProtocolBuilderIDE", "settings.xml");
+            byte[] saved = File.Exists(file) ? File.ReadAllBytes(file) : null;
+            try
+            {
+                ApplicationSettings store = new ApplicationSettings();
+                store.SetValue("AutosaveByChanges", "0");
+                store.SetValue("AskOnDelete", "1");
+                store.Dispose();
+                store.SaveConfiguration();
+                Assert.Null(new ApplicationSettings().GetValue("NoSuchKey"));
+
+                formApplicationSettings dlg = new formApplicationSettings();
+                Assert.Equal("0", dlg.GetOptions()["AutosaveByChanges"]);
+                Assert.Equal("1", dlg.GetOptions()["AskOnDelete"]);
+                dlg.Show();
+                Find<CheckBox>(dlg, "cbAskOnDelete").Checked = false;
+                Find<Button>(dlg, "btnOK").PerformClick();
+                Assert.True(dlg.IsDisposed);
+
+                ApplicationSettings after = new ApplicationSettings();
+                Assert.Equal("0", after.GetValue("AutosaveByChanges"));
+                Assert.Equal("0", after.GetValue("AskOnDelete"));
+            }
+            finally
+            {
+                if (saved != null) File.WriteAllBytes(file, saved);
+                else File.Delete(file);
+            }
+        }
+    }
+}
