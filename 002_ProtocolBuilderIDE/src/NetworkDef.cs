@@ -80,7 +80,8 @@ namespace ProtocolBuilderIDE
         protected string port;
         protected List<object> portList;
 
-        [Category("Port"),
+        // Not "Port": Mono's property grid drops a category holding a property of the same name.
+        [Category("Serial Port"),
         Description("The network Port."),
         XmlAttribute("Port"),
         ReadOnly(false),
@@ -110,7 +111,7 @@ namespace ProtocolBuilderIDE
         /// Stored as text such as "38400". A value typed or loaded from XML is not checked against
         /// the list.
         /// </summary>
-        [Category("Port"),
+        [Category("Serial Port"),
         Description("The network Baudrate."),
         XmlAttribute("Baudrate"),
         ReadOnly(false),
@@ -136,7 +137,7 @@ namespace ProtocolBuilderIDE
         protected string parity;
         protected List<object> parityList;
 
-        [Category("Port"),
+        [Category("Serial Port"),
         Description("The network Parity."),
         XmlAttribute("Parity"),
         ReadOnly(false),
@@ -161,7 +162,7 @@ namespace ProtocolBuilderIDE
         protected string stopBits;
         protected List<object> stopBitsList;
 
-        [Category("Port"),
+        [Category("Serial Port"),
         Description("The network number of stop bits."),
         XmlAttribute("StopBits"),
         ReadOnly(false),
