@@ -90,7 +90,8 @@ namespace ProtocolBuilderIDE
                 PropertyDescriptor myPD = TypeDescriptor.GetProperties(GetType())["Value"];
                 ReadOnlyAttribute myAttributeRO = (ReadOnlyAttribute)myPD.Attributes[typeof(ReadOnlyAttribute)];
 
-                FieldInfo myFieldInfo = myAttributeRO.GetType().GetField("isReadOnly", BindingFlags.Instance | BindingFlags.NonPublic);
+                FieldInfo myFieldInfo = myAttributeRO.GetType().GetField("isReadOnly", BindingFlags.Instance | BindingFlags.NonPublic)
+                    ?? myAttributeRO.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic); // the field's name under Mono
                 // Set ValueRO before Value. The flag is only copied here, when Value is set.
                 myFieldInfo.SetValue(myAttributeRO, ValueRO);
             }

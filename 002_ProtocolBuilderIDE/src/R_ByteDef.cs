@@ -79,7 +79,8 @@ namespace ProtocolBuilderIDE
                 ReadOnlyAttribute V = (ReadOnlyAttribute)Value.Attributes[typeof(ReadOnlyAttribute)];
                 // The private isReadOnly field is written by reflection because ReadOnlyAttribute
                 // has no setter.
-                FieldInfo f = V.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance);
+                FieldInfo f = V.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
+                    ?? V.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance); // the field's name under Mono
                 // The lock follows ValueRO as it is at this moment, so ValueRO must be set before
                 // Value.
                 f.SetValue(V, this.ValueRO);

@@ -80,7 +80,8 @@ namespace ProtocolBuilderIDE
                 ReadOnlyAttribute V = (ReadOnlyAttribute)Value.Attributes[typeof(ReadOnlyAttribute)];
                 // Reflection on the private isReadOnly field is the only way to change a
                 // ReadOnlyAttribute after it has been created.
-                FieldInfo f = V.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance);
+                FieldInfo f = V.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
+                    ?? V.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance); // the field's name under Mono
                 // The last Value set across all instances decides whether the field can be edited,
                 // using that instance's ValueRO.
                 f.SetValue(V, this.ValueRO);

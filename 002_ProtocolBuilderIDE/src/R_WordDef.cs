@@ -80,7 +80,8 @@ namespace ProtocolBuilderIDE
                 ReadOnlyAttribute V = (ReadOnlyAttribute)Value.Attributes[typeof(ReadOnlyAttribute)];
                 // The private isReadOnly field is reached by reflection because the attribute
                 // cannot be changed in any public way.
-                FieldInfo f = V.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance);
+                FieldInfo f = V.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
+                    ?? V.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance); // the field's name under Mono
                 // ValueRO must be set before Value, because only this setter copies it into the
                 // attribute.
                 f.SetValue(V, this.ValueRO);
