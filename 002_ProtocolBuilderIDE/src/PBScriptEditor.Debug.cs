@@ -1100,6 +1100,7 @@ namespace ProtocolBuilderIDE {
                 m_oConfigEditor.Feldbus = networkDef.FieldbusType;
             }
             m_oConfigEditor.ShowDialog();
+            SetCommDataToDebugger();
         }
 
         private void m_mniScriptCongifurationEditor_Click(object sender, EventArgs e)
@@ -1109,6 +1110,7 @@ namespace ProtocolBuilderIDE {
                 m_oConfigEditor.Feldbus = networkDef.FieldbusType;
             }
             m_oConfigEditor.ShowDialog();
+            SetCommDataToDebugger();
         }
 
         private void toolStripButtonConfigEditor_ClickX(object sender, EventArgs e)
