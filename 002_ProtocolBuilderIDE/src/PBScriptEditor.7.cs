@@ -543,8 +543,9 @@ namespace ProtocolBuilderIDE
             if (dic.ContainsKey("ShowScriptTabInfoAfterGen")) m_ShowScriptTabInfoAfterGen = dic["ShowScriptTabInfoAfterGen"];
 
             if (dic.ContainsKey("MaxLinesLoggingTab")) m_MaxLinesLoggingTab = dic["MaxLinesLoggingTab"];
+            if (m_oOptions.GetMaxLinesLoggingTab() != "") m_GetMaxLinesLoggingTab = m_oOptions.GetMaxLinesLoggingTab();
             // The tree gets the whole dictionary after the form's own fields are set.
-            sdTree.SetOptions(dic);
+            if (sdTree != null) sdTree.SetOptions(dic);
         }
 
         protected override void OnActivated(EventArgs e)

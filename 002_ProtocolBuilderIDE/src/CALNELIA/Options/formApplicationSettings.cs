@@ -67,6 +67,7 @@ namespace CALNELIA.Options
 				value = m_AutosaveByChanges;
 				appSettings.SetValue( "AutosaveByChanges", value );
 			}
+			m_AutosaveByChanges = value;
 			if ( value == "1" )
 			{
 				this.cbAutosaveByChanges.Checked = true;
@@ -84,6 +85,7 @@ namespace CALNELIA.Options
 				value = m_AutosaveByChanges;
 				appSettings.SetValue( "SaveAsProjectname", value );
 			}
+			m_SaveAsProjectname = value;
 			if ( value == "1" )
 			{
 				this.cbSaveAsProjectname.Checked = true;
@@ -99,6 +101,7 @@ namespace CALNELIA.Options
 				value = m_AskOnDelete;
 				appSettings.SetValue( "AskOnDelete", value );
 			}
+			m_AskOnDelete = value;
 			if ( value == "1" )
 			{
 				this.cbAskOnDelete.Checked = true;
@@ -115,6 +118,7 @@ namespace CALNELIA.Options
 				value = m_ShowTraceTabInfo;
 				appSettings.SetValue( "ShowTraceTabInfo", value );
 			}
+			m_ShowTraceTabInfo = value;
 			if ( value == "1" )
 			{
 				this.cbShowTraceTabInfo.Checked = true;
@@ -131,6 +135,7 @@ namespace CALNELIA.Options
 				value = m_ShowScriptTabInfoAfterGen;
 				appSettings.SetValue( "ShowScriptTabInfoAfterGen", value );
 			}
+			m_ShowScriptTabInfoAfterGen = value;
 			if ( value == "1" )
 			{
 				this.cbShowScriptTabInfoAfterGen.Checked = true;
@@ -147,6 +152,7 @@ namespace CALNELIA.Options
 				value = m_MaxLinesLoggingTab;
 				appSettings.SetValue( "MaxLinesLoggingTab", value );
 			}
+			m_MaxLinesLoggingTab = value;
 			// The stored line limit is treated as a checkbox flag here; maskedTextBox1 is not
 			// filled from it and keeps its designer text.
 			if ( value == "1" )
@@ -158,6 +164,9 @@ namespace CALNELIA.Options
 				this.cbMaxLinesLoggingTab.Checked = false;
 			}
 
+			value = appSettings.GetValue( "MaxLinesLoggingTabCount" );
+			maskedTextBox1.Text = String.IsNullOrEmpty( value ) ? "1000" : value;
+
 			// m_ShowMonitorTabInfo
 			value = appSettings.GetValue( "ShowMonitorTabInfo" );
 			if ( value == null )
@@ -165,6 +174,7 @@ namespace CALNELIA.Options
 				value = m_ShowMonitorTabInfo;
 				appSettings.SetValue( "ShowMonitorTabInfo", value );
 			}
+			m_ShowMonitorTabInfo = value;
 			if ( value == "1" )
 			{
 				this.cbShowMonitorTabInfo.Checked = true;
@@ -427,6 +437,7 @@ namespace CALNELIA.Options
 			appSettings.SetValue( "ShowMonitorTabInfo", m_ShowMonitorTabInfo );
 			appSettings.SetValue( "ShowScriptTabInfoAfterGen", m_ShowScriptTabInfoAfterGen );
 			appSettings.SetValue( "MaxLinesLoggingTab", m_MaxLinesLoggingTab );
+			appSettings.SetValue( "MaxLinesLoggingTabCount", maskedTextBox1.Text );
 			appSettings.SetValue( "Form1.Height", this.Height.ToString() );
 			appSettings.SetValue( "Form1.Width", this.Width.ToString() );
 			appSettings.SetValue( "Form1.WindowState", ((int)(this.WindowState)).ToString() );
