@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.IO;
@@ -44,6 +45,7 @@ namespace MK.Windows.Forms
 		protected Dictionary<string, string> m_options;
 
 		ContextMenuStrip m_menu;
+		Dictionary<string, string> m_hexValues = new Dictionary<string, string>();
 		TreeNode m_dragNode;
 
 		static NodeDef s_rootDef;
@@ -525,6 +527,61 @@ namespace MK.Windows.Forms
 		{
 			m_propertyGrid = pg;
 			m_txtOutput = txtOutput;
+			pg.SelectedObjectsChanged += delegate { KeepHexValues(); };
+			pg.PropertyValueChanged += OnGridValueChanged;
+			KeepHexValues();
+		}
+
+		/// <summary>
+		/// Mono's grid stores typed text in a string property without asking its converter (and
+		/// reports the new value as the old one), so the hex converters rule here: bad text is refused
+		/// with the converter's message and the value kept before comes back; good text is stored in
+		/// the converter's form.
+		/// </summary>
+		void OnGridValueChanged(object sender, PropertyValueChangedEventArgs e)
+		{
+			PropertyDescriptor pd = e.ChangedItem.PropertyDescriptor;
+			string text = e.ChangedItem.Value as string;
+			object owner = m_propertyGrid.SelectedObject;
+			string value;
+			if (pd == null || text == null || owner == null || !m_hexValues.TryGetValue(pd.Name, out value))
+			{
+				return;
+			}
+			try
+			{
+				value = (string)pd.Converter.ConvertFrom(text);
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(ex.Message, "Invalid input", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
+			if (value != text)
+			{
+				pd.SetValue(owner, value);
+				m_propertyGrid.Refresh();
+				UpdatePanelCmdText(false);
+			}
+			KeepHexValues();
+		}
+
+		/// <summary>
+		/// Keeps the hex properties' values of the grid's object, to put one back after bad text.
+		/// </summary>
+		void KeepHexValues()
+		{
+			m_hexValues.Clear();
+			object owner = m_propertyGrid.SelectedObject;
+			if (owner != null)
+			{
+				foreach (PropertyDescriptor pd in TypeDescriptor.GetProperties(owner))
+				{
+					if (pd.Converter is ProtocolBuilderIDE.HexTypeConverter)
+					{
+						m_hexValues[pd.Name] = pd.GetValue(owner) as string;
+					}
+				}
+			}
 		}
 
 		public void SetDataChart(DataChartNS.DataChart q, DataChartNS.DataChart r)

@@ -154,12 +154,15 @@ namespace ProtocolBuilderIDE.Tests
                 Assert.Equal("1", dlg.GetOptions()["AskOnDelete"]);
                 dlg.Show();
                 Find<CheckBox>(dlg, "cbAskOnDelete").Checked = false;
+                Find<MaskedTextBox>(dlg, "maskedTextBox1").Text = "500";
                 Find<Button>(dlg, "btnOK").PerformClick();
                 Assert.True(dlg.IsDisposed);
 
                 ApplicationSettings after = new ApplicationSettings();
                 Assert.Equal("0", after.GetValue("AutosaveByChanges"));
                 Assert.Equal("0", after.GetValue("AskOnDelete"));
+                using (formApplicationSettings again = new formApplicationSettings())
+                    Assert.Equal("500", again.GetMaxLinesLoggingTab());
             }
             finally
             {

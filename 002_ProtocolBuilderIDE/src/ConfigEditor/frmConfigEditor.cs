@@ -161,8 +161,6 @@ namespace ConfigEditor
             this.lblFeldbus.AutoSize = true;
             this.lblFeldbus.Location = new System.Drawing.Point(12, 12);
             this.lblFeldbus.Name = "lblFeldbus";
-            this.lblFeldbus.Size = new System.Drawing.Size(52, 13);
-            this.lblFeldbus.TabIndex = 0;
             this.lblFeldbus.Text = "Fieldbus: ";
             // 
             // lblPort
@@ -170,8 +168,6 @@ namespace ConfigEditor
             this.lblPort.AutoSize = true;
             this.lblPort.Location = new System.Drawing.Point(12, 44);
             this.lblPort.Name = "lblPort";
-            this.lblPort.Size = new System.Drawing.Size(29, 13);
-            this.lblPort.TabIndex = 1;
             this.lblPort.Text = "Port:";
             // 
             // cbPort
@@ -186,8 +182,6 @@ namespace ConfigEditor
             this.lblBaud.AutoSize = true;
             this.lblBaud.Location = new System.Drawing.Point(12, 71);
             this.lblBaud.Name = "lblBaud";
-            this.lblBaud.Size = new System.Drawing.Size(61, 13);
-            this.lblBaud.TabIndex = 3;
             this.lblBaud.Text = "Baud rate:";
             // 
             // cbBaud
@@ -203,8 +197,6 @@ namespace ConfigEditor
             this.lblParity.AutoSize = true;
             this.lblParity.Location = new System.Drawing.Point(12, 98);
             this.lblParity.Name = "lblParity";
-            this.lblParity.Size = new System.Drawing.Size(36, 13);
-            this.lblParity.TabIndex = 5;
             this.lblParity.Text = "Parity:";
             // 
             // cbParity
@@ -220,8 +212,6 @@ namespace ConfigEditor
             this.lblStopBits.AutoSize = true;
             this.lblStopBits.Location = new System.Drawing.Point(12, 125);
             this.lblStopBits.Name = "lblStopBits";
-            this.lblStopBits.Size = new System.Drawing.Size(52, 13);
-            this.lblStopBits.TabIndex = 7;
             this.lblStopBits.Text = "Stop bits:";
             // 
             // cbStopBits
@@ -240,7 +230,6 @@ namespace ConfigEditor
             this.btnOK.Size = new System.Drawing.Size(75, 23);
             this.btnOK.TabIndex = 9;
             this.btnOK.Text = "OK";
-            this.btnOK.UseVisualStyleBackColor = true;
             this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
             // 
             // btnCancel
@@ -251,7 +240,6 @@ namespace ConfigEditor
             this.btnCancel.Size = new System.Drawing.Size(75, 23);
             this.btnCancel.TabIndex = 10;
             this.btnCancel.Text = "Cancel";
-            this.btnCancel.UseVisualStyleBackColor = true;
             // 
             // frmConfigEditor
             // 
@@ -276,7 +264,7 @@ namespace ConfigEditor
             this.Name = "frmConfigEditor";
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
-            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Settings...";
             this.ResumeLayout(false);
             this.PerformLayout();
