@@ -279,6 +279,7 @@ namespace ProtocolBuilderIDE
             // 
             this.tsMain.Items.AddRange(new ToolStripItem[] { this.newToolStripButton, this.openToolStripButton, this.saveToolStripButton, this.tsbPrint, this.toolStripSeparator3, this.cutToolStripButton, this.copyToolStripButton, this.pasteToolStripButton, this.toolStripSeparator4, this.undoStripButton, this.redoStripButton, this.tsbFind, this.toolStripSeparator5, this.btInvisibleChars, this.btHighlightCurrentLine, this.toolStripSeparator6, this.backStripButton, this.forwardStripButton, this.gotoButton, this.tracepointPlusButton, this.tracepointMinusButton, this.toolStripSeparator, this.toolStripButtonCompile, this.toolStripSeparator1, this.m_mniDebugStartT, this.m_mniDebugRunT, this.m_mniDebugStopT, this.m_mniDebugResetT, this.toolStripSeparator2, this.tsb_StartSingleTracing, this.tsb_StartContinousTracing, this.tsb_stopTracing, tsSepSettings, this.toolStripButtonConfigEditor, this.toolStripButtonWzd });
             this.tsMain.GripStyle = ToolStripGripStyle.Hidden;
+            this.tsMain.LayoutStyle = ToolStripLayoutStyle.Flow;
             this.tsMain.TabIndex = 1;
             this.tsMain.Name = "tsMain";
             this.newToolStripButton.DisplayStyle = ToolStripItemDisplayStyle.Text;
@@ -436,8 +437,6 @@ namespace ProtocolBuilderIDE
             this.ll1.Size = new Size(16, 16);
             this.ll1.ToolTipText = "Connection state of the device";
             this.toolStripStatusLabel2.Text = "|";
-            this.lbWordUnderMouse.AutoSize = false;
-            this.lbWordUnderMouse.Size = new Size(110, 17);
             this.toolStripStatusLabel7.Text = "|";
             this.toolStripStatusLabel3.Text = "Ln";
             this.toolStripStatusLabel4.Text = "1";
@@ -475,8 +474,8 @@ namespace ProtocolBuilderIDE
             this.splitContainer1.Panel2.Controls.Add(this.fctb2);
             this.splitContainer1.Panel2.Controls.Add(this.toolStrip2);
             this.splitContainer1.Panel2.Controls.Add(this.exPanel);
-            this.splitContainer1.Size = new Size(1008, 640);
-            this.splitContainer1.SplitterDistance = 440;
+            this.splitContainer1.Size = new Size(1100, 660);
+            this.splitContainer1.SplitterDistance = 460;
             this.splitContainer1.TabIndex = 2;
             // 
             // tsFiles
@@ -491,6 +490,7 @@ namespace ProtocolBuilderIDE
             // 
             this.Splitter1.ControlToHide = this.fctb1;
             this.Splitter1.Dock = DockStyle.Right;
+            this.Splitter1.MinExtra = 200;
             this.Splitter1.Name = "Splitter1";
             this.Splitter1.Size = new Size(8, 440);
             // 
@@ -600,7 +600,7 @@ namespace ProtocolBuilderIDE
             // 
             // PBScriptEditor
             // 
-            this.ClientSize = new Size(1008, 729);
+            this.ClientSize = new Size(1100, 760);
             this.Controls.Add(this.splitContainer1);
             this.Controls.Add(this.tsMain);
             this.Controls.Add(this.msMain);

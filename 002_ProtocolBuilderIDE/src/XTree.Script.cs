@@ -254,7 +254,7 @@ namespace MK.Windows.Forms
 		/// high byte), BCC0 zero minus the sum, BCC1 the bit-wise negation of the sum, BCC2 the
 		/// sum of the bytes (one byte each).
 		/// </summary>
-		public static byte[] Checksum(IList<byte> data, string rule)
+		protected static byte[] Checksum(IList<byte> data, string rule)
 		{
 			if (rule == "CRC16")
 			{
@@ -339,13 +339,21 @@ namespace MK.Windows.Forms
 
 		/// <summary>
 		/// Sets m_cmdIndex to the receive row of the selected command in the last generated script
-		/// ("" when none) and shows its frames. Called on every selection.
+		/// ("" when none) and shows its frames. Called on every selection; another command empties
+		/// the charts until its own data comes.
 		/// </summary>
 		public void UpdateCmdIndex(TreeNode selected)
 		{
 			CommandDef def = CommandOf(selected);
 			ScriptCmd c = m_scriptCmds.FirstOrDefault(x => def != null && x.Def == def);
-			m_cmdIndex = c == null ? string.Empty : c.Data.ToString();
+			string index = c == null ? string.Empty : c.Data.ToString();
+			if (index != m_cmdIndex)
+				foreach (DataChartNS.DataChart chart in new[] { m_dataChartQ, m_dataChartR }.Where(x => x != null))
+				{
+					chart.SetData(new List<string>());
+					chart.RedrawChart();
+				}
+			m_cmdIndex = index;
 			UpdatePanelCmdText(false);
 		}
 
@@ -543,10 +551,10 @@ namespace MK.Windows.Forms
 		{
 			if (m_dgv == null || m_dataChartR == null)
 				return;
-			// The chart's words through its public Data property (List<string>), read by name so
-			// the tree builds against a chart without it; no property shows nothing.
+			// The chart's words through its public Data property (the list given to SetData), read
+			// by name so the tree builds against a chart without it; no property shows nothing.
 			var data = m_dataChartR.GetType().GetProperty("Data");
-			List<string> words = (data == null ? null : data.GetValue(m_dataChartR) as List<string>) ?? new List<string>();
+			var words = (data == null ? null : data.GetValue(m_dataChartR, null) as IEnumerable<string>) ?? new string[0];
 			List<byte> bytes = words.SelectMany(w => new[] { (byte)(Num(w) >> 8), (byte)Num(w) }).ToList();
 			var rows = new List<string[]>();
 			CommandDef def = CommandOf(SelectedNode);

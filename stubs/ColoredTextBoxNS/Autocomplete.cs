@@ -20,7 +20,6 @@ namespace ColoredTextBoxNS
         public AutocompleteMenu Parent { get; internal set; }
         public virtual string ToolTipTitle { get; set; }
         public virtual string ToolTipText { get; set; }
-        public string MenuText { get; set; }
 
         public AutocompleteItem() { }
         public AutocompleteItem(string text) { Text = text; }
@@ -39,7 +38,7 @@ namespace ColoredTextBoxNS
         /// <summary>Called after the text was inserted; Parent.Fragment then covers the inserted text.</summary>
         public virtual void OnSelected(AutocompleteMenu menu) { }
 
-        public override string ToString() { return MenuText ?? Text; }
+        public override string ToString() { return Text; }
     }
 
     /// <summary>A code snippet: '^' marks where the caret goes, '\n' breaks lines.</summary>
@@ -51,7 +50,7 @@ namespace ColoredTextBoxNS
             ToolTipText = Text;
         }
 
-        public override string ToString() { return MenuText ?? Text.Replace("\n", " ").Replace("^", ""); }
+        public override string ToString() { return Text.Replace("\n", " ").Replace("^", ""); }
 
         public override CompareResult Compare(string fragmentText)
         {
@@ -120,9 +119,7 @@ namespace ColoredTextBoxNS
         /// <summary>Uses the caller's collection itself, so later changes to it are seen.</summary>
         public void SetAutocompleteItems(IEnumerable<AutocompleteItem> items) { source = items; }
 
-        public void SetAutocompleteItems(ICollection<string> items) { source = items.Select(t => new AutocompleteItem(t)).ToList(); }
-
-        public AutocompleteItem SelectedAutocompleteItem { get { return SelectedItem as AutocompleteItem; } }
+        internal AutocompleteItem SelectedAutocompleteItem { get { return SelectedItem as AutocompleteItem; } }
 
         protected override void OnDrawItem(DrawItemEventArgs e)
         {
@@ -158,7 +155,7 @@ namespace ColoredTextBoxNS
         public AutocompleteListView Items { get; private set; }
         public event EventHandler<CancelEventArgs> Opening;
         public string SearchPattern { get; set; } = @"[\w\.]";
-        public int MinFragmentLength { get; set; } = 2;
+        const int MinFragmentLength = 2;
         public Range Fragment { get; private set; }
         public bool Visible { get { return Items.Visible; } }
 
@@ -245,7 +242,7 @@ namespace ColoredTextBoxNS
         {
             var item = Items.SelectedAutocompleteItem;
             Close();
-            if (item == null || Fragment == null) return;
+            if (item == null || Fragment == null || tb.ReadOnly) return;
             string text = item.GetTextForReplace();
             tb.BeginAutoUndo();
             Place start = Fragment.Start;

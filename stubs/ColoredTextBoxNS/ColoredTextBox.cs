@@ -39,6 +39,7 @@ namespace ColoredTextBoxNS
         readonly int m_uiThread = Thread.CurrentThread.ManagedThreadId;
         int m_baseCharW = 8, m_baseCharH = 15, m_zoom = 100, m_updating, m_autoUndo, m_preferredCol = -1;
         int m_changedFrom = int.MaxValue, m_changedTo = -1, m_delayFrom = int.MaxValue, m_delayTo = -1;
+        Place m_highlighted;
         bool m_autoUndoSaved, m_typing, m_mouseSelecting, m_scrollPending;
         Language m_language;
         Font m_drawFont;
@@ -54,7 +55,7 @@ namespace ColoredTextBoxNS
             SyntaxHighlighter = new SyntaxHighlighter();
             VerticalScroll = new ScrollValue(this);
             LineInfos = new LineInfoList(this);
-            SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.Selectable, true);
+            SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.Selectable | ControlStyles.SupportsTransparentBackColor, true);
             base.BackColor = Color.White;
             Cursor = Cursors.IBeam;
             m_hs.Visible = false;
@@ -73,7 +74,6 @@ namespace ColoredTextBoxNS
         public new event EventHandler<TextChangedEventArgs> TextChanged;
         /// <summary>Raised when typing pauses for DelayedTextChangedInterval ms.</summary>
         public event EventHandler<TextChangedEventArgs> TextChangedDelayed;
-        public event EventHandler SelectionChanged;
         /// <summary>Raised when the caret rests for DelayedEventsInterval ms.</summary>
         public event EventHandler SelectionChangedDelayed;
         /// <summary>Raised when the user scrolls vertically (scroll bar, wheel, caret moves).</summary>
@@ -93,8 +93,6 @@ namespace ColoredTextBoxNS
         public int LeftPadding { get; set; }
         public Padding Paddings { get; set; }
         public Color PaddingBackColor { get; set; } = Color.Transparent;
-        public Color IndentBackColor { get; set; } = Color.WhiteSmoke;
-        public Color LineNumberColor { get; set; } = Color.Teal;
         public Color CurrentLineColor { get; set; } = Color.Transparent;
         public Color ChangedLineColor { get; set; } = Color.Transparent;
         public Color SelectionColor { get; set; } = Color.FromArgb(60, 0, 0, 255);
@@ -102,7 +100,7 @@ namespace ColoredTextBoxNS
         public Brush BackBrush { get; set; }
         public HighlightingRangeType HighlightingRangeType { get; set; }
         public int LineNumberStartValue { get; set; } = 1;
-        public int TabLength { get; set; } = 4;
+        const int TabLength = 4;
         public int DelayedTextChangedInterval { get { return m_tmText.Interval; } set { m_tmText.Interval = Math.Max(1, value); } }
         public int DelayedEventsInterval { get { return m_tmSel.Interval; } set { m_tmSel.Interval = Math.Max(1, value); } }
         /// <summary>Ctrl+wheel changes Zoom only while true.</summary>
@@ -219,7 +217,7 @@ namespace ColoredTextBoxNS
             return new Place(c, l);
         }
 
-        public int PlaceToPosition(Place p)
+        internal int PlaceToPosition(Place p)
         {
             p = ClampPlace(p, false);
             int pos = 0;
@@ -227,7 +225,7 @@ namespace ColoredTextBoxNS
             return pos + p.iChar;
         }
 
-        public Place PositionToPlace(int pos)
+        internal Place PositionToPlace(int pos)
         {
             for (int i = 0; i < LinesCount; i++)
             {
@@ -382,12 +380,20 @@ namespace ColoredTextBoxNS
 
         protected virtual void OnTextChanged(Range changedRange)
         {
-            SyntaxHighlighter.HighlightSyntax(m_language, changedRange);
+            Highlight(HighlightingRangeType == HighlightingRangeType.ChangedRange ? changedRange
+                : HighlightingRangeType == HighlightingRangeType.VisibleRange ? VisibleRange : Range);
             if (TextChanged != null) TextChanged(this, new TextChangedEventArgs(changedRange));
             m_delayFrom = Math.Min(m_delayFrom, changedRange.From.iLine);
             m_delayTo = Math.Max(m_delayTo, changedRange.To.iLine);
             if (TextChangedDelayed != null && Thread.CurrentThread.ManagedThreadId == m_uiThread) { m_tmText.Stop(); m_tmText.Start(); }
             NeedRecalc(false);
+        }
+
+        /// <summary>Runs the highlighter over range and remembers which lines it did.</summary>
+        void Highlight(Range range)
+        {
+            m_highlighted = new Place(range.From.iLine, range.To.iLine);
+            SyntaxHighlighter.HighlightSyntax(m_language, range);
         }
 
         void DelayedTextTick()
@@ -402,7 +408,6 @@ namespace ColoredTextBoxNS
         internal void OnSelectionChanged()
         {
             if (!m_mouseSelecting) m_typing = false;
-            if (SelectionChanged != null) SelectionChanged(this, EventArgs.Empty);
             if (SelectionChangedDelayed != null && Thread.CurrentThread.ManagedThreadId == m_uiThread) { m_tmSel.Stop(); m_tmSel.Start(); }
             Invalidate();
         }
@@ -849,6 +854,8 @@ namespace ColoredTextBoxNS
             {
                 if (BackBrush != null) g.FillRectangle(BackBrush, area);
                 Range vis = VisibleRange;
+                if (HighlightingRangeType == HighlightingRangeType.VisibleRange && m_highlighted != new Place(vis.Start.iLine, vis.End.iLine))
+                    Highlight(vis);
                 Place sf = Selection.From, st = Selection.To, caret = Selection.End;
                 int x0 = left + Paddings.Left - m_hx;
                 g.SetClip(new Rectangle(left, 0, Math.Max(0, area.Width - left), area.Height));
@@ -913,11 +920,11 @@ namespace ColoredTextBoxNS
         void DrawMargin(Graphics g, Rectangle area, Range vis)
         {
             int ch = CharHeight;
-            using (var b = new SolidBrush(IndentBackColor)) g.FillRectangle(b, 0, 0, LeftIndent, area.Height);
+            using (var b = new SolidBrush(Color.WhiteSmoke)) g.FillRectangle(b, 0, 0, LeftIndent, area.Height);
             var tps = new HashSet<int>(Tracepoints.Select(t => t.LineIndex));
             var sf = new StringFormat { Alignment = StringAlignment.Far };
             Font f = GetDrawFont(FontStyle.Regular);
-            using (var nb = new SolidBrush(LineNumberColor))
+            using (var nb = new SolidBrush(Color.Teal))
             using (var cb = new SolidBrush(ChangedLineColor))
                 for (int i = vis.Start.iLine; i <= vis.End.iLine; i++)
                 {

@@ -1,5 +1,6 @@
 // Stand-in for the outside code-editor library (find/replace dialog and printing): a small replacement written from its callers.
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Text.RegularExpressions;
@@ -13,7 +14,6 @@ namespace ColoredTextBoxNS
         public string Title { get; set; } = "";
         public string Header { get; set; } = "";
         public string Footer { get; set; } = "";
-        public bool ShowPrintPreviewDialog { get; set; } = true;
     }
 
     /// <summary>Prints the text of a box page by page with header and footer.</summary>
@@ -25,30 +25,52 @@ namespace ColoredTextBoxNS
             int line = 0, page = 0;
             var doc = new PrintDocument { DocumentName = s.Title };
             doc.BeginPrint += (o, e) => { line = 0; page = 0; };
-            doc.PrintPage += (o, e) =>
-            {
-                page++;
-                Graphics g = e.Graphics;
-                Rectangle m = e.MarginBounds;
-                float h = tb.Font.GetHeight(g);
-                DrawCodes(g, tb.Font, s.Header, s.Title, page, new RectangleF(m.Left, m.Top - 2 * h, m.Width, h));
-                for (float y = m.Top; line < lines.Count && y + h <= m.Bottom; y += h)
-                    g.DrawString(lines[line++], tb.Font, Brushes.Black, m.Left, y);
-                DrawCodes(g, tb.Font, s.Footer, s.Title, page, new RectangleF(m.Left, m.Bottom + h, m.Width, h));
-                e.HasMorePages = line < lines.Count;
-            };
+            doc.PrintPage += (o, e) => e.HasMorePages = DrawPage(e.Graphics, e.MarginBounds, tb.Font, s, lines, ++page, ref line);
             try
             {
-                if (s.ShowPrintPreviewDialog)
+                if (PrinterSettings.InstalledPrinters.Count == 0)
+                    Preview(tb, s, lines);
+                else
                     using (var dlg = new PrintPreviewDialog { Document = doc, Width = 800, Height = 600 })
                         dlg.ShowDialog(tb.FindForm());
-                else
-                    using (var dlg = new PrintDialog { Document = doc })
-                        if (dlg.ShowDialog(tb.FindForm()) == DialogResult.OK) doc.Print();
             }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message, "Print", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+        }
+
+        /// <summary>Draws one page; returns true while lines are left.</summary>
+        static bool DrawPage(Graphics g, Rectangle m, Font font, PrintDialogSettings s, IList<string> lines, int page, ref int line)
+        {
+            float h = font.GetHeight(g);
+            DrawCodes(g, font, s.Header, s.Title, page, new RectangleF(m.Left, m.Top - 2 * h, m.Width, h));
+            for (float y = m.Top; line < lines.Count && y + h <= m.Bottom; y += h)
+                g.DrawString(lines[line++], font, Brushes.Black, m.Left, y);
+            DrawCodes(g, font, s.Footer, s.Title, page, new RectangleF(m.Left, m.Bottom + h, m.Width, h));
+            return line < lines.Count;
+        }
+
+        /// <summary>Without a printer the pages (A4 at 100 dpi) are shown in a window.</summary>
+        static void Preview(ColoredTextBox tb, PrintDialogSettings s, IList<string> lines)
+        {
+            var panel = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true, BackColor = Color.Gray };
+            int line = 0, page = 0;
+            bool more = true;
+            while (more)
+            {
+                var bmp = new Bitmap(827, 1169);
+                using (var g = Graphics.FromImage(bmp))
+                {
+                    g.Clear(Color.White);
+                    more = DrawPage(g, new Rectangle(100, 100, 627, 969), tb.Font, s, lines, ++page, ref line);
+                }
+                panel.Controls.Add(new PictureBox { Image = bmp, Size = bmp.Size, Margin = new Padding(10) });
+            }
+            using (var f = new Form { Text = "Print preview - " + s.Title, Width = 880, Height = 700, StartPosition = FormStartPosition.CenterParent })
+            {
+                f.Controls.Add(panel);
+                f.ShowDialog(tb.FindForm());
             }
         }
 

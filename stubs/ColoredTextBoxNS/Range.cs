@@ -84,7 +84,6 @@ namespace ColoredTextBoxNS
         readonly ColoredTextBox tb;
         internal LineInfoList(ColoredTextBox tb) { this.tb = tb; }
         public LineInfo this[int i] { get { return new LineInfo(tb.Paddings.Top + i * tb.CharHeight); } }
-        public int Count { get { return tb.LinesCount; } }
     }
 
     /// <summary>The line storage of a ColoredTextBox.</summary>
@@ -131,8 +130,6 @@ namespace ColoredTextBoxNS
 
         public Range(ColoredTextBox tb) { this.tb = tb; }
         public Range(ColoredTextBox tb, Place start, Place end) { this.tb = tb; this.start = start; this.end = end; }
-        public Range(ColoredTextBox tb, int iStartChar, int iStartLine, int iEndChar, int iEndLine)
-            : this(tb, new Place(iStartChar, iStartLine), new Place(iEndChar, iEndLine)) { }
 
         public Place Start
         {
@@ -296,7 +293,7 @@ namespace ColoredTextBoxNS
 
         internal Tracepoint(ColoredTextBox tb, Line line) { TB = tb; this.line = line; }
 
-        public int LineIndex { get { return TB.lines.lines.IndexOf(line); } }
+        internal int LineIndex { get { return TB.lines.lines.IndexOf(line); } }
         public string Name { get { return "Tracepoint " + (LineIndex + 1); } }
 
         /// <summary>Puts the caret on the tracepoint line, selects it and scrolls to it.</summary>

@@ -99,23 +99,23 @@ namespace ColoredTextBoxNS
             }
         }
 
-        /// <summary>Highlights the whole text of range.tb (block comments need the text above).</summary>
+        /// <summary>Highlights the lines of range; the lines above are read for open block comments.</summary>
         public void HighlightSyntax(Language language, Range range)
         {
             if (language != Language.PBScript) return;
             var tb = range.tb;
-            var all = new Range(tb);
-            all.SelectAll();
-            all.ClearStyle(GreenStyle, BlueStyle, MaroonStyle, MagentaStyle);
-            StyleIndex green = Range.ToStyleIndex(tb.GetOrSetStyleLayerIndex(GreenStyle));
+            int from = Math.Min(range.From.iLine, tb.LinesCount - 1), to = Math.Min(range.To.iLine, tb.LinesCount - 1);
+            new Range(tb, new Place(0, from), new Place(tb[to].Count, to)).ClearStyle(GreenStyle, BlueStyle, MaroonStyle, MagentaStyle);
+            StyleIndex comment = Range.ToStyleIndex(tb.GetOrSetStyleLayerIndex(GreenStyle)), green;
             StyleIndex blue = Range.ToStyleIndex(tb.GetOrSetStyleLayerIndex(BlueStyle));
             StyleIndex maroon = Range.ToStyleIndex(tb.GetOrSetStyleLayerIndex(MaroonStyle));
             StyleIndex magenta = Range.ToStyleIndex(tb.GetOrSetStyleLayerIndex(MagentaStyle));
             bool inBlock = false;
             lock (tb.SyncRoot)
-                for (int i = 0; i < tb.LinesCount; i++)
+                for (int i = 0; i <= to; i++)
                 {
                     Line line = tb[i];
+                    green = i < from ? StyleIndex.None : comment;
                     char[] code = line.Text.ToCharArray();
                     for (int j = 0; j < code.Length; j++)
                     {
@@ -139,6 +139,7 @@ namespace ColoredTextBoxNS
                             continue;
                         Comment(line, code, j, green);
                     }
+                    if (i < from) continue;
                     string s = new string(code);
                     MarkAll(line, s_sections, s, maroon);
                     MarkAll(line, Statements, s, blue);

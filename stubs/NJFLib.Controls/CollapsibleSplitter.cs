@@ -26,10 +26,18 @@ namespace NJFLib.Controls
                 ControlToHide.Visible = !IsCollapsed;
         }
 
+        /// <summary>While the control is hidden a press only toggles; dragging would size nothing.</summary>
         protected override void OnMouseDown(MouseEventArgs e)
         {
             m_downPosition = SplitPosition;
-            base.OnMouseDown(e);
+            if (ControlToHide == null || ControlToHide.Visible)
+                base.OnMouseDown(e);
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            if (ControlToHide == null || ControlToHide.Visible)
+                base.OnMouseUp(e);
         }
 
         protected override void OnClick(EventArgs e)

@@ -21,12 +21,13 @@ namespace ProtocolBuilderIDE.Tests
 		readonly XTree m_tree = new XTree();
 		readonly NetworkDef m_net = new NetworkDef();
 		readonly ColoredTextBox m_script = new ColoredTextBox { Text = "/* placeholder */" };
+		readonly Panel m_panel = new Panel();
 		ColoredTextBox m_output = new ColoredTextBox();
 
 		public GenerateTests()
 		{
 			m_tree.AddNode(new NetworkController(m_net), null, false);
-			m_tree.SetCmd(null, null, null, null, new Panel(), m_script, ref m_output, null, null, null);
+			m_tree.SetCmd(null, null, null, null, m_panel, m_script, ref m_output, null, null, null);
 		}
 
 		public void Dispose()
@@ -92,6 +93,10 @@ namespace ProtocolBuilderIDE.Tests
 			// Selecting the command charts its receive row; the root has none.
 			m_tree.SelectedNode = cmd.Nodes[0];
 			Assert.Equal(Row(script, "receive(r1,9);").ToString(), m_tree.m_cmdIndex);
+			// The Script tab shows the script and, above it, the command's frames.
+			Assert.Contains(m_script, m_panel.Controls.Cast<Control>());
+			Assert.Equal("Query:    01 03 00 00 00 02 C4 0B\nResponse: 01 03 04 xx xx xx xx CRC16",
+				m_panel.Controls.OfType<Label>().Single().Text);
 			m_tree.SelectedNode = m_tree.Nodes[0];
 			Assert.Equal("", m_tree.m_cmdIndex);
 		}
@@ -119,6 +124,17 @@ namespace ProtocolBuilderIDE.Tests
 			m_net.Slaves[0].Commands[0].Queries[0].Q_ChecksumList[0].Value = rule;
 
 			Assert.Contains("setBuffer(q1,0x01,0x03,0x00,0x00,0x00,0x02," + bytes + ");", Generate("Simple"));
+		}
+
+		[Fact]
+		public void QueryRegister_IsLoadedFromMemoryAndItsChecksumRecomputed()
+		{
+			AddCommand(1, "0x10");
+
+			string script = Generate("Simple");
+
+			Assert.Contains("setBuffer(q1,0x01,0x10,0x00,0x00,0x00,0x02,0x04,0x00,0x00,0x00,0x00,", script);
+			Assert.Contains("SECTION_RUN;\nloadMem(q1,7,0x0000,4);\nsetChecksum(q1,CRC16);\nsend(q1);\nreceive(r1,8);", script);
 		}
 
 		[Fact]
