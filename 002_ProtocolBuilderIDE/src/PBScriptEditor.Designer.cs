@@ -589,7 +589,13 @@ namespace ProtocolBuilderIDE
             // imageList2: tree images (unchecked, checked, indeterminate)
             // 
             this.imageList2.ColorDepth = ColorDepth.Depth32Bit;
-            this.imageList2.Images.AddRange(new Image[] { global::ProtocolBuilderIDE.Properties.Resources.box, global::ProtocolBuilderIDE.Properties.Resources.network, global::ProtocolBuilderIDE.Properties.Resources.Information });
+            foreach (ButtonState state in new ButtonState[] { ButtonState.Normal, ButtonState.Checked, ButtonState.Checked | ButtonState.Inactive })
+            {
+                Bitmap box = new Bitmap(16, 16);
+                using (Graphics g = Graphics.FromImage(box))
+                    ControlPaint.DrawCheckBox(g, 1, 1, 14, 14, state | ButtonState.Flat);
+                this.imageList2.Images.Add(box);
+            }
             // 
             // ofdMain, sfdMain
             // 

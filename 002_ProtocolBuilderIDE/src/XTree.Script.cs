@@ -551,11 +551,8 @@ namespace MK.Windows.Forms
 		{
 			if (m_dgv == null || m_dataChartR == null)
 				return;
-			// The chart's words through its public Data property (the list given to SetData), read
-			// by name so the tree builds against a chart without it; no property shows nothing.
-			var data = m_dataChartR.GetType().GetProperty("Data");
-			var words = (data == null ? null : data.GetValue(m_dataChartR, null) as IEnumerable<string>) ?? new string[0];
-			List<byte> bytes = words.SelectMany(w => new[] { (byte)(Num(w) >> 8), (byte)Num(w) }).ToList();
+			// The chart's words, the list LogWizard gave to SetData.
+			List<byte> bytes = m_dataChartR.Data.SelectMany(w => new[] { (byte)(Num(w) >> 8), (byte)Num(w) }).ToList();
 			var rows = new List<string[]>();
 			CommandDef def = CommandOf(SelectedNode);
 			NetworkDef net = Network();
