@@ -310,6 +310,7 @@ namespace ProtocolBuilderIDE
             // quitting then return to the wizard instead of exiting.
             m_bOpenInEditor = true;
             m_wizMode = 1;
+            form.DialogResult = DialogResult.Cancel;
             form.Hide();
             this.AddOwnedForm(form);
             if (m_BuildFileName != string.Empty)
@@ -425,7 +426,11 @@ namespace ProtocolBuilderIDE
                 RemoveConnection();
             }
             if (m_bOpenInEditor == false)
+            {
+                // Mono's Application.Exit raises FormClosing again on this form; unhook first.
+                form.FormClosing -= form_FormClosing;
                 Application.Exit();
+            }
         }
 
         /// <summary>

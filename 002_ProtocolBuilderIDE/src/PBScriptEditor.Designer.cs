@@ -282,6 +282,9 @@ namespace ProtocolBuilderIDE
             this.tsMain.LayoutStyle = ToolStripLayoutStyle.Flow;
             this.tsMain.TabIndex = 1;
             this.tsMain.Name = "tsMain";
+            // .NET paints a tool strip's rounded corners through the form's OnPaint, which marks the debug column's rows
+            // (the trace timers repaint tsMain for that); Mono does not, so the strip's repaint runs it, drawing nothing.
+            this.tsMain.Paint += delegate (object s, PaintEventArgs e) { using (Graphics g = this.CreateGraphics()) { g.SetClip(Rectangle.Empty); this.OnPaint(new PaintEventArgs(g, Rectangle.Empty)); } };
             this.newToolStripButton.DisplayStyle = ToolStripItemDisplayStyle.Text;
             this.newToolStripButton.Text = "New";
             this.newToolStripButton.ToolTipText = "New script (Ctrl+N)";
@@ -499,6 +502,8 @@ namespace ProtocolBuilderIDE
             this.fctb1.Dock = DockStyle.Right;
             this.fctb1.Name = "fctb1";
             this.fctb1.Size = new Size(300, 440);
+            // Its rows start below the tab headers beside it, level with the script's rows.
+            this.fctb1.Paddings = new Padding(0, 24, 0, 0);
             this.fctb1.TabIndex = 2;
             // 
             // fctb2: the build log

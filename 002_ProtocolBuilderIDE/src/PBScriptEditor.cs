@@ -572,6 +572,8 @@ namespace ProtocolBuilderIDE
                 // Blocks until the runtime form closes, so the rest of this handler only continues
                 // after that.
                 form.ShowDialog(this);
+                // Mono leaves the main loop running when Application.Exit closed this form during Load.
+                if (IsDisposed) Environment.Exit(0);
             }
             #endregion
             // In edit mode this runs after the runtime form has closed; in the other modes it runs

@@ -120,7 +120,11 @@ namespace MKTabControl
             foreach (TabPage p in TabPages)
                 if (m_order.IndexOf(p) < rank)
                     at++;
+            TabPage selected = SelectedTab;
             TabPages.Insert(at, page);
+            // Mono keeps the selected index, not the page: select the shown page again so its content follows.
+            if (selected != null)
+                SelectedTab = selected;
         }
 
         protected override void OnControlAdded(ControlEventArgs e)
