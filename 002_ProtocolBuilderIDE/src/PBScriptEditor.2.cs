@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Drawing;
 
 using System.Windows.Forms;
@@ -255,7 +256,7 @@ namespace ProtocolBuilderIDE
 			
 			// A ContextMenuStrip can serve as a drop-down because it is a ToolStripDropDownMenu.
 			// Its items were filled in above.
-			File_StripMenuItem.DropDown = File_MenuStrip;
+			File_StripMenuItem.DropDownItems.AddRange(File_MenuStrip.Items.Cast<ToolStripItem>().ToArray()); // Mono fires shortcuts only of DropDownItems
 			
 			
             Build_MenuStrip = new ContextMenuStrip();
@@ -270,7 +271,7 @@ namespace ProtocolBuilderIDE
 			m_mniOpenInScriptEditorX.ShortcutKeys = Keys.E | Keys.Control;
 			m_mniOpenInScriptEditorX.Click+= new EventHandler(toolStripButtonGotoEditorX_ClickX);
 			Build_MenuStrip.Items.Add(m_mniOpenInScriptEditorX);
-			tsmiBuildX.DropDown = Build_MenuStrip;
+			tsmiBuildX.DropDownItems.AddRange(Build_MenuStrip.Items.Cast<ToolStripItem>().ToArray()); // Mono fires shortcuts only of DropDownItems
 			
 			Debug_MenuStrip = new ContextMenuStrip();
             Debug_StripMenuItem = new ToolStripMenuItem("&Debug", null, null, "&Debug");
@@ -296,7 +297,7 @@ namespace ProtocolBuilderIDE
 			m_mniDebugResetX.Click+= new EventHandler(m_mniDebugReset_ClickX);
 			Debug_MenuStrip.Items.Add(m_mniDebugResetX);
 			
-			Debug_StripMenuItem.DropDown = Debug_MenuStrip;
+			Debug_StripMenuItem.DropDownItems.AddRange(Debug_MenuStrip.Items.Cast<ToolStripItem>().ToArray()); // Mono fires shortcuts only of DropDownItems
 			
 			Trace_MenuStrip = new ContextMenuStrip();
             Trace_StripMenuItem = new ToolStripMenuItem("&Trace", null, null, "&Trace");
@@ -315,7 +316,7 @@ namespace ProtocolBuilderIDE
             m_mnistopTracingX.ShortcutKeys = Keys.P | Keys.Alt;
             m_mnistopTracingX.Click += new System.EventHandler(m_mnistopTracing_ClickX);
 			Trace_MenuStrip.Items.Add(m_mnistopTracingX);
-			Trace_StripMenuItem.DropDown = Trace_MenuStrip;
+			Trace_StripMenuItem.DropDownItems.AddRange(Trace_MenuStrip.Items.Cast<ToolStripItem>().ToArray()); // Mono fires shortcuts only of DropDownItems
             // The menu bar stays a direct child of the form, unlike the two toolbars, which end up
             // in the top panel.
             form.Controls.Add(ms);

@@ -10,6 +10,14 @@ namespace MK.Controls
     public class TriStateTreeView : TreeView
     {
         private bool m_checkBoxes, m_useCustomImages;
+        private ImageList m_images;
+
+        /// <summary>The check box images; they are not shown as node icons.</summary>
+        public new ImageList ImageList
+        {
+            get { return m_images; }
+            set { m_images = value; ApplyCheckBoxes(); }
+        }
 
         public int UncheckedImageIndex { get; set; }
         public int CheckedImageIndex { get; set; } = 1;
@@ -31,7 +39,7 @@ namespace MK.Controls
         private void ApplyCheckBoxes()
         {
             base.CheckBoxes = m_checkBoxes && !m_useCustomImages;
-            StateImageList = m_useCustomImages ? ImageList : null;
+            StateImageList = m_useCustomImages ? m_images : null;
             RefreshStateImages(Nodes);
         }
 
