@@ -14,7 +14,10 @@ namespace ExtendedPanelNS
         private TextAnimationMode m_animationMode = TextAnimationMode.None;
         private readonly Timer m_timer = new Timer();
         private int m_step;
-        private int m_captionHeight = 20;
+        /// <summary>
+        /// Height of the caption band; docked children are laid out below it.
+        /// </summary>
+        private const int CaptionHeight = 20;
 
         internal NotifyAnimationFinishedCallback AnimationFinishedCallback;
         internal event NotifyAnimationFinishedEvent AnimationFinished;
@@ -23,7 +26,7 @@ namespace ExtendedPanelNS
         {
             DoubleBuffered = true;
             ResizeRedraw = true;
-            Padding = new Padding(0, m_captionHeight, 0, 0);
+            Padding = new Padding(0, CaptionHeight, 0, 0);
             m_timer.Interval = 40;
             m_timer.Tick += new EventHandler(OnAnimationTick);
         }
@@ -35,15 +38,6 @@ namespace ExtendedPanelNS
         {
             get { return m_animationMode; }
             set { m_animationMode = value; }
-        }
-
-        /// <summary>
-        /// Height of the caption band; docked children are laid out below it.
-        /// </summary>
-        public int CaptionHeight
-        {
-            get { return m_captionHeight; }
-            set { m_captionHeight = value; Padding = new Padding(0, value, 0, 0); Invalidate(); }
         }
 
         /// <summary>
@@ -95,7 +89,7 @@ namespace ExtendedPanelNS
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            Rectangle band = new Rectangle(0, 0, Width, m_captionHeight);
+            Rectangle band = new Rectangle(0, 0, Width, CaptionHeight);
             e.Graphics.FillRectangle(SystemBrushes.InactiveCaption, band);
             string text = Text ?? string.Empty;
             int alpha = 255;
@@ -105,7 +99,7 @@ namespace ExtendedPanelNS
                 alpha = Math.Min(m_step, 255);
             using (Brush brush = new SolidBrush(Color.FromArgb(alpha, SystemColors.InactiveCaptionText)))
             using (StringFormat format = new StringFormat { LineAlignment = StringAlignment.Center })
-                e.Graphics.DrawString(text, Font, brush, new RectangleF(4, 0, Width - 4, m_captionHeight), format);
+                e.Graphics.DrawString(text, Font, brush, new RectangleF(4, 0, Width - 4, CaptionHeight), format);
         }
 
         protected override void Dispose(bool disposing)

@@ -70,14 +70,6 @@ namespace ProtocolBuilderIDE
 		}
 
 		/// <summary>
-		/// Counts only register entries, whatever item is passed.
-		/// </summary>
-		public int GetCount(object item)
-		{
-			return queryDef.Q_RegisterList.Count;
-		}
-
-		/// <summary>
 		/// The parent must be a CommandController, or the cast throws; the new empty QueryDef is
 		/// appended to its Queries.
 		/// </summary>

@@ -301,9 +301,15 @@ namespace MK.Windows.Forms
 		/// <summary>The model of the root node, or null without one.</summary>
 		protected NetworkDef Network()
 		{
-			NodeInstance ni = Nodes.Count > 0 ? Nodes[0].Tag as NodeInstance : null;
-			NetworkController nc = ni == null ? null : ni.Instance as NetworkController;
+			NetworkController nc = Nodes.Count > 0 ? Instance(Nodes[0]) as NetworkController : null;
 			return nc == null ? null : nc.NetworkDef;
+		}
+
+		/// <summary>The slave holding def, or null.</summary>
+		protected SlaveDef SlaveOf(CommandDef def)
+		{
+			NetworkDef net = Network();
+			return net == null || def == null ? null : net.Slaves.FirstOrDefault(x => x.Commands.Contains(def));
 		}
 
 		/// <summary>The command of a command node or of a node below it; null otherwise.</summary>
@@ -311,8 +317,7 @@ namespace MK.Windows.Forms
 		{
 			for (; node != null; node = node.Parent)
 			{
-				NodeInstance ni = node.Tag as NodeInstance;
-				CommandController cc = ni == null ? null : ni.Instance as CommandController;
+				CommandController cc = Instance(node) as CommandController;
 				if (cc != null)
 					return cc.CommandDef;
 			}
@@ -324,8 +329,7 @@ namespace MK.Windows.Forms
 		{
 			foreach (TreeNode n in nodes)
 			{
-				NodeInstance ni = n.Tag as NodeInstance;
-				CommandController cc = ni == null ? null : ni.Instance as CommandController;
+				CommandController cc = Instance(n) as CommandController;
 				TreeNode found = cc != null && cc.CommandDef == def ? n : NodeOf(def, n.Nodes);
 				if (found != null)
 					return found;
@@ -405,7 +409,7 @@ namespace MK.Windows.Forms
 		/// </summary>
 		public void DisplayRunningCommandX(int row)
 		{
-			ScriptCmd owner = m_scriptCmds.FirstOrDefault(c => row >= c.Start && row <= c.End);
+			ScriptCmd owner = CmdAt(row);
 			if (m_separate)
 			{
 				if (m_openCmd != null && row < m_openCmd.Start)
@@ -435,13 +439,19 @@ namespace MK.Windows.Forms
 			}
 			if (m_nextRow != 0 && row != m_nextRow)
 			{
-				ScriptCmd expected = m_scriptCmds.FirstOrDefault(c => m_nextRow >= c.Start && m_nextRow <= c.End);
+				ScriptCmd expected = CmdAt(m_nextRow);
 				if (expected != null)
 					Mark(expected, false);
 			}
 			int i = m_runRows.IndexOf(row);
 			if (i >= 0)
 				m_nextRow = m_runRows[i + 1];
+		}
+
+		/// <summary>The generated command whose rows hold row, or null.</summary>
+		protected ScriptCmd CmdAt(int row)
+		{
+			return m_scriptCmds.FirstOrDefault(c => row >= c.Start && row <= c.End);
 		}
 
 		/// <summary>Checked = the command ran OK; Indeterminate and red = it failed.</summary>
@@ -477,8 +487,7 @@ namespace MK.Windows.Forms
 				m_panelCmd.Controls.Add(m_lblFrames);
 			}
 			CommandDef def = CommandOf(SelectedNode);
-			NetworkDef net = Network();
-			SlaveDef slave = net == null || def == null ? null : net.Slaves.FirstOrDefault(x => x.Commands.Contains(def));
+			SlaveDef slave = SlaveOf(def);
 			var lines = new List<string>();
 			if (slave != null)
 			{
@@ -530,8 +539,7 @@ namespace MK.Windows.Forms
 			if (m_tabControl == null || m_tabMonitor == null)
 				return;
 			m_tabControl.ShowTab(m_tabMonitor);
-			string show;
-			if (m_options != null && m_options.TryGetValue("ShowMonitorTabInfo", out show) && show == "1")
+			if (Option("ShowMonitorTabInfo"))
 				m_tabControl.SelectedTab = m_tabMonitor;
 		}
 
@@ -555,8 +563,7 @@ namespace MK.Windows.Forms
 			List<byte> bytes = m_dataChartR.Data.SelectMany(w => new[] { (byte)(Num(w) >> 8), (byte)Num(w) }).ToList();
 			var rows = new List<string[]>();
 			CommandDef def = CommandOf(SelectedNode);
-			NetworkDef net = Network();
-			SlaveDef slave = net == null || def == null ? null : net.Slaves.FirstOrDefault(x => x.Commands.Contains(def));
+			SlaveDef slave = SlaveOf(def);
 			if (slave != null && def.Responses.Count > 0)
 			{
 				string rule;

@@ -31,15 +31,12 @@ namespace MK.Windows.Forms
 		public bool IsDebuging;
 
 		protected PropertyGrid m_propertyGrid;
-		protected TextBox m_txtOutput;
 		protected MKTabControl.MKTabControl m_tabControl;
-		protected MKTabControl.TabPageEx m_tabOutput;
 		protected DataGridView m_dgv;
 		protected MKTabControl.TabPageEx m_tabMonitor;
 		protected Panel m_panelCmd;
 		protected ColoredTextBoxNS.ColoredTextBox m_ctbScript;
 		protected ColoredTextBoxNS.ColoredTextBox m_ctbOutput;
-		protected ColoredTextBoxNS.ColoredTextBox m_ctbTrace;
 		protected Panel m_panelQ;
 		protected Panel m_panelR;
 		protected Dictionary<string, string> m_options;
@@ -168,7 +165,7 @@ namespace MK.Windows.Forms
 			}
 			TriStateTreeNode tn = new TriStateTreeNode();
 			tn.Text = inst.Name;
-			tn.Tag = new NodeInstance(inst, FindDef(RootDef, inst.GetType()), tn);
+			tn.Tag = new NodeInstance(inst, FindDef(RootDef, inst.GetType()));
 			if (inst.ColType != null)
 			{
 				// Fields carry no run state; their query or response then shows none either, as
@@ -295,15 +292,8 @@ namespace MK.Windows.Forms
 		/// </summary>
 		string CommandKey(TreeNode node)
 		{
-			for (; node != null; node = node.Parent)
-			{
-				ProtocolBuilderIDE.CommandController cmd = Instance(node) as ProtocolBuilderIDE.CommandController;
-				if (cmd != null && CommandTables.Tables.Contains(cmd.CommandDef.DataType + "_Q"))
-				{
-					return cmd.CommandDef.DataType;
-				}
-			}
-			return "UserDefined";
+			ProtocolBuilderIDE.CommandDef cmd = CommandOf(node);
+			return cmd != null && CommandTables.Tables.Contains(cmd.DataType + "_Q") ? cmd.DataType : "UserDefined";
 		}
 
 		static XtreeNodeController Instance(TreeNode node)
@@ -334,7 +324,6 @@ namespace MK.Windows.Forms
 		{
 			Nodes.Clear();
 			ClearDisplayCmds();
-			m_cmdIndex = string.Empty;
 			ShowPanel(m_panelQ, false);
 			ShowPanel(m_panelR, false);
 		}
@@ -526,7 +515,6 @@ namespace MK.Windows.Forms
 		public void SetControlsToXtree(PropertyGrid pg, TextBox txtOutput)
 		{
 			m_propertyGrid = pg;
-			m_txtOutput = txtOutput;
 			pg.SelectedObjectsChanged += delegate { KeepHexValues(); };
 			pg.PropertyValueChanged += OnGridValueChanged;
 			KeepHexValues();
@@ -595,13 +583,11 @@ namespace MK.Windows.Forms
 			ColoredTextBoxNS.ColoredTextBox ctbTrace, Panel panelQ, Panel panelR)
 		{
 			m_tabControl = tc;
-			m_tabOutput = tabOutput;
 			m_dgv = dgv;
 			m_tabMonitor = tabMonitor;
 			m_panelCmd = panelCmd;
 			m_ctbScript = ctbScript;
 			m_ctbOutput = ctbOutput;
-			m_ctbTrace = ctbTrace;
 			m_panelQ = panelQ;
 			m_panelR = panelR;
 		}

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 namespace ColoredTextBoxNS
@@ -21,7 +20,6 @@ namespace ColoredTextBoxNS
         public virtual string ToolTipTitle { get; set; }
         public virtual string ToolTipText { get; set; }
 
-        public AutocompleteItem() { }
         public AutocompleteItem(string text) { Text = text; }
 
         /// <summary>Shown when the item starts with the typed fragment (case-insensitive) and is not equal to it.</summary>
@@ -54,8 +52,7 @@ namespace ColoredTextBoxNS
 
         public override CompareResult Compare(string fragmentText)
         {
-            return Text.StartsWith(fragmentText, StringComparison.InvariantCultureIgnoreCase) && Text != fragmentText
-                ? CompareResult.Visible : CompareResult.Hidden;
+            return base.Compare(fragmentText) == CompareResult.Hidden ? CompareResult.Hidden : CompareResult.Visible;
         }
 
         /// <summary>Removes the '^' from the inserted text and puts the caret there.</summary>
@@ -97,7 +94,6 @@ namespace ColoredTextBoxNS
     /// <summary>The list of the popup (owner-drawn with the ImageList).</summary>
     public class AutocompleteListView : ListBox
     {
-        readonly AutocompleteMenu menu;
         readonly ToolTip tip = new ToolTip();
         internal IEnumerable<AutocompleteItem> source = new AutocompleteItem[0];
 
@@ -105,7 +101,6 @@ namespace ColoredTextBoxNS
 
         internal AutocompleteListView(AutocompleteMenu menu)
         {
-            this.menu = menu;
             DrawMode = DrawMode.OwnerDrawFixed;
             ItemHeight = 18;
             IntegralHeight = false;
@@ -170,12 +165,7 @@ namespace ColoredTextBoxNS
         /// <summary>Opens (or refilters) the popup; forced opens it even for a short fragment.</summary>
         public void Show(bool forced)
         {
-            var re = new Regex(SearchPattern);
-            Place p = tb.ClampPlace(tb.Selection.Start, false);
-            Line line = tb[p.iLine];
-            int a = p.iChar;
-            while (a > 0 && re.IsMatch(line[a - 1].c.ToString())) a--;
-            Fragment = new Range(tb, new Place(a, p.iLine), p);
+            Fragment = new Range(tb, tb.Selection.GetFragment(SearchPattern).Start, tb.ClampPlace(tb.Selection.Start, false));
             string text = Fragment.Text;
             if (!forced && (text.Length < MinFragmentLength || !tb.Selection.IsEmpty)) { Close(); return; }
             var visible = new List<AutocompleteItem>();

@@ -1,7 +1,6 @@
 // Stand-in for the outside code-editor library (the editor control): a small replacement written from its callers.
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -15,8 +14,7 @@ namespace ColoredTextBoxNS
     {
         readonly ColoredTextBox tb;
         internal ScrollValue(ColoredTextBox tb) { this.tb = tb; }
-        public int Value { get { return tb.m_vy; } set { tb.m_vy = value; tb.UpdateScrollbars(); } }
-        public int Maximum { get { return tb.MaxScrollY; } }
+        public int Value { set { tb.m_vy = value; tb.UpdateScrollbars(); } }
     }
 
     /// <summary>
@@ -197,12 +195,8 @@ namespace ColoredTextBoxNS
             }
         }
 
-        /// <summary>Absolute char index of the caret in Text; setting it moves the caret.</summary>
-        public int SelectionStart
-        {
-            get { return PlaceToPosition(Selection.Start); }
-            set { Selection.Start = PositionToPlace(value); }
-        }
+        /// <summary>Moves the caret to an absolute char index in Text.</summary>
+        public int SelectionStart { set { Selection.Start = PositionToPlace(value); } }
 
         public bool UndoEnabled { get { return m_undo.Count > 0; } }
         public bool RedoEnabled { get { return m_redo.Count > 0; } }
@@ -260,7 +254,6 @@ namespace ColoredTextBoxNS
         }
 
         public int GetStyleIndex(Style style) { return style == null ? -1 : Array.IndexOf(m_styles, style); }
-        internal int GetOrSetStyleLayerIndex(Style style) { return AddStyle(style); }
 
         /// <summary>Forgets every registered style and removes all styling from the text.</summary>
         public void ClearStylesBuffer()
@@ -380,8 +373,7 @@ namespace ColoredTextBoxNS
 
         protected virtual void OnTextChanged(Range changedRange)
         {
-            Highlight(HighlightingRangeType == HighlightingRangeType.ChangedRange ? changedRange
-                : HighlightingRangeType == HighlightingRangeType.VisibleRange ? VisibleRange : Range);
+            Highlight(HighlightingRangeType == HighlightingRangeType.VisibleRange ? VisibleRange : changedRange);
             if (TextChanged != null) TextChanged(this, new TextChangedEventArgs(changedRange));
             m_delayFrom = Math.Min(m_delayFrom, changedRange.From.iLine);
             m_delayTo = Math.Max(m_delayTo, changedRange.To.iLine);
@@ -636,11 +628,7 @@ namespace ColoredTextBoxNS
         }
 
         /// <summary>Lays the box out again and repaints it.</summary>
-        public void NeedRecalc(bool forced)
-        {
-            UpdateScrollbars();
-            Invalidate();
-        }
+        public void NeedRecalc(bool forced) { UpdateScrollbars(); }
 
         protected override void OnResize(EventArgs e)
         {

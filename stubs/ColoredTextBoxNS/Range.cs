@@ -15,9 +15,9 @@ namespace ColoredTextBoxNS
 
     public enum Language { Custom, PBScript }
 
-    public enum HighlightingRangeType { ChangedRange, VisibleRange, AllTextRange }
+    public enum HighlightingRangeType { ChangedRange, VisibleRange }
 
-    public enum VisibleState : byte { Visible, StartOfHiddenBlock, Hidden }
+    public enum VisibleState : byte { Visible, Hidden }
 
     /// <summary>0-based text position: char index first, line index second.</summary>
     public struct Place : IComparable<Place>
@@ -32,8 +32,6 @@ namespace ColoredTextBoxNS
         public static bool operator !=(Place a, Place b) { return !(a == b); }
         public static bool operator <(Place a, Place b) { return a.CompareTo(b) < 0; }
         public static bool operator >(Place a, Place b) { return a.CompareTo(b) > 0; }
-        public static bool operator <=(Place a, Place b) { return a.CompareTo(b) <= 0; }
-        public static bool operator >=(Place a, Place b) { return a.CompareTo(b) >= 0; }
         public override bool Equals(object o) { return o is Place && (Place)o == this; }
         public override int GetHashCode() { return iLine * 65536 ^ iChar; }
         public override string ToString() { return "(" + iChar + "," + iLine + ")"; }
@@ -87,7 +85,7 @@ namespace ColoredTextBoxNS
     }
 
     /// <summary>The line storage of a ColoredTextBox.</summary>
-    public class TextSource : IEnumerable<Line>
+    public class TextSource
     {
         readonly ColoredTextBox tb;
         internal readonly List<Line> lines = new List<Line>();
@@ -105,9 +103,6 @@ namespace ColoredTextBoxNS
             lock (tb.SyncRoot) lines.Insert(index, line);
             tb.NeedRecalc(true);
         }
-
-        public IEnumerator<Line> GetEnumerator() { return lines.GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
     public class TextChangedEventArgs : EventArgs
@@ -232,12 +227,12 @@ namespace ColoredTextBoxNS
 
         public void SetStyle(Style style)
         {
-            SetMask(ToStyleIndex(tb.GetOrSetStyleLayerIndex(style)), true);
+            SetMask(ToStyleIndex(tb.AddStyle(style)), true);
         }
 
         public void SetStyle(Style style, string regexPattern)
         {
-            StyleIndex mask = ToStyleIndex(tb.GetOrSetStyleLayerIndex(style));
+            StyleIndex mask = ToStyleIndex(tb.AddStyle(style));
             foreach (var r in GetRanges(regexPattern)) r.SetMask(mask, true);
         }
 
@@ -304,7 +299,6 @@ namespace ColoredTextBoxNS
             TB.Selection.Start = new Place(0, i);
             TB.Selection.Expand();
             TB.DoSelectionVisible();
-            TB.Invalidate();
         }
     }
 

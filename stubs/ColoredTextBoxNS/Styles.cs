@@ -1,6 +1,5 @@
 // Stand-in for the outside code-editor library (styles and the PBScript highlighter): a small replacement written from its callers.
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -106,10 +105,10 @@ namespace ColoredTextBoxNS
             var tb = range.tb;
             int from = Math.Min(range.From.iLine, tb.LinesCount - 1), to = Math.Min(range.To.iLine, tb.LinesCount - 1);
             new Range(tb, new Place(0, from), new Place(tb[to].Count, to)).ClearStyle(GreenStyle, BlueStyle, MaroonStyle, MagentaStyle);
-            StyleIndex comment = Range.ToStyleIndex(tb.GetOrSetStyleLayerIndex(GreenStyle)), green;
-            StyleIndex blue = Range.ToStyleIndex(tb.GetOrSetStyleLayerIndex(BlueStyle));
-            StyleIndex maroon = Range.ToStyleIndex(tb.GetOrSetStyleLayerIndex(MaroonStyle));
-            StyleIndex magenta = Range.ToStyleIndex(tb.GetOrSetStyleLayerIndex(MagentaStyle));
+            StyleIndex comment = Range.ToStyleIndex(tb.AddStyle(GreenStyle)), green;
+            StyleIndex blue = Range.ToStyleIndex(tb.AddStyle(BlueStyle));
+            StyleIndex maroon = Range.ToStyleIndex(tb.AddStyle(MaroonStyle));
+            StyleIndex magenta = Range.ToStyleIndex(tb.AddStyle(MagentaStyle));
             bool inBlock = false;
             lock (tb.SyncRoot)
                 for (int i = 0; i <= to; i++)

@@ -93,9 +93,6 @@ namespace MK.Controls
         private bool m_checkboxVisible = true;
         internal bool Syncing;
 
-        public TriStateTreeNode() { }
-        public TriStateTreeNode(string text) : base(text) { }
-
         public bool IsContainer { get; set; } = true;
 
         public bool CheckboxVisible

@@ -14,16 +14,15 @@ namespace MKTabControl
     /// </summary>
     public class MKTabControl : TabControl
     {
-        public enum TabAlignments { Top = 1, Bottom = 2, Right = 4, TopLeft = 8 }
-        public enum TabHeaderStyle { Solid, Hatch, Texture }
-        public enum UpDown32Style { Default, OfficeBlue }
+        public enum TabAlignments { Bottom }
+        public enum TabHeaderStyle { Texture }
+        public enum UpDown32Style { OfficeBlue }
 
-        /// <summary>Raised before another page becomes selected; Cancel keeps the current one.</summary>
+        /// <summary>Raised before another page becomes selected.</summary>
         public class SelectedIndexChangingEventArgs : EventArgs
         {
             public SelectedIndexChangingEventArgs(TabPage page) { TabPage = page; }
             public TabPage TabPage { get; private set; }
-            public bool Cancel { get; set; }
         }
 
         public class HatcherSettings
@@ -138,11 +137,7 @@ namespace MKTabControl
         protected override void OnSelecting(TabControlCancelEventArgs e)
         {
             if (e.TabPage != null && SelectedIndexChanging != null)
-            {
-                SelectedIndexChangingEventArgs args = new SelectedIndexChangingEventArgs(e.TabPage);
-                SelectedIndexChanging(this, args);
-                e.Cancel = args.Cancel;
-            }
+                SelectedIndexChanging(this, new SelectedIndexChangingEventArgs(e.TabPage));
             base.OnSelecting(e);
         }
 

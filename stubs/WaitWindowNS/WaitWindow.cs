@@ -14,11 +14,9 @@ namespace WaitWindowNS
     {
         private readonly Form m_form = new Form();
         private readonly Label m_label = new Label();
-        private string m_message;
 
         private WaitWindow(string message)
         {
-            m_message = message;
             m_label.Text = message;
             m_label.Dock = DockStyle.Fill;
             m_label.TextAlign = ContentAlignment.MiddleCenter;
@@ -34,10 +32,8 @@ namespace WaitWindowNS
         /// <summary>The text shown; may be set from the worker thread.</summary>
         public string Message
         {
-            get { return m_message; }
             set
             {
-                m_message = value;
                 if (m_form.IsHandleCreated && m_form.InvokeRequired)
                     m_form.BeginInvoke((MethodInvoker)delegate { m_label.Text = value; });
                 else

@@ -16,7 +16,6 @@ namespace MK.Windows.Forms.XmlTree
 	{
 		public string Name { get; set; }
 		public string Text { get; set; }
-		public string TypeName { get; set; }
 		public Type Type { get; set; }
 		/// <summary>
 		/// Text of the popup entry that adds a node of this type.
@@ -50,8 +49,7 @@ namespace MK.Windows.Forms.XmlTree
 		public static NodeDef FromType(XmlElement e, Assembly asm)
 		{
 			NodeDef d = Read(e, null);
-			d.TypeName = e.GetAttribute("Controller");
-			d.Type = asm.GetType(d.TypeName, true);
+			d.Type = asm.GetType(e.GetAttribute("Controller"), true);
 			d.Popup = Attr(e, "Popup") ?? "Add " + d.Name;
 			d.Single = e.GetAttribute("Single") == "true";
 			foreach (XmlElement c in e.SelectNodes("NodeType"))
@@ -99,7 +97,6 @@ namespace MK.Windows.Forms.XmlTree
 			d.Location = Attr(e, "Location");
 			if (type != null)
 			{
-				d.TypeName = type.TypeName;
 				d.Type = type.Type;
 				d.Popup = type.Popup;
 			}
