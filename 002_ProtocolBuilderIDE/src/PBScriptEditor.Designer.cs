@@ -502,6 +502,10 @@ namespace ProtocolBuilderIDE
             this.fctb1.Dock = DockStyle.Right;
             this.fctb1.Name = "fctb1";
             this.fctb1.Size = new Size(300, 440);
+            // The script's font and cell size (CreateTab), so that each row stands beside its script line.
+            this.fctb1.Font = new Font("Consolas", 9.75f, FontStyle.Regular, GraphicsUnit.Point, ((byte)(204)));
+            this.fctb1.CharHeight = 15;
+            this.fctb1.CharWidth = 7;
             // Its rows start below the tab headers beside it, level with the script's rows.
             this.fctb1.Paddings = new Padding(0, 24, 0, 0);
             this.fctb1.TabIndex = 2;
