@@ -181,7 +181,10 @@ namespace ManagedScriptCompiler
                 string raw = text[i], t = raw.Trim();
                 if (comment) { comment = !t.Contains("*/"); continue; }
                 if (t.StartsWith("/*")) { comment = t.IndexOf("*/", 2) < 0; continue; }
-                if (t.Length == 0 || t.StartsWith("//")) continue;
+                // "//" comments out the rest of the line, wherever it starts.
+                int cut = raw.IndexOf("//");
+                if (cut >= 0) { raw = raw.Substring(0, cut); t = raw.Trim(); }
+                if (t.Length == 0) continue;
                 int col = raw.Length - raw.TrimStart().Length + 1;
                 var line = new PbsLine { Row = i + 1, Col = col, Text = t };
                 Match m = m_rxStatement.Match(t);

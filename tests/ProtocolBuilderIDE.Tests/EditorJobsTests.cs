@@ -110,6 +110,9 @@ SECTION_FATAL;
             Trace("DisplayRunningCommandSimple", 8, 9, 10, 11, 12, 13, 14, 17, 18);
             Assert.Equal("Simple", Get<string>("ErrorHandling"));
             Assert.Equal(new[] { 15, 16, 17 }, MarkedRows());
+            // Each row of the debug column stands level with its script line.
+            Func<ColoredTextBox, int> y = c => c.PointToScreen(c.PlaceToPoint(new Place(0, 16))).Y;
+            Assert.InRange(y(Column) - y(Tb), -4, 4);
         }
 
         [Fact]
@@ -278,7 +281,9 @@ SECTION_FATAL;
         [Fact]
         public void Build_LogsTheCompilersMessagesAndADoubleClickJumpsToTheError()
         {
-            ColoredTextBox tb = Open(Separate.Replace("send(q1);\n    receive(r1,9);\n    ifExprError(r1,CRC16) Jump(ERR_2)", "send(q7);\n    receive(r1,9);\n    ifExprError(r1,CRC16) Jump(ERR_2)"));
+            // A comment behind a statement is no fault; the wrong statement before one is.
+            string commented = Separate.Replace("\r", "").Replace("(ERR_2);\n", "(ERR_2); // second pair\n");
+            ColoredTextBox tb = Open(commented.Replace("send(q1);\n    receive(r1,9);\n    ifExprError(r1,CRC16) Jump(ERR_2)", "send(q7); // slave 7\n    receive(r1,9);\n    ifExprError(r1,CRC16) Jump(ERR_2)"));
             Handler("m_mniBuildScript_Click");
             ColoredTextBox log = Get<ColoredTextBox>("fctb2");
             int at = Array.FindIndex(log.Lines.ToArray(), l => l.Contains("[15,10] (ERROR) 'q7' is not declared"));
@@ -290,7 +295,7 @@ SECTION_FATAL;
             Assert.Equal(new Place(9, 14), tb.Selection.Start);
             Assert.Equal("q", tb.Selection.Text);
             // Mended, it builds: the .bin appears and the next start downloads it.
-            tb.Text = Separate.Replace("\r", "");
+            tb.Text = commented;
             Handler("m_mniBuildScript_Click");
             Assert.Contains("Build succeeded", log.Text);
             Assert.True(Get<bool>("m_bSetBinFile"));
