@@ -198,7 +198,7 @@ namespace ProtocolBuilderIDE
             ts.Items.Add(tsb_stopTracingX);
             toolStripButtonConfigEditorX = new ToolStripButton(ProtocolBuilderIDE.Properties.Resources.settings);
             toolStripButtonConfigEditorX.ToolTipText = "Settings...";
-            toolStripButtonConfigEditorX.Click += new System.EventHandler(OnSettings);
+            toolStripButtonConfigEditorX.Click += new System.EventHandler(toolStripButtonConfigEditor_ClickX);
 			ts.Items.Add(toolStripButtonConfigEditorX);
 			// The button is kept but hidden. Settings stays reachable from the File menu, which
 			// uses a different handler.
@@ -254,8 +254,7 @@ namespace ProtocolBuilderIDE
 			exitToolStripMenuItemX.ShortcutKeys = Keys.F4 | Keys.Alt;
 			File_MenuStrip.Items.Add(exitToolStripMenuItemX);
 			
-			// A ContextMenuStrip can serve as a drop-down because it is a ToolStripDropDownMenu.
-			// Its items were filled in above.
+			// The items filled in above move into the menu item's own drop-down.
 			File_StripMenuItem.DropDownItems.AddRange(File_MenuStrip.Items.Cast<ToolStripItem>().ToArray()); // Mono fires shortcuts only of DropDownItems
 			
 			

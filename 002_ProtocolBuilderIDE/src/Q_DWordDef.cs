@@ -84,7 +84,7 @@ namespace ProtocolBuilderIDE
                 // all of them.
                 ReadOnlyAttribute V = (ReadOnlyAttribute)Value.Attributes[typeof(ReadOnlyAttribute)];
                 // The attribute has no public setter, so reflection writes its private isReadOnly
-                // field; renaming that field in the framework would leave f null here.
+                // field.
                 FieldInfo f = V.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
                     ?? V.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance); // the field's name under Mono
                 // ValueRO is read at this moment, so it must be set before Value for the lock to

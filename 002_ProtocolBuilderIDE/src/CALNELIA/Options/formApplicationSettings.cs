@@ -153,8 +153,8 @@ namespace CALNELIA.Options
 				appSettings.SetValue( "MaxLinesLoggingTab", value );
 			}
 			m_MaxLinesLoggingTab = value;
-			// The stored line limit is treated as a checkbox flag here; maskedTextBox1 is not
-			// filled from it and keeps its designer text.
+			// The stored line limit is treated as a checkbox flag here; maskedTextBox1 is
+			// filled from MaxLinesLoggingTabCount below.
 			if ( value == "1" )
 			{
 				this.cbMaxLinesLoggingTab.Checked = true;
@@ -428,8 +428,6 @@ namespace CALNELIA.Options
 		/// </summary>
 		private void Form1_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			// Fields change only through CheckedChanged; a box loaded as unchecked with an empty
-			// field writes back an empty string, not "0".
 			appSettings.SetValue( "AutosaveByChanges", m_AutosaveByChanges );
 			appSettings.SetValue( "SaveAsProjectname", m_SaveAsProjectname );
 			appSettings.SetValue( "AskOnDelete", m_AskOnDelete );
