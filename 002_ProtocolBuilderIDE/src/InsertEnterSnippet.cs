@@ -36,10 +36,5 @@ namespace ProtocolBuilderIDE
             r.End = end;
             return Environment.NewLine + r.Text;
         }
-
-        public override string ToolTipTitle
-        {
-            get { return "Insert line break after '}'"; }
-        }
     }
 }

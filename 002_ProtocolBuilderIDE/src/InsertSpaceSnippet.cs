@@ -43,10 +43,5 @@ namespace ProtocolBuilderIDE
                 return fragment;
             return (m.Groups[1].Value + " " + m.Groups[2].Value + " " + m.Groups[3].Value).Trim();
         }
-
-        public override string ToolTipTitle
-        {
-            get { return Text; }
-        }
     }
 }

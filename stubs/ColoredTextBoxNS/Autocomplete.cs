@@ -17,7 +17,7 @@ namespace ColoredTextBoxNS
         public int ImageIndex = -1;
         public object Tag;
         public AutocompleteMenu Parent { get; internal set; }
-        public virtual string ToolTipTitle { get; set; }
+        public string ToolTipTitle { get; set; }
         public virtual string ToolTipText { get; set; }
 
         public AutocompleteItem(string text) { Text = text; }
