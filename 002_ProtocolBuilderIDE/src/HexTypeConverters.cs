@@ -59,7 +59,7 @@ namespace ProtocolBuilderIDE
             return "0x" + n.ToString("X" + digits);
         }
 
-        static bool TryParse(string s, out ulong n)
+        internal static bool TryParse(string s, out ulong n)
         {
             s = s.Trim();
             if (s.StartsWith("0x", StringComparison.OrdinalIgnoreCase))

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using MK.Controls;
@@ -280,11 +279,8 @@ namespace MK.Windows.Forms
 		/// <summary>A number written as "0x.." hex or decimal text; 0 for anything else.</summary>
 		protected static uint Num(string s)
 		{
-			uint v;
-			s = (s ?? string.Empty).Trim();
-			if (s.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
-				return uint.TryParse(s.Substring(2), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out v) ? v : 0;
-			return uint.TryParse(s, out v) ? v : 0;
+			ulong v;
+			return s != null && HexTypeConverter.TryParse(s, out v) ? (uint)v : 0;
 		}
 
 		protected static string Hex4(uint v)
