@@ -23,17 +23,13 @@ namespace ScriptDbg
         readonly Queue<CDbgTraceInformation> m_trace = new Queue<CDbgTraceInformation>();
         readonly HashSet<int> m_tracepoints = new HashSet<int>();
         string m_port;
-        int m_baud, m_parity, m_stopBits;
         bool m_linked;
         SimulatedDevice m_device;
 
-        /// <summary>Keeps the link settings; nothing is opened here.</summary>
+        /// <summary>Keeps the port; nothing is opened here.</summary>
         public void setComm(string port, int baud, int parity, int stopBits)
         {
             m_port = port;
-            m_baud = baud;
-            m_parity = parity;
-            m_stopBits = stopBits;
         }
 
         /// <summary>Downloads the .bin as the device's program and starts it.</summary>

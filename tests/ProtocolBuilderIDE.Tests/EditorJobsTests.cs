@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using ColoredTextBoxNS;
 using FarsiLibrary.Win;
@@ -50,12 +49,13 @@ SECTION_FATAL;
                 if (File.Exists(f)) File.Delete(f);
         }
 
-        static FieldInfo F(string name) { return typeof(PBScriptEditor).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public); }
-        T Get<T>(string name) { return (T)F(name).GetValue(m_form); }
-        void Set(string name, object value) { F(name).SetValue(m_form, value); }
-        object Call(string name, params object[] args)
+        T Get<T>(string name) { return (T)Helpers.Field(name).GetValue(m_form); }
+        void Set(string name, object value) { Helpers.Field(name).SetValue(m_form, value); }
+        object Call(string name, params object[] args) { return Helpers.Call(m_form, name, args); }
+        void Click(string menuItem)
         {
-            return typeof(PBScriptEditor).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(m_form, args);
+            Get<ToolStripMenuItem>(menuItem).Enabled = true;
+            Get<ToolStripMenuItem>(menuItem).PerformClick();
         }
         void Handler(string name) { Call(name, null, EventArgs.Empty); }
 
@@ -113,6 +113,16 @@ SECTION_FATAL;
             // Each row of the debug column stands level with its script line.
             Func<ColoredTextBox, int> y = c => c.PointToScreen(c.PlaceToPoint(new Place(0, 16))).Y;
             Assert.InRange(y(Column) - y(Tb), -4, 4);
+        }
+
+        [Fact]
+        public void FileNewThenFileClose_AddsAnUntitledTabAndRemovesIt()
+        {
+            Click("m_mniFileNew");
+            Assert.Equal("[New Script]", Tabs.SelectedItem.Title);
+            Assert.Null(Tabs.SelectedItem.Tag);
+            Click("m_mniFileClose");
+            Assert.Equal(0, Tabs.Items.Count);
         }
 
         [Fact]

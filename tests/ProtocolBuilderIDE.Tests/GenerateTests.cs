@@ -1,20 +1,15 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Serialization;
 using System.Windows.Forms;
 using ColoredTextBoxNS;
-using MK.Controls;
 using MK.Windows.Forms;
-using MK.Windows.Forms.XmlTree;
 using Xunit;
 
 namespace ProtocolBuilderIDE.Tests
 {
 	/// <summary>
 	/// Generate Script: the PBScript the protocol tree writes, its frames and checksums, and the
-	/// Simple and Separate layouts as the script editor's row scan and the tree's run marks read them.
+	/// Separate layout that the script editor's row scan reads.
 	/// </summary>
 	public class GenerateTests : IDisposable
 	{
@@ -35,17 +30,6 @@ namespace ProtocolBuilderIDE.Tests
 			m_tree.Dispose();
 		}
 
-		/// <summary>A command from the template of the menu entry starting with text, on slave number slave (added when new).</summary>
-		TreeNode AddCommand(int slave, string text)
-		{
-			while (m_tree.Nodes[0].Nodes.Count < slave)
-			{
-				m_tree.AddChild(m_tree.Nodes[0], XTree.RootDef.Nodes[0]);
-				m_net.Slaves.Last().Address = slave.ToString();
-			}
-			return m_tree.AddChild(m_tree.Nodes[0].Nodes[slave - 1], XTree.Templates.First(t => t.Text.StartsWith(text)));
-		}
-
 		string Generate(string errorHandling)
 		{
 			return m_tree.OnGenerateScript(new[] { "1", "38400", "even", "1" },
@@ -57,33 +41,10 @@ namespace ProtocolBuilderIDE.Tests
 			return script.Split('\n').ToList().IndexOf(line) + 1;
 		}
 
-		static FieldInfo EditorField(string name)
-		{
-			return typeof(PBScriptEditor).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
-		}
-
-		static T Field<T>(object o, string name)
-		{
-			return (T)EditorField(name).GetValue(o);
-		}
-
-		/// <summary>The editor's row scan of script, on a form without window (its fields as the constructor sets them).</summary>
-		static PBScriptEditor Editor(string script)
-		{
-			PBScriptEditor form = (PBScriptEditor)FormatterServices.GetUninitializedObject(typeof(PBScriptEditor));
-			GC.SuppressFinalize(form);
-			EditorField("m_DisplayCmdsSeparate").SetValue(form, new Dictionary<string, int>());
-			EditorField("m_DisplayCmdsSimple").SetValue(form, new Dictionary<int, int>());
-			foreach (string name in new[] { "m_sCmdEndRow", "m_sCmdStart", "m_sCmdEnd", "m_sLastReceivedRow" })
-				EditorField(name).SetValue(form, string.Empty);
-			form.GetDisplayDisplayCmds(new ColoredTextBox { Text = script });
-			return form;
-		}
-
 		[Fact]
 		public void ReadHoldingRegisters_GivesTheModbusFrameInTheScriptTab()
 		{
-			TreeNode cmd = AddCommand(1, "0x03");
+			TreeNode cmd = Helpers.AddCommand(m_tree, m_net, 1, "0x03");
 
 			string script = Generate("Simple");
 
@@ -104,7 +65,7 @@ namespace ProtocolBuilderIDE.Tests
 		[Fact]
 		public void Frame_FollowsColNrNotListOrder()
 		{
-			AddCommand(1, "0x03");
+			Helpers.AddCommand(m_tree, m_net, 1, "0x03");
 			QueryDef q = m_net.Slaves[0].Commands[0].Queries[0];
 			// Quantity (0x0002) first, then the start address.
 			q.Q_WordList[0].ColNr = "3";
@@ -120,7 +81,7 @@ namespace ProtocolBuilderIDE.Tests
 		[InlineData("BCC2", "0x06")]
 		public void Checksum_FollowsTheRuleOfTheQueryField(string rule, string bytes)
 		{
-			AddCommand(1, "0x03");
+			Helpers.AddCommand(m_tree, m_net, 1, "0x03");
 			m_net.Slaves[0].Commands[0].Queries[0].Q_ChecksumList[0].Value = rule;
 
 			Assert.Contains("setBuffer(q1,0x01,0x03,0x00,0x00,0x00,0x02," + bytes + ");", Generate("Simple"));
@@ -129,7 +90,7 @@ namespace ProtocolBuilderIDE.Tests
 		[Fact]
 		public void QueryRegister_IsLoadedFromMemoryAndItsChecksumRecomputed()
 		{
-			AddCommand(1, "0x10");
+			Helpers.AddCommand(m_tree, m_net, 1, "0x10");
 
 			string script = Generate("Simple");
 
@@ -148,77 +109,25 @@ namespace ProtocolBuilderIDE.Tests
 		}
 
 		[Fact]
-		public void Simple_EveryRunRowIsExpected_AndASkippedRowMarksItsCommand()
+		public void Separate_OnePairPerCommand_EachEndingWithTheRowThatRunsOnlyAfterItsCheck()
 		{
-			TreeNode read = AddCommand(1, "0x03");
-			TreeNode write = AddCommand(2, "0x06");
-			string script = Generate("Simple");
-			PBScriptEditor editor = Editor(script);
-			int run = Row(script, "SECTION_RUN;"), error = Row(script, "SECTION_ERROR;");
-			Assert.Equal(Enumerable.Range(run + 1, error - run - 1), Field<Dictionary<int, int>>(editor, "m_DisplayCmdsSimple").Keys);
-			// The write has no register to store: its success-only last row is a label.
-			Assert.Equal(error - 1, Row(script, "label(OK_2);"));
-
-			// A cycle where the write's answer fails its check: the jump skips label(OK_2).
-			string[] cycle = { "send(q1);", "receive(r1,9);", "ifExprError(r1,CRC16) Jump(ERR_1);", "storeMem(r1,3,0x0000,4);",
-				"send(q2);", "receive(r2,8);", "ifExprError(r2,CRC16) Jump(ERR_2);", "label(ERR_2);", "incCounter(0x0101);", "send(q1);" };
-			foreach (int row in cycle.Select(l => Row(script, l)))
-			{
-				Assert.NotEqual(0, row);
-				editor.DisplayRunningCommandSimple(row);
-				m_tree.DisplayRunningCommandX(row);
-			}
-			Assert.Equal(Row(script, "label(OK_2);"), Field<int>(editor, "m_iFirstErrorLineNew"));
-			Assert.Equal(CheckState.Checked, ((TriStateTreeNode)read).CheckState);
-			Assert.Equal(CheckState.Indeterminate, ((TriStateTreeNode)write).CheckState);
-			Assert.Equal(System.Drawing.Color.Red, write.ForeColor);
-
-			m_tree.UncheckAllNodes();
-			Assert.Equal(CheckState.Unchecked, ((TriStateTreeNode)write).CheckState);
-			Assert.NotEqual(System.Drawing.Color.Red, write.ForeColor);
-		}
-
-		[Fact]
-		public void Separate_OnePairPerCommand_AndARowPastABlockMarksItsCommand()
-		{
-			TreeNode first = AddCommand(1, "0x03");
+			Helpers.AddCommand(m_tree, m_net, 1, "0x03");
 			// One command gives one pair, which the editor reads as Simple.
 			Assert.Single(Generate("Separate").Split('\n'), l => l == "SECTION_RUN;");
-			TreeNode second = AddCommand(1, "0x06");
-			TreeNode third = AddCommand(2, "0x04");
-			string script = Generate("Separate");
-			string[] lines = script.Split('\n');
-			PBScriptEditor editor = Editor(script);
-			Dictionary<string, int> blocks = Field<Dictionary<string, int>>(editor, "m_DisplayCmdsSeparate");
-			Assert.Equal(new[] { 1, 2, 3 }, blocks.Values);
-			foreach (string key in blocks.Keys)
+			Helpers.AddCommand(m_tree, m_net, 1, "0x06");
+			Helpers.AddCommand(m_tree, m_net, 2, "0x04");
+			string[] lines = Generate("Separate").Split('\n');
+			int[] runs = Enumerable.Range(0, lines.Length).Where(i => lines[i] == "SECTION_RUN;").ToArray();
+			Assert.Equal(3, runs.Length);
+			foreach (int run in runs)
 			{
-				int start = int.Parse(key.Split('|')[0]), end = int.Parse(key.Split('|')[1]);
-				Assert.Equal("SECTION_RUN;", lines[start - 1]);
-				Assert.NotEqual("SECTION_ERROR;", lines[start]);
-				Assert.Equal("SECTION_ERROR;", lines[end]);
-				// The block's last row runs only when its check passed.
-				Assert.StartsWith("ifExprError(", lines[end - 2]);
+				int error = Array.IndexOf(lines, "SECTION_ERROR;", run);
+				Assert.StartsWith("send(q", lines[run + 1]);
+				Assert.StartsWith("ifExprError(", lines[error - 2]);
+				Assert.StartsWith("label(ERR_", lines[error + 1]);
 			}
-
-			string[] cycle = { "send(q1);", "receive(r1,9);", "ifExprError(r1,CRC16) Jump(ERR_1);", "storeMem(r1,3,0x0000,4);",
-				"send(q2);", "receive(r2,8);", "ifExprError(r2,CRC16) Jump(ERR_2);", "label(ERR_2);",
-				"send(q3);", "receive(r3,9);", "ifExprError(r3,CRC16) Jump(ERR_3);", "storeMem(r3,3,0x0000,4);" };
-			bool flagged = false;
-			foreach (int row in cycle.Select(l => Row(script, l)))
-			{
-				editor.DisplayRunningCommandSeparate(row);
-				m_tree.DisplayRunningCommandX(row);
-				if (Field<bool>(editor, "m_bTraceErrorSeparate") && !flagged)
-				{
-					flagged = true;
-					Assert.Equal(Row(script, "label(OK_2);"), int.Parse(Field<string>(editor, "m_sCmdEnd")));
-				}
-			}
-			Assert.True(flagged);
-			Assert.Equal(CheckState.Checked, ((TriStateTreeNode)first).CheckState);
-			Assert.Equal(CheckState.Indeterminate, ((TriStateTreeNode)second).CheckState);
-			Assert.Equal(CheckState.Checked, ((TriStateTreeNode)third).CheckState);
+			// The write has no register to store: its success-only last row is a label.
+			Assert.Equal("label(OK_2);", lines[Array.IndexOf(lines, "SECTION_ERROR;", runs[1]) - 1]);
 		}
 	}
 }

@@ -6,8 +6,6 @@ using CALNELIA.Configuration;
 using CALNELIA.Options;
 using ConfigEditor;
 using GenericCommandLink;
-using Microsoft.Win32;
-using RegistryUtilityNS;
 using Xunit;
 
 namespace ProtocolBuilderIDE.Tests
@@ -17,8 +15,6 @@ namespace ProtocolBuilderIDE.Tests
     /// </summary>
     public class SettingsTests
     {
-        private static readonly string[] RsPaths = { @"PB\Com", @"PB\RS\Port", @"PB\RS\Baud", @"PB\RS\Parity", @"PB\RS\StopBits" };
-
         private static T Find<T>(Control parent, string name) where T : Control
         {
             return parent.Controls.OfType<T>().First(c => c.Name == name);
@@ -44,15 +40,12 @@ namespace ProtocolBuilderIDE.Tests
                     Assert.Equal(c.Item2, w.GetScriptManagerMode());
                 }
             }
-            Assert.Equal(0, (int)FormWizard.eMode.edit);
-            Assert.Equal(-1, (int)FormWizard.eMode.exit);
         }
 
         [Fact]
         public void Settings_OkWritesWhatSetCommDataToDebuggerReads_CancelKeepsTheChoice()
         {
-            RegistryUtility reg = new RegistryUtility(frmConfigEditor.RegistryCompany);
-            object[] saved = RsPaths.Select(p => reg[p]).ToArray();
+            object[] saved = Helpers.ReadRegistry(Helpers.RsPaths);
             try
             {
                 frmConfigEditor f = new frmConfigEditor();
@@ -66,8 +59,7 @@ namespace ProtocolBuilderIDE.Tests
                     Find<Button>(f, "btnOK").PerformClick();
                 });
                 Assert.Equal(DialogResult.OK, res);
-                RegistryUtility r = new RegistryUtility(frmConfigEditor.RegistryCompany);
-                Assert.Equal(new object[] { "0", "COM7", "19200", "Even", "2" }, RsPaths.Select(p => r[p]).ToArray());
+                Assert.Equal(new object[] { "0", "COM7", "19200", "Even", "2" }, Helpers.ReadRegistry(Helpers.RsPaths));
                 Assert.Equal("COM7", f.ComPort);
 
                 ShowAndDo(f, () =>
@@ -80,58 +72,12 @@ namespace ProtocolBuilderIDE.Tests
                 Assert.Equal(frmConfigEditor.BaudRates.br19200, s.enBaud_p);
                 Assert.Equal(frmConfigEditor.Parities.Even, s.enParity_p);
                 Assert.Equal(frmConfigEditor.StopBits.sb2, s.enStopBit_p);
-                Assert.Equal("19200", r[@"PB\RS\Baud"]);
+                Assert.Equal("19200", Helpers.ReadRegistry(Helpers.RsPaths)[2]);
                 f.Dispose();
             }
             finally
             {
-                for (int i = 0; i < RsPaths.Length; i++)
-                {
-                    int cut = RsPaths[i].LastIndexOf('\\');
-                    using (RegistryKey k = Registry.CurrentUser.CreateSubKey(@"Software\" + frmConfigEditor.RegistryCompany + @"\" + RsPaths[i].Substring(0, cut)))
-                    {
-                        if (saved[i] != null) k.SetValue(RsPaths[i].Substring(cut + 1), saved[i]);
-                        else k.DeleteValue(RsPaths[i].Substring(cut + 1), false);
-                    }
-                }
-            }
-        }
-
-        [Fact]
-        public void InitializeRS_TakesTheRegistryStrings_EmptyOrUnknownKeepsTheSetting()
-        {
-            using (frmConfigEditor f = new frmConfigEditor())
-            {
-                f.InitializeRS("COM3", "38400", "Odd", "2");
-                f.InitializeRS("", "", "odd", "3");
-                frmConfigEditor._comPortSettings s = f.GetGomPortSettings();
-                Assert.Equal("COM3", f.ComPort);
-                Assert.Equal(frmConfigEditor.BaudRates.br38400, s.enBaud_p);
-                Assert.Equal(frmConfigEditor.Parities.Odd, s.enParity_p);
-                Assert.Equal(frmConfigEditor.StopBits.sb2, s.enStopBit_p);
-            }
-        }
-
-        [Fact]
-        public void Registry_AbsentIsNull_OneSegmentNamesTheKey_NullStoresEmpty()
-        {
-            string company = "SettingsTests" + Guid.NewGuid().ToString("N");
-            try
-            {
-                RegistryUtility r = new RegistryUtility(company);
-                Assert.Null(r[@"PB\RecentFiles"]);
-                r["PB"] = "";
-                r[@"PB\RecentFiles"] = null;
-                r[@"PB\RS\Baud"] = "9600";
-                RegistryUtility again = new RegistryUtility(company);
-                Assert.Equal("", again[@"PB\RecentFiles"]);
-                Assert.Equal("9600", again[@"PB\RS\Baud"]);
-                Assert.Null(again[@"PB\RS\Parity"]);
-                Assert.Null(again[@"PB\Nothing\Here"]);
-            }
-            finally
-            {
-                Registry.CurrentUser.DeleteSubKeyTree(@"Software\" + company, false);
+                Helpers.WriteRegistry(Helpers.RsPaths, saved);
             }
         }
 

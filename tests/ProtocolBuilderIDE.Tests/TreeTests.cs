@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Serialization;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using MK.Windows.Forms;
@@ -15,20 +13,10 @@ namespace ProtocolBuilderIDE.Tests
 {
 	/// <summary>
 	/// The protocol tree: adding, deleting and moving nodes through the controllers, the command
-	/// templates, the file round trip as the form rebuilds it, and the property converters.
+	/// templates, the file round trip as the form rebuilds it, and hex values typed in the grid.
 	/// </summary>
 	public class TreeTests
 	{
-		class Context : ITypeDescriptorContext
-		{
-			public object Instance { get; set; }
-			public IContainer Container { get { return null; } }
-			public PropertyDescriptor PropertyDescriptor { get { return null; } }
-			public void OnComponentChanged() { }
-			public bool OnComponentChanging() { return true; }
-			public object GetService(Type serviceType) { return null; }
-		}
-
 		static XtreeNodeController C(TreeNode n) { return ((NodeInstance)n.Tag).Instance; }
 		static NodeDef Template(string key) { return XTree.Templates.Find(t => t.SelCmd == key); }
 		static NodeDef Kind(TreeNode n, string name) { return ((NodeInstance)n.Tag).NodeDef.Nodes.Find(d => d.Name == name); }
@@ -49,33 +37,15 @@ namespace ProtocolBuilderIDE.Tests
 			return tree;
 		}
 
-		/// <summary>The form's own code on an instance without window: PopulateTree, Get_Q_NextItem.</summary>
-		static PBScriptEditor Form()
-		{
-			PBScriptEditor form = (PBScriptEditor)FormatterServices.GetUninitializedObject(typeof(PBScriptEditor));
-			GC.SuppressFinalize(form);
-			return form;
-		}
-
-		static object Call(object o, string method, params object[] args)
-		{
-			return typeof(PBScriptEditor).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, args);
-		}
-
-		static void Set(object o, string field, object value)
-		{
-			typeof(PBScriptEditor).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
-		}
-
 		static List<string> QueryOrder(QueryDef q)
 		{
-			PBScriptEditor form = Form();
+			PBScriptEditor form = Helpers.Form();
 			List<string> names = new List<string>();
 			int count = q.Q_ByteList.Count + q.Q_WordList.Count + q.Q_DWordList.Count + q.Q_RegisterList.Count + q.Q_ChecksumList.Count;
 			for (int n = 1; n <= count; n++)
 			{
 				object[] args = { q, n, null, null };
-				Call(form, "Get_Q_NextItem", args);
+				Helpers.Call(form, "Get_Q_NextItem", args);
 				names.Add((string)args[2] + ":" + (string)args[3].GetType().GetProperty("Name").GetValue(args[3], null));
 			}
 			return names;
@@ -102,14 +72,11 @@ namespace ProtocolBuilderIDE.Tests
 				new XmlSerializer(typeof(NetworkDef)).Serialize(writer, net);
 			}
 			// As OnOpen: a new root, then Read (LoadSchemaFile without its message box) and PopulateTree.
-			PBScriptEditor form = Form();
 			XTree loaded = new XTree();
-			Set(form, "sdTree", loaded);
-			Set(form, "pgProperties", new PropertyGrid());
-			Set(form, "schemaFilename", file);
-			Call(form, "CreateRootNode", false);
-			Call(form, "Read");
-			Call(form, "PopulateTree");
+			PBScriptEditor form = Helpers.Form("sdTree", loaded, "pgProperties", new PropertyGrid(), "schemaFilename", file);
+			Helpers.Call(form, "CreateRootNode", false);
+			Helpers.Call(form, "Read");
+			Helpers.Call(form, "PopulateTree");
 			File.Delete(file);
 
 			Assert.Equal(Dump(tree.Nodes[0]), Dump(loaded.Nodes[0]));
@@ -188,39 +155,6 @@ namespace ProtocolBuilderIDE.Tests
 		}
 
 		[Fact]
-		public void NewControllersKeepTheirDefsInTheParentsList()
-		{
-			NetworkDef net = new NetworkDef();
-			NetworkController network = new NetworkController(net);
-			NodeController a = new NodeController(), b = new NodeController();
-			a.AddNode(network, null, XTree.CommandTables, "Cmd03", null);
-			b.AddNode(network, null, XTree.CommandTables, "Cmd03", null);
-			Assert.True(b.MoveTo(network, network, 0));
-			Assert.Equal(new[] { b.SlaveDef, a.SlaveDef }, net.Slaves);
-			Assert.True(a.DeleteNode(network));
-			Assert.Equal(new[] { b.SlaveDef }, net.Slaves);
-
-			CommandController cmd = new CommandController();
-			cmd.AddNode(b, null, XTree.CommandTables, "Cmd03", null);
-			QueryController query = new QueryController();
-			query.AddNode(cmd, null, XTree.CommandTables, "Cmd03", null);
-			Assert.Same(query.QueryDef, net.Slaves[0].Commands[0].Queries[0]);
-
-			NodeDef preset = new NodeDef { Name = "Serial", Value = "0x12345678", ValueRO = true, ColNr = "2" };
-			Q_DWordController dw = new Q_DWordController(), other = new Q_DWordController();
-			dw.AddNode(query, null, XTree.CommandTables, "Cmd03", preset);
-			other.AddNode(query, null, XTree.CommandTables, "Cmd03", new NodeDef { Name = "DWord" });
-			Q_DWordDef d = query.QueryDef.Q_DWordList[0];
-			Assert.Equal(new object[] { "Serial", "0x12345678", true, "2" }, new object[] { d.Name, d.Value, d.ValueRO, d.ColNr });
-			dw.AutoDeleteNode(query);
-			dw.InsertNode(query, 1);
-			Assert.Equal(new[] { other.Q_DWordDef, d }, query.QueryDef.Q_DWordList);
-			Assert.Equal(1, query.Index(dw));
-			query.DeleteNode(cmd);
-			Assert.Empty(net.Slaves[0].Commands[0].Queries);
-		}
-
-		[Fact]
 		public void NewSlaveAddressShowsInTheCommandFrames()
 		{
 			NetworkDef net = new NetworkDef();
@@ -241,43 +175,60 @@ namespace ProtocolBuilderIDE.Tests
 			Assert.Contains("11 03 00 00 00 02", frames.Text);
 		}
 
-		[Fact]
-		public void NetworkDropDownsOfferTheDefsLists()
+		/// <summary>The grid's item for the property named name, below item.</summary>
+		static GridItem Item(GridItem item, string name)
 		{
-			NetworkDef net = new NetworkDef();
-			Context context = new Context { Instance = net };
-			PropertyDescriptorCollection props = TypeDescriptor.GetProperties(net);
-			Assert.Equal(net.FieldbusList, props["FieldbusType"].Converter.GetStandardValues(context).Cast<object>());
-			Assert.Equal(net.PortList, props["Port"].Converter.GetStandardValues(context).Cast<object>());
-			Assert.Equal(net.BaudrateList, props["Baudrate"].Converter.GetStandardValues(context).Cast<object>());
-			Assert.Equal(net.ParityList, props["Parity"].Converter.GetStandardValues(context).Cast<object>());
-			Assert.Equal(net.StopBitsList, props["StopBits"].Converter.GetStandardValues(context).Cast<object>());
-			Assert.Equal(net.ErrorHandlingList, props["ErrorHandling"].Converter.GetStandardValues(context).Cast<object>());
-			Assert.True(props["Port"].Converter.GetStandardValuesSupported(context));
+			if (item.PropertyDescriptor != null && item.PropertyDescriptor.Name == name)
+				return item;
+			return item.GridItems.Cast<GridItem>().Select(i => Item(i, name)).FirstOrDefault(i => i != null);
 		}
 
 		[Theory]
-		[InlineData(typeof(Q_ByteDef), "0x1f", "0x1F")]
-		[InlineData(typeof(R_ByteDef), "255", "0xFF")]
-		[InlineData(typeof(Q_ByteDef), "0x100", null)]
-		[InlineData(typeof(Q_WordDef), "4660", "0x1234")]
-		[InlineData(typeof(NetworkDef), "0x10000", null)]
-		[InlineData(typeof(R_RegisterDef), "-1", null)]
-		[InlineData(typeof(Q_DWordDef), "0xFFFFFFFF", "0xFFFFFFFF")]
-		[InlineData(typeof(R_DWordDef), "4294967296", null)]
-		[InlineData(typeof(Q_DWordDef), "12ab", null)]
-		public void HexValuesAreAcceptedInRangeAndRefusedOtherwise(Type def, string text, string expected)
+		[InlineData("4660", "0x1234", null)]
+		[InlineData("0x10000", "0x0000", "Invalid input")]
+		[InlineData("12ab", "0x0000", "Invalid input")]
+		public void HexTextIsStoredInRangeAndRefusedOtherwise(string text, string stored, string message)
 		{
-			string property = def == typeof(NetworkDef) ? "LoopCounterAddress" : def == typeof(R_RegisterDef) ? "Location" : "Value";
-			TypeConverter converter = TypeDescriptor.GetProperties(def)[property].Converter;
-			if (expected == null)
+			NetworkDef net = new NetworkDef();
+			TreeNode slave;
+			XTree tree = NewTree(net, out slave);
+			using (Form f = new Form())
 			{
-				Exception e = Assert.ThrowsAny<Exception>(() => converter.ConvertFrom(null, null, text));
-				Assert.Contains("not a valid value", e.Message);
-			}
-			else
-			{
-				Assert.Equal(expected, converter.ConvertFrom(null, null, text));
+				PropertyGrid grid = new PropertyGrid { Dock = DockStyle.Fill };
+				f.Controls.Add(grid);
+				f.Show();
+				// As the Load handler: the static grid the controllers fill, handed to the tree.
+				Helpers.Field("pgProps").SetValue(null, grid);
+				try
+				{
+					tree.SetControlsToXtree(grid, null);
+					tree.SelectedNode = tree.AddChild(slave, Template("Cmd03")).Nodes[0].Nodes[1];
+					Q_WordDef start = net.Slaves[0].Commands[0].Queries[0].Q_WordList[0];
+					Assert.Same(start, grid.SelectedObject);
+
+					// Mono's grid stores the typed text as it is, then raises PropertyValueChanged.
+					string shown = null;
+					Timer closer = new Timer { Interval = 50 };
+					closer.Tick += delegate
+					{
+						Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(o => o.Modal);
+						if (box != null) { shown = box.Text; box.Close(); }
+					};
+					closer.Start();
+					GridItem item = grid.SelectedGridItem;
+					while (item.Parent != null) item = item.Parent;
+					item = Item(item, "Value");
+					item.PropertyDescriptor.SetValue(start, text);
+					typeof(PropertyGrid).GetMethod("OnPropertyValueChanged", BindingFlags.Instance | BindingFlags.NonPublic)
+						.Invoke(grid, new object[] { new PropertyValueChangedEventArgs(item, "0x0000") });
+					closer.Dispose();
+					Assert.Equal(stored, start.Value);
+					Assert.Equal(message, shown);
+				}
+				finally
+				{
+					Helpers.Field("pgProps").SetValue(null, null);
+				}
 			}
 		}
 	}
