@@ -384,14 +384,16 @@ namespace ProtocolBuilderIDE
         protected void OnSave(object sender, EventArgs e)
         {
             // An empty name means the project was never saved; Save As asks for one. If that
-            // dialog is cancelled the name stays empty and nothing is logged below.
+            // dialog is cancelled or its save fails, the name stays empty and nothing is logged
+            // below; a failed save under the project's name returns here.
             if (schemaFilename == string.Empty)
             {
                 OnSaveAs(sender, e);
             }
             else
             {
-                SaveSchemaFile();
+                if (!SaveSchemaFile())
+                    return;
             }
             // Display notification in Logging tab
             if (!string.IsNullOrEmpty(Path.GetFileName(schemaFilename)))
@@ -419,9 +421,13 @@ namespace ProtocolBuilderIDE
             DialogResult result = sfd.ShowDialog();
             if (result == DialogResult.OK)
             {
+                // The project keeps its old name until a save under the new one succeeds.
+                string sOldFilename = schemaFilename;
                 schemaFilename = sfd.FileName;
-                SaveSchemaFile();
-                UpdateCaption();
+                if (SaveSchemaFile())
+                    UpdateCaption();
+                else
+                    schemaFilename = sOldFilename;
             }
         }
 
@@ -573,12 +579,13 @@ namespace ProtocolBuilderIDE
             CreateRootNode(false);
         }
 
-        protected void SaveSchemaFile()
+        protected bool SaveSchemaFile()
         {
             try
             {
                 // Overwrites the file with the whole networkDef. The dirty flag and the save
-                // buttons are reset only if serialization got through without an exception.
+                // buttons are reset, and true returned, only if serialization got through without
+                // an exception.
                 XmlSerializer serializer = new XmlSerializer(typeof(NetworkDef));
                 TextWriter writer = new StreamWriter(schemaFilename);
                 serializer.Serialize(writer, networkDef);
@@ -587,11 +594,13 @@ namespace ProtocolBuilderIDE
                 ctbScript.IsChanged = false;
                 // The save buttons are enabled exactly when the script is marked changed.
                 saveToolStripButtonX.Enabled = saveToolStripMenuItemX.Enabled = ctbScript.IsChanged;
+                return true;
             }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.ToString(), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 Log(ex.ToString(), err);
+                return false;
             }
         }
 
@@ -614,8 +623,11 @@ namespace ProtocolBuilderIDE
             catch (Exception ex)
             {
                 // A load failure is shown but not written to the log, unlike a save failure.
-                // networkDef then stays the empty one created by ClearAll.
+                // networkDef then stays the empty one created by ClearAll, and the name is
+                // dropped, so a later Save asks for one instead of overwriting the file.
                 MessageBox.Show(ex.ToString(), "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                schemaFilename = string.Empty;
+                UpdateCaption();
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -45,6 +46,23 @@ namespace ProtocolBuilderIDE.Tests
 				net.Slaves.Last().Address = slave.ToString();
 			}
 			return tree.AddChild(tree.Nodes[0].Nodes[slave - 1], XTree.Templates.First(t => t.Text.StartsWith(text)));
+		}
+
+		/// <summary>Runs action while a timer closes each modal box that it shows; returns their captions.</summary>
+		public static List<string> ClosingBoxes(Action action)
+		{
+			List<string> shown = new List<string>();
+			using (Timer closer = new Timer { Interval = 50 })
+			{
+				closer.Tick += delegate
+				{
+					Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(o => o.Modal);
+					if (box != null) { shown.Add(box.Text); box.Close(); }
+				};
+				closer.Start();
+				action();
+			}
+			return shown;
 		}
 
 		/// <summary>The serial link values under the code's key, in the order SetCommDataToDebugger reads them.</summary>

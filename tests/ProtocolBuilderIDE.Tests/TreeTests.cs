@@ -67,10 +67,18 @@ namespace ProtocolBuilderIDE.Tests
 			tree.AddChild(r, Kind(r, "Byte"));
 
 			string file = Path.GetTempFileName();
-			using (TextWriter writer = new StreamWriter(file))
-			{
-				new XmlSerializer(typeof(NetworkDef)).Serialize(writer, net);
-			}
+			// As File > Save: a save that cannot write reports the error and keeps the protocol marked changed.
+			ColoredTextBoxNS.ColoredTextBox script = new ColoredTextBoxNS.ColoredTextBox(), output = new ColoredTextBoxNS.ColoredTextBox();
+			script.IsChanged = true;
+			PBScriptEditor saver = Helpers.Form("networkDef", net, "schemaFilename", Path.GetDirectoryName(file), "ctbScript", script, "ctbOutput", output,
+				"saveToolStripButtonX", new ToolStripButton(), "saveToolStripMenuItemX", new ToolStripMenuItem());
+			Assert.Equal(new[] { "Error" }, Helpers.ClosingBoxes(() => Helpers.Call(saver, "OnSave", null, null)));
+			Assert.True(script.IsChanged);
+			Assert.DoesNotContain("saved successfully", output.Text);
+			Helpers.Field("schemaFilename").SetValue(saver, file);
+			Helpers.Call(saver, "OnSave", null, null);
+			Assert.False(script.IsChanged);
+			Assert.Contains("saved successfully", output.Text);
 			// As OnOpen: a new root, then Read (LoadSchemaFile without its message box) and PopulateTree.
 			XTree loaded = new XTree();
 			PBScriptEditor form = Helpers.Form("sdTree", loaded, "pgProperties", new PropertyGrid(), "schemaFilename", file);
@@ -207,23 +215,17 @@ namespace ProtocolBuilderIDE.Tests
 					Assert.Same(start, grid.SelectedObject);
 
 					// Mono's grid stores the typed text as it is, then raises PropertyValueChanged.
-					string shown = null;
-					Timer closer = new Timer { Interval = 50 };
-					closer.Tick += delegate
-					{
-						Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(o => o.Modal);
-						if (box != null) { shown = box.Text; box.Close(); }
-					};
-					closer.Start();
 					GridItem item = grid.SelectedGridItem;
 					while (item.Parent != null) item = item.Parent;
 					item = Item(item, "Value");
-					item.PropertyDescriptor.SetValue(start, text);
-					typeof(PropertyGrid).GetMethod("OnPropertyValueChanged", BindingFlags.Instance | BindingFlags.NonPublic)
-						.Invoke(grid, new object[] { new PropertyValueChangedEventArgs(item, "0x0000") });
-					closer.Dispose();
+					List<string> shown = Helpers.ClosingBoxes(() =>
+					{
+						item.PropertyDescriptor.SetValue(start, text);
+						typeof(PropertyGrid).GetMethod("OnPropertyValueChanged", BindingFlags.Instance | BindingFlags.NonPublic)
+							.Invoke(grid, new object[] { new PropertyValueChangedEventArgs(item, "0x0000") });
+					});
 					Assert.Equal(stored, start.Value);
-					Assert.Equal(message, shown);
+					Assert.Equal(message, shown.SingleOrDefault());
 				}
 				finally
 				{
