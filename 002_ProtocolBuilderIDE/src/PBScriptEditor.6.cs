@@ -341,6 +341,11 @@ namespace ProtocolBuilderIDE
                         OnSaveAs(null, null);
                         bCompile = true;
                     }
+                    else
+                    {
+                        // Declined here, so the same question is not asked again below.
+                        ctbScript.IsChanged = false;
+                    }
                 }
 
 
@@ -451,7 +456,12 @@ namespace ProtocolBuilderIDE
                     int returnCode = ManagedScripCompiler_o.compileScript(m_BuildFileName, 2);
                     Log("Compiling script file " + sfdMain.FileName + " started...", inf);
                     if (returnCode > 0)
+                    {
                         Log("Build failed...There are some compiler hints. Return code: " + returnCode, err);
+                        // An earlier build's binary no longer matches the script, so Run must not
+                        // download it.
+                        m_bSetBinFile = false;
+                    }
                     else
                     {
                         Log("Script compiling succeeded! Binary file created...", inf);
@@ -1000,8 +1010,17 @@ namespace ProtocolBuilderIDE
             if (currentport.Length > 0)
             {
                 LogFCTB2("Send command to reset the device...Please wait!   ", inf);
-                m_oScriptDebugger.reset();
-                LogFCTB2("Device reset succeeded!", inf);
+                try
+                {
+                    if (m_oScriptDebugger.reset())
+                        LogFCTB2("Device reset succeeded!", inf);
+                    else
+                        LogFCTB2("Device reset failed. Please check the connection!", err);
+                }
+                catch
+                {
+                    LogFCTB2("Device reset failed. Please check the connection!", err);
+                }
             }
             else
                 LogFCTB2("Could not send reset to device...", inf);

@@ -598,10 +598,10 @@ namespace ProtocolBuilderIDE
                 Point cursorPosition = Cursor.Position;
 
                 // Convert from screen space to client space
-                Point clientPosition = this.PointToClient(cursorPosition);
+                Point clientPosition = form.PointToClient(cursorPosition);
 
                 // Get the child form whose client area contains the current cursor location
-                Control child = this.GetChildAtPoint(clientPosition);
+                Control child = form.GetChildAtPoint(clientPosition);
                 // The loop ends either when a ToolStrip is found, because the flag is cleared
                 // inside that branch, or when no deeper child lies under the point and child
                 // becomes null.
@@ -632,7 +632,7 @@ namespace ProtocolBuilderIDE
                         }
                     }
                     else
-                        child = child.GetChildAtPoint(clientPosition);
+                        child = child.GetChildAtPoint(child.PointToClient(cursorPosition));
 
                 }
                 // Cleared again after the search, so a click that hit no toolstrip is not replayed

@@ -137,6 +137,36 @@ namespace ProtocolBuilderIDE.Tests
 			Trace(2);
 			Assert.Equal(CheckState.Indeterminate, ((TriStateTreeNode)read).CheckState);
 			Assert.Equal(System.Drawing.Color.Red, read.ForeColor);
+
+			// A build that fails after one that succeeded leaves no binary for the next start to download.
+			Worker("BuildScriptX");
+			Assert.True((bool)Helpers.Field("m_bSetBinFile").GetValue(m_form));
+			m_script.Text = "SECTION_RUN;\n    send(q9);\n";
+			Worker("BuildScriptX");
+			Assert.False((bool)Helpers.Field("m_bSetBinFile").GetValue(m_form));
+		}
+
+		[Fact]
+		public void AClickThatActivatesTheWindow_IsReplayedOnTheToolStripButtonUnderIt()
+		{
+			// As the Load handler: the tool strip in the top panel of a container, then the menu bar above it.
+			Form f = (Form)Helpers.Field("form").GetValue(m_form);
+			ToolStripContainer top = new ToolStripContainer { Dock = DockStyle.Top, Height = 26 };
+			MyToolStrip strip = new MyToolStrip();
+			ToolStripButton run = new ToolStripButton("Run");
+			bool clicked = false;
+			run.Click += delegate { clicked = true; };
+			strip.Items.Add(run);
+			top.TopToolStripPanel.Controls.Add(strip);
+			f.Controls.Add(top);
+			f.Controls.Add(new MenuStrip { Dock = DockStyle.Top });
+			f.Show();
+			Application.DoEvents();
+			MyToolStrip.handleFirstClickOnActivatedWZD = true;
+			Cursor.Position = strip.PointToScreen(new System.Drawing.Point(run.Bounds.X + run.Width / 2, run.Bounds.Y + run.Height / 2));
+			Helpers.Call(m_form, "form_Activated", f, EventArgs.Empty);
+			f.Close();
+			Assert.True(clicked);
 		}
 
 		[Fact]
