@@ -345,9 +345,10 @@ namespace ProtocolBuilderIDE {
 							if (firstChars == "decl") {
 								// extract Variabilen
 								int index = trimmedLine.IndexOf(",");
-								// Only decl lines containing a comma are read; such a line must
-								// also hold "(" and ")" or GetSubstringByString throws.
-								if (index != -1) {
+								// Only decl lines containing a comma and a ")" after the "(" are
+								// read, so a line still being typed does not reach
+								// GetSubstringByString.
+								if (index != -1 && trimmedLine.IndexOf(")") > trimmedLine.IndexOf("(")) {
 									string sVariable = GetSubstringByString("(", ")", trimmedLine);
 									if (!string.IsNullOrEmpty(sVariable)) {
 										sVariable = sVariable.Split(',')[0];

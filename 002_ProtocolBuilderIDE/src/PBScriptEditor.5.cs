@@ -205,8 +205,8 @@ namespace ProtocolBuilderIDE
             try
             {
                 // In wizard-editor mode the wizard's own build file cannot be overwritten from
-                // here; the check uses the save dialog's file name.
-                if (m_bOpenInEditor == true && sfdMain.FileName == m_BuildFileName)
+                // here; the check uses the tab's path, which is the file written below.
+                if (m_bOpenInEditor == true && (tab.Tag as string) == m_BuildFileName)
                 {
                     MessageBox.Show("Script is protected by Wizard.\nSave the Script under an other name!", "Error saving Script changes...", MessageBoxButtons.OK,
                                   MessageBoxIcon.Error);
@@ -812,6 +812,11 @@ namespace ProtocolBuilderIDE
                         m_mniStartSingleTracing.Enabled = false;
                         m_mniStartContinousTracing.Enabled = false;
                         m_mnistopTracing.Enabled = false;
+                        // Removed first, so the handlers stay subscribed once however many ticks
+                        // pass with no tab open.
+                        Splitter1.Click -= new System.EventHandler(Splitter1_Click);
+                        Splitter1.Move -= new System.EventHandler(Splitter1_Move);
+                        this.Resize -= new System.EventHandler(this.PBScriptEditor_Resize);
                         Splitter1.Click += new System.EventHandler(Splitter1_Click);
                         Splitter1.Move += new System.EventHandler(Splitter1_Move);
                         this.Resize += new System.EventHandler(this.PBScriptEditor_Resize);

@@ -297,6 +297,9 @@ namespace ProtocolBuilderIDE
         private void m_mnistopTracing_Click(object sender, EventArgs e)
         {
             m_iTraceType = 0;
+            // The start handlers start them again.
+            m_timerTraceErrorSimple.Stop();
+            m_timerTraceErrorSeparate.Stop();
 
             string sText = "Tracing stopped manually...";
             LogFCTB2(sText, inf);
@@ -371,7 +374,7 @@ namespace ProtocolBuilderIDE
             string pathToChm = strAsmDir;
             pathToChm += "DORTAZO-Scripter Manual.chm";
             if (File.Exists(pathToChm))
-                Help.ShowHelp(this, "file:DORTAZO-Scripter Manual.chm");
+                Help.ShowHelp(this, pathToChm);
             else
                 MessageBox.Show("The file DORTAZO-Scripter Manual.chm does not exist!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Stop);
 
@@ -437,7 +440,11 @@ namespace ProtocolBuilderIDE
             // setup.
             if (m_bSmiliesX)
             {
+                // Removed first, so the handler runs once per change however often this is set up.
+                ctbOutput.TextChanged -= ctbOutput_TextChanged;
                 ctbOutput.TextChanged += ctbOutput_TextChanged;
+                if (styleOutputX != null)
+                    styleOutputX.Dispose();
 
                 //************Animierte Grafik!
                 //emotion images (animated GIF images supported)
@@ -516,8 +523,8 @@ namespace ProtocolBuilderIDE
         /// <param name="e"></param>
         private void m_mniOptions_Click(object sender, EventArgs e)
         {
-            // Each click creates a new dialog, and the closing handler reads whichever dialog this
-            // field holds at that moment.
+            // Each click creates a new dialog, and the closing handler reads the dialog that is
+            // closing.
             m_oOptions = new formApplicationSettings();
             m_oOptions.FormClosing += new FormClosingEventHandler(formOptions_FormClosing);
             m_oOptions.Show();
@@ -532,7 +539,9 @@ namespace ProtocolBuilderIDE
 
         void formOptions_FormClosing(object sender, FormClosingEventArgs e)
         {
-            var dic = m_oOptions.GetOptions();
+            // The closing dialog; OnShown calls this with a null sender for the one it created.
+            formApplicationSettings options = (sender as formApplicationSettings) ?? m_oOptions;
+            var dic = options.GetOptions();
             // Only keys present in the dictionary are copied. Absent keys keep their previous
             // values.
             if (dic.ContainsKey("AutosaveByChanges")) m_AutosaveByChanges = dic["AutosaveByChanges"];
@@ -543,7 +552,7 @@ namespace ProtocolBuilderIDE
             if (dic.ContainsKey("ShowScriptTabInfoAfterGen")) m_ShowScriptTabInfoAfterGen = dic["ShowScriptTabInfoAfterGen"];
 
             if (dic.ContainsKey("MaxLinesLoggingTab")) m_MaxLinesLoggingTab = dic["MaxLinesLoggingTab"];
-            if (m_oOptions.GetMaxLinesLoggingTab() != "") m_GetMaxLinesLoggingTab = m_oOptions.GetMaxLinesLoggingTab();
+            if (options.GetMaxLinesLoggingTab() != "") m_GetMaxLinesLoggingTab = options.GetMaxLinesLoggingTab();
             // The tree gets the whole dictionary after the form's own fields are set.
             if (sdTree != null) sdTree.SetOptions(dic);
         }
@@ -596,7 +605,7 @@ namespace ProtocolBuilderIDE
                         }
                     }
                     else
-                        c = c.GetChildAtPoint(clientPoint);
+                        c = c.GetChildAtPoint(c.PointToClient(mousePosition));
                 }
 
                 // The flag is reset even when no tool strip was under the cursor, so only the

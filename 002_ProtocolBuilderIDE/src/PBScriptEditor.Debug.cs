@@ -109,9 +109,9 @@ namespace ProtocolBuilderIDE {
                 int iFirstSectionRun = -1, iStartRow = -1;
                 string sLine = string.Empty;
 
-                // Starts at line 1, so SECTION_RUN on line 0 is never found. If several lines
+                // Starts at line 0, so SECTION_RUN on the first line is found too. If several lines
                 // matched, the last one would win.
-                for (int r = 1; r < tb.lines.Count; r++)
+                for (int r = 0; r < tb.lines.Count; r++)
                 {
                     sLine = tb.Lines[r];
 
@@ -694,7 +694,7 @@ namespace ProtocolBuilderIDE {
             // While debugging, only the tab of the built file may stay selected.
             if (m_bDebuging == true)
             {
-                if (tsFiles.SelectedItem.Tag.ToString() != m_BuildFileName)
+                if ((tsFiles.SelectedItem.Tag as string) != m_BuildFileName)
                 {
                     tsFiles.SelectedItem = m_tabDebugged;
                     return;

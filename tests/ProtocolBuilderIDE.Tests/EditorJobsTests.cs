@@ -113,6 +113,10 @@ SECTION_FATAL;
             // Each row of the debug column stands level with its script line.
             Func<ColoredTextBox, int> y = c => c.PointToScreen(c.PlaceToPoint(new Place(0, 16))).Y;
             Assert.InRange(y(Column) - y(Tb), -4, 4);
+            // SECTION_RUN on the first line: its commands are the rows that follow it.
+            Tb.Text = "SECTION_RUN;\n    send(q1);\n    receive(r1,9);\nSECTION_ERROR;";
+            Call("GetDisplayDisplayCmds", Tb);
+            Assert.Equal(new[] { 2, 3 }, Get<Dictionary<int, int>>("m_DisplayCmdsSimple").Keys);
         }
 
         [Fact]
@@ -135,6 +139,13 @@ SECTION_FATAL;
             Handler("saveToolStripMenuItem_Click");
             Assert.False(tb.IsChanged);
             Assert.Equal("// edited", File.ReadAllLines(m_file)[1]);
+            // The wizard's script is refused, whatever name the save dialog last held.
+            Set("m_bOpenInEditor", true);
+            Set("m_BuildFileName", m_file);
+            Get<SaveFileDialog>("sfdMain").FileName = m_file + ".other";
+            tb.InsertText("// again\n");
+            Assert.Equal(new[] { "Error saving Script changes..." }, Helpers.ClosingBoxes(() => Handler("saveToolStripMenuItem_Click")));
+            Assert.Equal("// edited", File.ReadAllLines(m_file)[1]);
         }
 
         [Fact]
@@ -152,6 +163,11 @@ SECTION_FATAL;
             Set("m_bDebuging", true);
             Call("tsFiles_TabStripItemClosing", e);
             Assert.True(e.Cancel);
+            // While debugging, a new untitled tab gives the selection back to the debugged one.
+            Set("m_BuildFileName", m_file);
+            Set("m_tabDebugged", Tabs.SelectedItem);
+            Assert.Empty(Helpers.ClosingBoxes(() => Click("m_mniFileNew")));
+            Assert.Same(Get<FATabStripItem>("m_tabDebugged"), Tabs.SelectedItem);
         }
 
         [Fact]
@@ -261,8 +277,11 @@ SECTION_FATAL;
         public void Autocomplete_OffersTheSectionsStatementsAndTheDeclaredVariables()
         {
             ColoredTextBox tb = Open("decl(w9,word);\ndecl(nocomma);\n" + Separate.Replace("\r", "") + "decl(late,byte);\n");
+            tb.Selection.Start = new Place(0, 2);
+            tb.InsertText("decl(typing,\n");
             Call("SetUserAutocompleteVariables");
-            // Variables from the decl lines above SECTION_INIT; a decl without a comma is skipped.
+            // Variables from the decl lines above SECTION_INIT; a decl without a comma, or still
+            // without its ")", is skipped.
             Assert.Equal(new[] { "w9", "q1", "r1" }, Get<List<string>>("userVariables"));
             // GetKeywordsFromSettings reads the entry assembly, here the test host: one statement per section.
             Get<Dictionary<string, string>>("commands_Run")["send(^);"] = "sends";
@@ -310,6 +329,14 @@ SECTION_FATAL;
             Assert.Contains("Build succeeded", log.Text);
             Assert.True(Get<bool>("m_bSetBinFile"));
             Assert.True(File.Exists(Path.ChangeExtension(m_file, ".bin")));
+        }
+
+        [Fact]
+        public void Reset_OfADeviceThatCannotBeReached_IsNotLoggedAsSucceeded()
+        {
+            Get<ScriptDbg.ScriptDebugger>("m_oScriptDebugger").setComm("COM_NOT_THERE", 19200, 0, 1);
+            Handler("m_mniDebugReset_Click");
+            Assert.DoesNotContain("Device reset succeeded!", Get<ColoredTextBox>("fctb2").Text);
         }
     }
 }
