@@ -164,9 +164,7 @@ namespace ProtocolBuilderIDE
 				object val = info.GetValue(q_RegisterDef, null);
 				if (val != null && val.ToString() != string.Empty)
 				{
-					// Name is copied without a null check, so a null child.Name replaces the
-					// default.
-					if (info.Name == "Name")
+					if (info.Name == "Name" && child.Name != null)
 					{
 						q_RegisterDef.Name = child.Name;
 					}

@@ -90,6 +90,8 @@ namespace ProtocolBuilderIDE.Tests
             {
                 ApplicationSettings store = new ApplicationSettings();
                 store.SetValue("AutosaveByChanges", "0");
+                store.SetValue("SaveAsProjectname", "0");
+                store.SetValue("MaxLinesLoggingTab", "0");
                 store.SetValue("AskOnDelete", "1");
                 store.Dispose();
                 store.SaveConfiguration();
@@ -106,6 +108,8 @@ namespace ProtocolBuilderIDE.Tests
 
                 ApplicationSettings after = new ApplicationSettings();
                 Assert.Equal("0", after.GetValue("AutosaveByChanges"));
+                Assert.Equal("0", after.GetValue("SaveAsProjectname"));
+                Assert.Equal("0", after.GetValue("MaxLinesLoggingTab"));
                 Assert.Equal("0", after.GetValue("AskOnDelete"));
                 using (formApplicationSettings again = new formApplicationSettings())
                     Assert.Equal("500", again.GetMaxLinesLoggingTab());
