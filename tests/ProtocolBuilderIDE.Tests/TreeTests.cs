@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using System.Xml.Serialization;
 using MK.Windows.Forms;
 using MK.Windows.Forms.XmlTree;
 using Xunit;
