@@ -1,5 +1,5 @@
 using System.Text.RegularExpressions;
-using ColoredTextBoxNS;
+using FastColoredTextBoxNS;
 
 namespace ProtocolBuilderIDE
 {

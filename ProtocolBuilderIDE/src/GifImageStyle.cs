@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using ColoredTextBoxNS;
+using FastColoredTextBoxNS;
 
 namespace ProtocolBuilderIDE
 {
@@ -11,12 +11,12 @@ namespace ProtocolBuilderIDE
     /// </summary>
     public class GifImageStyle : Style
     {
-        ColoredTextBox parent;
+        FastColoredTextBox parent;
         System.Windows.Forms.Timer timer;
 
         public Dictionary<string, Image> ImagesByText { get; private set; }
 
-        public GifImageStyle(ColoredTextBox parent)
+        public GifImageStyle(FastColoredTextBox parent)
         {
             this.parent = parent;
             ImagesByText = new Dictionary<string, Image>();

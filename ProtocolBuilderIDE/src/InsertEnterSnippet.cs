@@ -1,5 +1,5 @@
 using System;
-using ColoredTextBoxNS;
+using FastColoredTextBoxNS;
 
 namespace ProtocolBuilderIDE
 {

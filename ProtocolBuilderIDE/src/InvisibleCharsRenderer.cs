@@ -1,5 +1,5 @@
 using System.Drawing;
-using ColoredTextBoxNS;
+using FastColoredTextBoxNS;
 
 namespace ProtocolBuilderIDE
 {

@@ -12,7 +12,7 @@ using System.Collections.Generic;
 using System.Media;
 using MyXaml.Core;
 using FarsiLibrary.Win;
-using ColoredTextBoxNS;
+using FastColoredTextBoxNS;
 using Microsoft.CSharp;
 using NJFLib.Controls;
 using ConfigEditor;
@@ -561,7 +561,7 @@ namespace ProtocolBuilderIDE {
 		{
 			try
 			{
-				var tb = new ColoredTextBox();
+				var tb = new FastColoredTextBox();
 				m_tb = tb;
 				tb.Font = new Font("Consolas", 9.75f, FontStyle.Regular, GraphicsUnit.Point, ((byte)(204)));
 				tb.ContextMenuStrip = cmMain;
@@ -719,7 +719,7 @@ namespace ProtocolBuilderIDE {
 		/// counts. If no line above holds a marker, the label is cleared and m_strSection keeps its
 		/// previous value.
 		/// </summary>
-		private void SetSection(ColoredTextBox tb)
+		private void SetSection(FastColoredTextBox tb)
 		{
 			int i = tb.Selection.Start.iLine;	 // this is the currently selected line in the text box
 
@@ -777,7 +777,7 @@ namespace ProtocolBuilderIDE {
 
 
 		void tb_MouseClick(object sender, MouseEventArgs e) {
-			ColoredTextBox tb = sender as ColoredTextBox;
+			FastColoredTextBox tb = sender as FastColoredTextBox;
 			CurrentTB.SelectionColor = Color.FromArgb(60, Color.Blue);
 
 			SetSection(tb); 
@@ -787,7 +787,7 @@ namespace ProtocolBuilderIDE {
 		{
 			if (m_bDebuging)
 			{
-				ColoredTextBox tb = sender as ColoredTextBox;
+				FastColoredTextBox tb = sender as FastColoredTextBox;
 				// get row Nr.
 				int iRow = tb.Selection.Start.iLine;
 				// show line in the editor
@@ -799,7 +799,7 @@ namespace ProtocolBuilderIDE {
 		}
 
 		void tb_MouseDoubleClick(object sender, MouseEventArgs e) {
-			ColoredTextBox tb = sender as ColoredTextBox;
+			FastColoredTextBox tb = sender as FastColoredTextBox;
 			// Tracepoints toggle only on a double-click in the left indent. The row and column
 			// sent to the debugger are 1-based, and the column is the leading space count plus
 			// one; e.g. line index 4 with 2 leading spaces gives row 5, column 3.
@@ -864,7 +864,7 @@ namespace ProtocolBuilderIDE {
 
 		void tb_SelectionChangedDelayed(object sender, EventArgs e) {
 
-			ColoredTextBox tb = sender as ColoredTextBox;
+			FastColoredTextBox tb = sender as FastColoredTextBox;
 			// check context of Cursor for mouseover Help
 			SetSection(tb);
 
@@ -904,7 +904,7 @@ namespace ProtocolBuilderIDE {
 		}
 
 		void tb_TextChangedDelayed(object sender, TextChangedEventArgs e) {
-			ColoredTextBox tb = sender as ColoredTextBox;
+			FastColoredTextBox tb = sender as FastColoredTextBox;
 			// The text is taken on the UI thread, so the pool thread works on that string and not
 			// on the control.
 			string tbText = tb.Text;

@@ -7,7 +7,7 @@ using System.IO.Ports;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using ColoredTextBoxNS;
+using FastColoredTextBoxNS;
 using FarsiLibrary.Win;
 using NJFLib.Controls;
 using WaitWindowNS;

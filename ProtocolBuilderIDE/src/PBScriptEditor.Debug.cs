@@ -11,7 +11,7 @@ namespace ProtocolBuilderIDE {
         /// <summary>
         /// Gets Display and Debug Commands from open tab
         /// </summary>
-        public void GetDisplayDisplayCmds(ColoredTextBoxNS.ColoredTextBox tb)
+        public void GetDisplayDisplayCmds(FastColoredTextBoxNS.FastColoredTextBox tb)
         {
             // Fills the tables read by DisplayRunningCommandSeparate and
             // DisplayRunningCommandSimple. The mode is chosen by how often "SECTION_RUN" occurs
@@ -290,13 +290,13 @@ namespace ProtocolBuilderIDE {
 
                     for (i = n; i < fctb1.Lines.Count; i++)
                     {
-                        ColoredTextBoxNS.Line line = fctb1.lines[i];
-                        ColoredTextBoxNS.LineInfo info = fctb1.LineInfos[i];
+                        FastColoredTextBoxNS.Line line = fctb1.lines[i];
+                        FastColoredTextBoxNS.LineInfo info = fctb1.LineInfos[i];
 
                         if (info.startY > VerticalScroll.Value + ClientSize.Height)
                             return;
 
-                        if (info.startY + info.WordWrapStringsCount * fctb1.CharHeight >= VerticalScroll.Value && info.VisibleState != ColoredTextBoxNS.VisibleState.Hidden)
+                        if (info.startY + info.WordWrapStringsCount * fctb1.CharHeight >= VerticalScroll.Value && info.VisibleState != FastColoredTextBoxNS.VisibleState.Hidden)
                         {
                             int trueTextScreenLocationY = info.startY - VerticalScroll.Value;
 
@@ -460,7 +460,7 @@ namespace ProtocolBuilderIDE {
         }
 
         // Update Wizzard
-        private void LogWizard(int row, int col, string text, ColoredTextBoxNS.Style style)
+        private void LogWizard(int row, int col, string text, FastColoredTextBoxNS.Style style)
         {
             // Only the command selected in sdTree is charted. The row is compared as a string.
             if (row.ToString() == sdTree.m_cmdIndex)
@@ -511,7 +511,7 @@ namespace ProtocolBuilderIDE {
             return value % 2 != 0;
         }
 
-        private void LogAll(string text, ColoredTextBoxNS.Style style)
+        private void LogAll(string text, FastColoredTextBoxNS.Style style)
         {
             if (m_wizMode == 0)
             {
@@ -587,7 +587,7 @@ namespace ProtocolBuilderIDE {
 
         // Edit Script form, button Update in Wizzard
         // Write back to menu command text box
-        private void LogEditor(int row, int col, string text, ColoredTextBoxNS.Style style, int iRemoveNextLines)
+        private void LogEditor(int row, int col, string text, FastColoredTextBoxNS.Style style, int iRemoveNextLines)
         {
             this.fctb1.BeginUpdate();
             this.fctb1.Selection.BeginUpdate();
@@ -597,7 +597,7 @@ namespace ProtocolBuilderIDE {
             // themselves remain.
             for (int i = row; i <= fctb1.LinesCount; i++)
             {
-                this.fctb1.Selection.Start = new ColoredTextBoxNS.Place(0, i - 1);
+                this.fctb1.Selection.Start = new FastColoredTextBoxNS.Place(0, i - 1);
                 this.fctb1.Selection.Expand();
                 this.fctb1.InsertText("");
             }
@@ -613,7 +613,7 @@ namespace ProtocolBuilderIDE {
             }
 
             // Writes the text into the one-based row.
-            this.fctb1.Selection.Start = new ColoredTextBoxNS.Place(0, row - 1);
+            this.fctb1.Selection.Start = new FastColoredTextBoxNS.Place(0, row - 1);
             this.fctb1.Selection.Expand();
             this.fctb1.InsertText("");
             this.fctb1.InsertText(text);
@@ -756,14 +756,14 @@ namespace ProtocolBuilderIDE {
         {
             // Picks, across all tabs, the line visited most recently before lastNavigatedDateTime.
             // DateTime.MinValue is the lower bound. Every tab's first control must be a
-            // ColoredTextBox.
+            // FastColoredTextBox.
             DateTime max = new DateTime();
             int iLine = -1;
-            ColoredTextBoxNS.ColoredTextBox tb = null;
+            FastColoredTextBoxNS.FastColoredTextBox tb = null;
 
             for (int i = 0; i < tsFiles.Items.Count; i++)
             {
-                var maybeTb = tsFiles.Items[i].Controls[0] as ColoredTextBoxNS.ColoredTextBox;
+                var maybeTb = tsFiles.Items[i].Controls[0] as FastColoredTextBoxNS.FastColoredTextBox;
                 for (int j = 0; j < maybeTb.LinesCount; j++)
                     if (maybeTb[j].LastVisit < lastNavigatedDateTime && maybeTb[j].LastVisit > max)
                     {
@@ -792,11 +792,11 @@ namespace ProtocolBuilderIDE {
             // time.
             DateTime min = DateTime.Now;
             int iLine = -1;
-            ColoredTextBoxNS.ColoredTextBox tb = null;
+            FastColoredTextBoxNS.FastColoredTextBox tb = null;
 
             for (int i = 0; i < tsFiles.Items.Count; i++)
             {
-                var maybeTb = tsFiles.Items[i].Controls[0] as ColoredTextBoxNS.ColoredTextBox;
+                var maybeTb = tsFiles.Items[i].Controls[0] as FastColoredTextBoxNS.FastColoredTextBox;
                 for (int j = 0; j < maybeTb.LinesCount; j++)
                     if (maybeTb[j].LastVisit > lastNavigatedDateTime && maybeTb[j].LastVisit < min)
                     {
@@ -827,7 +827,7 @@ namespace ProtocolBuilderIDE {
         private void btInvisibleChars_Click(object sender, EventArgs e)
         {
             foreach (FarsiLibrary.Win.FATabStripItem tab in tsFiles.Items)
-                HighlightInvisibleChars((tab.Controls[0] as ColoredTextBoxNS.ColoredTextBox).Range);
+                HighlightInvisibleChars((tab.Controls[0] as FastColoredTextBoxNS.FastColoredTextBox).Range);
 
             if (CurrentTB != null)
                 CurrentTB.Invalidate();
@@ -837,9 +837,9 @@ namespace ProtocolBuilderIDE {
         {
             foreach (FarsiLibrary.Win.FATabStripItem tab in tsFiles.Items)
                 if (btHighlightCurrentLine.Checked)
-                    (tab.Controls[0] as ColoredTextBoxNS.ColoredTextBox).CurrentLineColor = currentLineColor;
+                    (tab.Controls[0] as FastColoredTextBoxNS.FastColoredTextBox).CurrentLineColor = currentLineColor;
                 else
-                    (tab.Controls[0] as ColoredTextBoxNS.ColoredTextBox).CurrentLineColor = Color.Transparent;
+                    (tab.Controls[0] as FastColoredTextBoxNS.FastColoredTextBox).CurrentLineColor = Color.Transparent;
 
             if (CurrentTB != null)
                 CurrentTB.Invalidate();
@@ -889,7 +889,7 @@ namespace ProtocolBuilderIDE {
                 int col = 0;
                 int row = 0;
 
-                ColoredTextBoxNS.ColoredTextBox ctb = CurrentTB;
+                FastColoredTextBoxNS.FastColoredTextBox ctb = CurrentTB;
 
                 row = ctb.Selection.Start.iLine;
                 // Stored one-based: line index + 1, and leading-space count + 1.
@@ -914,7 +914,7 @@ namespace ProtocolBuilderIDE {
                 int col = 0;
                 int row = 0;
 
-                ColoredTextBoxNS.ColoredTextBox ctb = CurrentTB;
+                FastColoredTextBoxNS.FastColoredTextBox ctb = CurrentTB;
 
                 row = ctb.Selection.Start.iLine;
                 // Stored without the +1 used when adding: the zero-based line and the selection
@@ -934,14 +934,14 @@ namespace ProtocolBuilderIDE {
 
             foreach (Control tab in tsFiles.Items)
             {
-                var tb = tab.Controls[0] as ColoredTextBoxNS.ColoredTextBox;
+                var tb = tab.Controls[0] as FastColoredTextBoxNS.FastColoredTextBox;
                 foreach (var tracepoint in tb.Tracepoints)
                 {
                     var item = gotoButton.DropDownItems.Add(tracepoint.Name + " [" + System.IO.Path.GetFileNameWithoutExtension(tab.Tag as string) + "]");
                     item.Tag = tracepoint;
                     item.Click += delegate(object s, EventArgs a)
                     {
-                        var tp = (ColoredTextBoxNS.Tracepoint)(s as ToolStripItem).Tag;
+                        var tp = (FastColoredTextBoxNS.Tracepoint)(s as ToolStripItem).Tag;
                         try
                         {
                             CurrentTB = tp.TB;
@@ -1018,7 +1018,7 @@ namespace ProtocolBuilderIDE {
             }
         }
 
-        private void LogFCTB2(string text, ColoredTextBoxNS.Style style)
+        private void LogFCTB2(string text, FastColoredTextBoxNS.Style style)
         {
             string level = "\tInfo:    ";
 
@@ -1043,7 +1043,7 @@ namespace ProtocolBuilderIDE {
             // registered only once, and OnTextChanged applies them to the text already present.
             if (m_bSmilies == true)
             {
-                fctb2.TextChanged += new EventHandler<ColoredTextBoxNS.TextChangedEventArgs>(fctb2_TextChanged);
+                fctb2.TextChanged += new EventHandler<FastColoredTextBoxNS.TextChangedEventArgs>(fctb2_TextChanged);
                 styleOutput = new GifImageStyle(fctb2);
                 styleOutput.ImagesByText.Add(":ST", ProtocolBuilderIDE.Properties.Resources.DebugStepOver);
                 styleOutput.ImagesByText.Add(":CT", ProtocolBuilderIDE.Properties.Resources.multiTrace);                
@@ -1059,12 +1059,12 @@ namespace ProtocolBuilderIDE {
         }
 
 
-        private void fctb2_TextChanged(object sender, ColoredTextBoxNS.TextChangedEventArgs e)
+        private void fctb2_TextChanged(object sender, FastColoredTextBoxNS.TextChangedEventArgs e)
         {
             if (styleOutput == null)
                 return;
 
-            e.ChangedRange.ClearStyle(ColoredTextBoxNS.StyleIndex.All);
+            e.ChangedRange.ClearStyle(FastColoredTextBoxNS.StyleIndex.All);
 
             foreach (string p in styleOutput.ImagesByText.Keys)
             {

@@ -134,13 +134,13 @@ namespace ProtocolBuilderIDE
             this.splitContainer1 = new SplitContainer();
             this.tsFiles = new FarsiLibrary.Win.FATabStrip();
             this.Splitter1 = new NJFLib.Controls.CollapsibleSplitter();
-            this.fctb1 = new ColoredTextBoxNS.ColoredTextBox();
-            this.fctb2 = new ColoredTextBoxNS.ColoredTextBox();
+            this.fctb1 = new FastColoredTextBoxNS.FastColoredTextBox();
+            this.fctb2 = new FastColoredTextBoxNS.FastColoredTextBox();
             this.toolStrip2 = new ToolStrip();
             this.exPanel = new ExtendedPanelNS.ExtendedPanel();
             this.panel1 = new Panel();
-            this.fctbAll = new ColoredTextBoxNS.ColoredTextBox();
-            this.fctbTA = new ColoredTextBoxNS.ColoredTextBox();
+            this.fctbAll = new FastColoredTextBoxNS.FastColoredTextBox();
+            this.fctbTA = new FastColoredTextBoxNS.FastColoredTextBox();
             this.btGotToTopTA = new Button();
             this.btGotToEndTA = new Button();
             this.btStartLog = new Button();
@@ -515,7 +515,7 @@ namespace ProtocolBuilderIDE
             this.fctb2.Dock = DockStyle.Fill;
             this.fctb2.Name = "fctb2";
             this.fctb2.TabIndex = 0;
-            this.fctb2.MouseDoubleClick += new MouseEventHandler(this.ColoredTextBox_MouseDoubleClick);
+            this.fctb2.MouseDoubleClick += new MouseEventHandler(this.FastColoredTextBox_MouseDoubleClick);
             // 
             // exPanel: the trace log
             // 

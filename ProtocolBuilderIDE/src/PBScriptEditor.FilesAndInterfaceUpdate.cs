@@ -161,8 +161,8 @@ namespace ProtocolBuilderIDE
             }
             else
             {
-                // Assumes the first control on every tab is the ColoredTextBox.
-                if (((e.Item.Controls[0] as ColoredTextBoxNS.ColoredTextBox).IsChanged == true) && m_bOpenInEditor == false)
+                // Assumes the first control on every tab is the FastColoredTextBox.
+                if (((e.Item.Controls[0] as FastColoredTextBoxNS.FastColoredTextBox).IsChanged == true) && m_bOpenInEditor == false)
                 {
                     DialogResult mbres = MessageBox.Show("Do you want to save " + e.Item.Title + " ?",
                                                          "Save", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
@@ -191,7 +191,7 @@ namespace ProtocolBuilderIDE
         /// </summary>
         private Boolean Save(FATabStripItem tab)
         {
-            ColoredTextBoxNS.ColoredTextBox tb = (tab.Controls[0] as ColoredTextBoxNS.ColoredTextBox);
+            FastColoredTextBoxNS.FastColoredTextBox tb = (tab.Controls[0] as FastColoredTextBoxNS.FastColoredTextBox);
             if (tab.Tag == null)
             {
                 if (sfdMain.ShowDialog() != System.Windows.Forms.DialogResult.OK)
@@ -489,13 +489,13 @@ namespace ProtocolBuilderIDE
         /// Null when no tab is selected. The setter selects the tab hosting the given box and
         /// focuses it.
         /// </summary>
-        private ColoredTextBoxNS.ColoredTextBox CurrentTB
+        private FastColoredTextBoxNS.FastColoredTextBox CurrentTB
         {
             get
             {
                 if (this.tsFiles.SelectedItem == null)
                     return null;
-                return this.tsFiles.SelectedItem.Controls[0] as ColoredTextBoxNS.ColoredTextBox;
+                return this.tsFiles.SelectedItem.Controls[0] as FastColoredTextBoxNS.FastColoredTextBox;
             }
             set
             {
@@ -542,7 +542,7 @@ namespace ProtocolBuilderIDE
         /// </summary>
         private void tmUpdateInterface_Tick(object sender, EventArgs e)
         {
-            ColoredTextBoxNS.ColoredTextBox tb;
+            FastColoredTextBoxNS.FastColoredTextBox tb;
 
             if (m_wizMode == 0 && m_bShown == true)
             {
@@ -670,7 +670,7 @@ namespace ProtocolBuilderIDE
                     s += DateTime.Now + "\tError:   ";
                     s += "The connection to the communication module is interrupted. Please check the connection!";
                     s += "\n\r";
-                    ctbOutput.AppendText(s, (ColoredTextBoxNS.Style)err);
+                    ctbOutput.AppendText(s, (FastColoredTextBoxNS.Style)err);
                     mkTabControl1.SelectedTab = tabOutput;
                 }
             }

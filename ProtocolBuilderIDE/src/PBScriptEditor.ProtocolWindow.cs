@@ -13,7 +13,7 @@ using System.Reflection;
 using System.Resources;
 
 using MK.Windows.Forms.XmlTree;
-using ColoredTextBoxNS;
+using FastColoredTextBoxNS;
 using ConfigEditor;
 using MK.Controls;
 using CALNELIA.Options;
@@ -151,13 +151,13 @@ namespace ProtocolBuilderIDE
             tabScript.IsClosable = false;
 
             // script textbox control
-            ctbScript = new ColoredTextBox();
+            ctbScript = new FastColoredTextBox();
             ctbScript.Font = new System.Drawing.Font("Consolas", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             ctbScript.Dock = DockStyle.Fill;
             ctbScript.BorderStyle = BorderStyle.Fixed3D;
             ctbScript.VirtualSpace = true;
             ctbScript.LeftPadding = 17;
-            ctbScript.Language = ColoredTextBoxNS.Language.PBScript;
+            ctbScript.Language = FastColoredTextBoxNS.Language.PBScript;
             ctbScript.AddStyle(new MarkerStyle(new SolidBrush(Color.FromArgb(50, Color.Gray))));//transparent brush
             ctbScript.Text = "/*  To display the Commands in a script form (pbs)  */";
             ctbScript.Text += "\n\r";
@@ -187,7 +187,7 @@ namespace ProtocolBuilderIDE
             tabOutput.IsClosable = false;
 
             // output textbox control
-            ctbOutput = new ColoredTextBox();
+            ctbOutput = new FastColoredTextBox();
             ctbOutput.Font = new System.Drawing.Font("Consolas", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             ctbOutput.BorderStyle = BorderStyle.Fixed3D;
             ctbOutput.VirtualSpace = true;
@@ -227,13 +227,13 @@ namespace ProtocolBuilderIDE
             tabTrace.IsClosable = false;
 
             // trace textbox control
-            ctbTrace = new ColoredTextBox();
+            ctbTrace = new FastColoredTextBox();
             ctbTrace.Font = new System.Drawing.Font("Consolas", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             ctbTrace.Dock = DockStyle.Fill;
             ctbTrace.BorderStyle = BorderStyle.Fixed3D;
             ctbTrace.VirtualSpace = true;
             ctbTrace.LeftPadding = 17;
-            ctbTrace.Language = ColoredTextBoxNS.Language.PBScript;
+            ctbTrace.Language = FastColoredTextBoxNS.Language.PBScript;
             ctbTrace.AddStyle(new MarkerStyle(new SolidBrush(Color.FromArgb(50, Color.Gray)))); //transparent brush
             ctbTrace.Text = "/* To display debug trace information  */";
             ctbTrace.Text += "\n\r";

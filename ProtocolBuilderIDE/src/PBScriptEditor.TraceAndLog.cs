@@ -7,7 +7,7 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using System.ComponentModel;
 
-using ColoredTextBoxNS;
+using FastColoredTextBoxNS;
 using CALNELIA.Options;
 
 namespace ProtocolBuilderIDE
@@ -163,9 +163,9 @@ namespace ProtocolBuilderIDE
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void ColoredTextBox_MouseDoubleClick(object sender, MouseEventArgs e)
+        private void FastColoredTextBox_MouseDoubleClick(object sender, MouseEventArgs e)
         {
-            ColoredTextBox ctb = sender as ColoredTextBox;
+            FastColoredTextBox ctb = sender as FastColoredTextBox;
             int iLine = ctb.Selection.Start.iLine;
             string sLine = ctb.Lines[iLine];
 

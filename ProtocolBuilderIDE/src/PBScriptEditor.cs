@@ -15,7 +15,7 @@ using CALNELIA.Options;
 using ConfigEditor;
 using TraceInterface;
 using GenericCommandLink;
-using ColoredTextBoxNS;
+using FastColoredTextBoxNS;
 using FarsiLibrary.Win;
 
 
@@ -23,7 +23,7 @@ namespace ProtocolBuilderIDE
 {
     public partial class PBScriptEditor : System.Windows.Forms.Form
     {
-        private ColoredTextBoxNS.ColoredTextBox m_tb;
+        private FastColoredTextBoxNS.FastColoredTextBox m_tb;
         [MyXaml.Core.MyXamlAutoInitialize]
         private MK.Windows.Forms.XTree sdTree;
         private System.Windows.Forms.PropertyGrid pgProperties;
@@ -38,9 +38,9 @@ namespace ProtocolBuilderIDE
         private System.Windows.Forms.Panel panelR;
         [MyXaml.Core.MyXamlAutoInitialize]
         private MKTabControl.MKTabControl mkTabControl;
-        private ColoredTextBoxNS.ColoredTextBox ctbScript;
-        private ColoredTextBoxNS.ColoredTextBox ctbTrace;
-        private ColoredTextBoxNS.ColoredTextBox ctbOutput;
+        private FastColoredTextBoxNS.FastColoredTextBox ctbScript;
+        private FastColoredTextBoxNS.FastColoredTextBox ctbTrace;
+        private FastColoredTextBoxNS.FastColoredTextBox ctbOutput;
         protected System.Windows.Forms.Form form;
         /// <summary>
         /// Static, so every instance shares one grid, tab control and status strip; the static
@@ -97,7 +97,7 @@ namespace ProtocolBuilderIDE
         /// enum.
         /// </summary>
         string[] snippets = new string[] { "SECTION_CONFIG;\n^\n\n SECTION_INIT;\n\n\n SECTION_RUN;\n\n\n SECTION_ERROR;\n\n\n SECTION_FATAL;\n\n\n" };
-        ColoredTextBoxNS.Style invisibleCharsStyle = new InvisibleCharsRenderer(Pens.Gray);
+        FastColoredTextBoxNS.Style invisibleCharsStyle = new InvisibleCharsRenderer(Pens.Gray);
         Dictionary<string, string> commands_Config = new Dictionary<string,string>();
         Dictionary<string, string> commands_Init = new Dictionary<string,string>();
         Dictionary<string, string> commands_Run = new Dictionary<string,string>();
@@ -114,13 +114,13 @@ namespace ProtocolBuilderIDE
         /// Alpha 255, so this color is fully opaque.
         /// </summary>
         Color changedLineColor = Color.FromArgb(255, 230, 230, 255);
-        private ColoredTextBoxNS.TextStyle inf = new ColoredTextBoxNS.TextStyle(
+        private FastColoredTextBoxNS.TextStyle inf = new FastColoredTextBoxNS.TextStyle(
            Brushes.Black, null, FontStyle.Regular);
-        private ColoredTextBoxNS.TextStyle war = new ColoredTextBoxNS.TextStyle(
+        private FastColoredTextBoxNS.TextStyle war = new FastColoredTextBoxNS.TextStyle(
            Brushes.BurlyWood, null, FontStyle.Regular);
-        private ColoredTextBoxNS.TextStyle err = new ColoredTextBoxNS.TextStyle(
+        private FastColoredTextBoxNS.TextStyle err = new FastColoredTextBoxNS.TextStyle(
            Brushes.Red, null, FontStyle.Regular);
-        private ColoredTextBoxNS.TextStyle buildErrorStyle = new ColoredTextBoxNS.TextStyle(
+        private FastColoredTextBoxNS.TextStyle buildErrorStyle = new FastColoredTextBoxNS.TextStyle(
            Brushes.Red, null, FontStyle.Underline);
         private string m_sExe = string.Empty;
         /// <summary>
@@ -336,12 +336,12 @@ namespace ProtocolBuilderIDE
         private NJFLib.Controls.CollapsibleSplitter Splitter1;
         private System.Windows.Forms.Panel panel1;
         private System.Windows.Forms.Button btGotToEnd;
-        private ColoredTextBoxNS.ColoredTextBox fctb1;
-        private ColoredTextBoxNS.ColoredTextBox fctb2;
+        private FastColoredTextBoxNS.FastColoredTextBox fctb1;
+        private FastColoredTextBoxNS.FastColoredTextBox fctb2;
         private ExtendedPanelNS.ExtendedPanel exPanel;
-        private ColoredTextBoxNS.ColoredTextBox fctbAll;
+        private FastColoredTextBoxNS.FastColoredTextBox fctbAll;
         private System.Windows.Forms.Button btGotToEndTA;
-        private ColoredTextBoxNS.ColoredTextBox fctbTA;
+        private FastColoredTextBoxNS.FastColoredTextBox fctbTA;
         private System.Windows.Forms.Button btGotToTopTA;
         private System.Windows.Forms.Button btStartLog;
         private System.Windows.Forms.Button btStopLog;

@@ -1,9 +1,9 @@
-using ColoredTextBoxNS;
+using FastColoredTextBoxNS;
 
 namespace ProtocolBuilderIDE
 {
     /// <summary>
-    /// Per-editor data kept in ColoredTextBox.Tag: the autocomplete popup of that editor.
+    /// Per-editor data kept in FastColoredTextBox.Tag: the autocomplete popup of that editor.
     /// </summary>
     public class TbInfo
     {

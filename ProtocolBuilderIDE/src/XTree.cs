@@ -35,8 +35,8 @@ namespace MK.Windows.Forms
 		protected DataGridView m_dgv;
 		protected MKTabControl.TabPageEx m_tabMonitor;
 		protected Panel m_panelCmd;
-		protected ColoredTextBoxNS.ColoredTextBox m_ctbScript;
-		protected ColoredTextBoxNS.ColoredTextBox m_ctbOutput;
+		protected FastColoredTextBoxNS.FastColoredTextBox m_ctbScript;
+		protected FastColoredTextBoxNS.FastColoredTextBox m_ctbOutput;
 		protected Panel m_panelQ;
 		protected Panel m_panelR;
 		protected Dictionary<string, string> m_options;
@@ -579,8 +579,8 @@ namespace MK.Windows.Forms
 		}
 
 		public void SetCmd(MKTabControl.MKTabControl tc, MKTabControl.TabPageEx tabOutput, DataGridView dgv, MKTabControl.TabPageEx tabMonitor,
-			Panel panelCmd, ColoredTextBoxNS.ColoredTextBox ctbScript, ref ColoredTextBoxNS.ColoredTextBox ctbOutput,
-			ColoredTextBoxNS.ColoredTextBox ctbTrace, Panel panelQ, Panel panelR)
+			Panel panelCmd, FastColoredTextBoxNS.FastColoredTextBox ctbScript, ref FastColoredTextBoxNS.FastColoredTextBox ctbOutput,
+			FastColoredTextBoxNS.FastColoredTextBox ctbTrace, Panel panelQ, Panel panelR)
 		{
 			m_tabControl = tc;
 			m_dgv = dgv;

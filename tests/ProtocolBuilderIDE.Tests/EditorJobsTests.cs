@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using ColoredTextBoxNS;
+using FastColoredTextBoxNS;
 using FarsiLibrary.Win;
 using Xunit;
 
@@ -60,11 +60,11 @@ SECTION_FATAL;
         void Handler(string name) { Call(name, null, EventArgs.Empty); }
 
         FATabStrip Tabs { get { return Get<FATabStrip>("tsFiles"); } }
-        ColoredTextBox Tb { get { return (ColoredTextBox)Tabs.SelectedItem.Controls[0]; } }
-        ColoredTextBox Column { get { return Get<ColoredTextBox>("fctb1"); } }
+        FastColoredTextBox Tb { get { return (FastColoredTextBox)Tabs.SelectedItem.Controls[0]; } }
+        FastColoredTextBox Column { get { return Get<FastColoredTextBox>("fctb1"); } }
 
         /// <summary>Opens the text as File > Open does, in the shown form.</summary>
-        ColoredTextBox Open(string text)
+        FastColoredTextBox Open(string text)
         {
             File.WriteAllText(m_file, text.Replace("\r", ""));
             // Without the start-up wizard: the editor mode it returns.
@@ -111,7 +111,7 @@ SECTION_FATAL;
             Assert.Equal("Simple", Get<string>("ErrorHandling"));
             Assert.Equal(new[] { 15, 16, 17 }, MarkedRows());
             // Each row of the debug column stands level with its script line.
-            Func<ColoredTextBox, int> y = c => c.PointToScreen(c.PlaceToPoint(new Place(0, 16))).Y;
+            Func<FastColoredTextBox, int> y = c => c.PointToScreen(c.PlaceToPoint(new Place(0, 16))).Y;
             Assert.InRange(y(Column) - y(Tb), -4, 4);
             // SECTION_RUN on the first line: its commands are the rows that follow it.
             Tb.Text = "SECTION_RUN;\n    send(q1);\n    receive(r1,9);\nSECTION_ERROR;";
@@ -132,7 +132,7 @@ SECTION_FATAL;
         [Fact]
         public void Save_WritesTheChangedTabToItsFile()
         {
-            ColoredTextBox tb = Open(Separate);
+            FastColoredTextBox tb = Open(Separate);
             tb.Selection.Start = new Place(0, 1);
             tb.InsertText("// edited\n");
             Assert.True(tb.IsChanged);
@@ -151,7 +151,7 @@ SECTION_FATAL;
         [Fact]
         public void ClosePrompt_AsksOnlyForAChangedTabOutsideTheWizard()
         {
-            ColoredTextBox tb = Open(Separate);
+            FastColoredTextBox tb = Open(Separate);
             var e = new TabStripItemClosingEventArgs(Tabs.SelectedItem);
             Call("tsFiles_TabStripItemClosing", e);
             Assert.False(e.Cancel);
@@ -173,7 +173,7 @@ SECTION_FATAL;
         [Fact]
         public void EditCommands_SelectAllCutPasteUndoRedo()
         {
-            ColoredTextBox tb = Open("SECTION_RUN;\n    send(q1);");
+            FastColoredTextBox tb = Open("SECTION_RUN;\n    send(q1);");
             Handler("m_mniEditSelectAll_Click");
             Handler("m_mniEditCut_Click");
             Assert.Equal("", tb.Text);
@@ -188,7 +188,7 @@ SECTION_FATAL;
         [Fact]
         public void CommentUncommentCloneAndIndent_WorkOnTheSelectedLines()
         {
-            ColoredTextBox tb = Open("SECTION_RUN;\nsend(q1);\nreceive(r1,9);");
+            FastColoredTextBox tb = Open("SECTION_RUN;\nsend(q1);\nreceive(r1,9);");
             tb.Selection.Start = new Place(0, 1);
             tb.Selection.End = new Place(3, 2);
             Handler("autoIndentSelectedTextToolStripMenuItem_Click");
@@ -210,11 +210,11 @@ SECTION_FATAL;
         [Fact]
         public void ViewCommands_InvisibleCharsCurrentLineAndZoom()
         {
-            ColoredTextBox tb = Open("SECTION_RUN;\n    send(q1);");
+            FastColoredTextBox tb = Open("SECTION_RUN;\n    send(q1);");
             Get<ToolStripButton>("btInvisibleChars").Checked = true;
             Handler("btInvisibleChars_Click");
             int style = tb.GetStyleIndex(Get<Style>("invisibleCharsStyle"));
-            Assert.NotEqual(StyleIndex.None, tb[1][0].style & ColoredTextBoxNS.Range.ToStyleIndex(style));
+            Assert.NotEqual(StyleIndex.None, tb[1][0].style & FastColoredTextBoxNS.Range.ToStyleIndex(style));
             Get<ToolStripButton>("btHighlightCurrentLine").Checked = false;
             Handler("btHighlightCurrentLine_Click");
             Assert.Equal(System.Drawing.Color.Transparent, tb.CurrentLineColor);
@@ -225,7 +225,7 @@ SECTION_FATAL;
         [Fact]
         public void BackAndForward_FollowTheVisitedLines()
         {
-            ColoredTextBox tb = Open(Separate);
+            FastColoredTextBox tb = Open(Separate);
             DateTime t = DateTime.Now.AddMinutes(-3);
             tb[3].LastVisit = t; tb[9].LastVisit = t.AddMinutes(1); tb[15].LastVisit = t.AddMinutes(2);
             Set("lastNavigatedDateTime", t.AddMinutes(2));
@@ -240,7 +240,7 @@ SECTION_FATAL;
         [Fact]
         public void TracepointByMarginDoubleClick_IsListedInGotoAndJumpsThere()
         {
-            ColoredTextBox tb = Open(Separate);
+            FastColoredTextBox tb = Open(Separate);
             Call("tb_MouseDoubleClick", tb, new MouseEventArgs(MouseButtons.Left, 2, 2, tb.LineInfos[8].startY + 2, 0));
             Assert.True(tb.Tracepoints.Contains(8));
             Assert.Equal(9, Get<int>("m_TProw"));
@@ -256,7 +256,7 @@ SECTION_FATAL;
         [Fact]
         public void StatusStrip_ShowsSectionLineAndColumn()
         {
-            ColoredTextBox tb = Open(Separate);
+            FastColoredTextBox tb = Open(Separate);
             tb.Selection.Start = new Place(6, 9);
             Call("tb_SelectionChangedDelayed", tb, EventArgs.Empty);
             Assert.Equal("SECTION_RUN", Get<ToolStripStatusLabel>("lbWordUnderMouse").Text);
@@ -265,7 +265,7 @@ SECTION_FATAL;
         }
 
         /// <summary>The statement names the popup would offer with the caret at (line, col).</summary>
-        string[] Offered(ColoredTextBox tb, int line, int col)
+        string[] Offered(FastColoredTextBox tb, int line, int col)
         {
             tb.Selection.Start = new Place(col, line);
             Call("SetSection", tb);
@@ -276,7 +276,7 @@ SECTION_FATAL;
         [Fact]
         public void Autocomplete_OffersTheSectionsStatementsAndTheDeclaredVariables()
         {
-            ColoredTextBox tb = Open("decl(w9,word);\ndecl(nocomma);\n" + Separate.Replace("\r", "") + "decl(late,byte);\n");
+            FastColoredTextBox tb = Open("decl(w9,word);\ndecl(nocomma);\n" + Separate.Replace("\r", "") + "decl(late,byte);\n");
             tb.Selection.Start = new Place(0, 2);
             tb.InsertText("decl(typing,\n");
             Call("SetUserAutocompleteVariables");
@@ -296,7 +296,7 @@ SECTION_FATAL;
         [Fact]
         public void Autocomplete_IsNotOpenedInsideAComment()
         {
-            ColoredTextBox tb = Open("SECTION_RUN;\n    send(q1); // se");
+            FastColoredTextBox tb = Open("SECTION_RUN;\n    send(q1); // se");
             var e = new System.ComponentModel.CancelEventArgs();
             tb.Selection.Start = new Place(19, 1);
             Call("popupMenu_Opening", null, e);
@@ -312,15 +312,15 @@ SECTION_FATAL;
         {
             // A comment behind a statement is no fault; the wrong statement before one is.
             string commented = Separate.Replace("\r", "").Replace("(ERR_2);\n", "(ERR_2); // second pair\n");
-            ColoredTextBox tb = Open(commented.Replace("send(q1);\n    receive(r1,9);\n    ifExprError(r1,CRC16) Jump(ERR_2)", "send(q7); // slave 7\n    receive(r1,9);\n    ifExprError(r1,CRC16) Jump(ERR_2)"));
+            FastColoredTextBox tb = Open(commented.Replace("send(q1);\n    receive(r1,9);\n    ifExprError(r1,CRC16) Jump(ERR_2)", "send(q7); // slave 7\n    receive(r1,9);\n    ifExprError(r1,CRC16) Jump(ERR_2)"));
             Handler("m_mniBuildScript_Click");
-            ColoredTextBox log = Get<ColoredTextBox>("fctb2");
+            FastColoredTextBox log = Get<FastColoredTextBox>("fctb2");
             int at = Array.FindIndex(log.Lines.ToArray(), l => l.Contains("[15,10] (ERROR) 'q7' is not declared"));
             Assert.True(at > 0, log.Text);
             Assert.Contains("Click the next [x,y] row", log.Lines[at - 1]);
             Assert.False(Get<bool>("m_bSetBinFile"));
             log.Selection.Start = new Place(0, at);
-            Call("ColoredTextBox_MouseDoubleClick", log, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
+            Call("FastColoredTextBox_MouseDoubleClick", log, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
             Assert.Equal(new Place(9, 14), tb.Selection.Start);
             Assert.Equal("q", tb.Selection.Text);
             // Mended, it builds: the .bin appears and the next start downloads it.
@@ -336,7 +336,7 @@ SECTION_FATAL;
         {
             Get<ScriptDbg.ScriptDebugger>("m_oScriptDebugger").setComm("COM_NOT_THERE", 19200, 0, 1);
             Handler("m_mniDebugReset_Click");
-            Assert.DoesNotContain("Device reset succeeded!", Get<ColoredTextBox>("fctb2").Text);
+            Assert.DoesNotContain("Device reset succeeded!", Get<FastColoredTextBox>("fctb2").Text);
         }
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using ColoredTextBoxNS;
+using FastColoredTextBoxNS;
 using MK.Windows.Forms;
 using Xunit;
 
@@ -15,9 +15,9 @@ namespace ProtocolBuilderIDE.Tests
 	{
 		readonly XTree m_tree = new XTree();
 		readonly NetworkDef m_net = new NetworkDef();
-		readonly ColoredTextBox m_script = new ColoredTextBox { Text = "/* placeholder */" };
+		readonly FastColoredTextBox m_script = new FastColoredTextBox { Text = "/* placeholder */" };
 		readonly Panel m_panel = new Panel();
-		ColoredTextBox m_output = new ColoredTextBox();
+		FastColoredTextBox m_output = new FastColoredTextBox();
 
 		public GenerateTests()
 		{

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using ColoredTextBoxNS;
+using FastColoredTextBoxNS;
 using ConfigEditor;
 using DataChartNS;
 using ManagedScriptCompiler;
@@ -27,13 +27,13 @@ namespace ProtocolBuilderIDE.Tests
 		readonly string m_dir = Path.Combine(Path.GetTempPath(), "ProtocolWindowTests" + Guid.NewGuid().ToString("N"));
 		readonly XTree m_tree = new XTree();
 		readonly NetworkDef m_net = new NetworkDef();
-		readonly ColoredTextBox m_script = new ColoredTextBox();
+		readonly FastColoredTextBox m_script = new FastColoredTextBox();
 		readonly DataChart m_chartQ = new DataChart(), m_chartR = new DataChart();
 		readonly ScriptDebugger m_debugger = new ScriptDebugger();
 		readonly ToolStripStatusLabel m_link = new ToolStripStatusLabel();
 		readonly object[] m_registry = Helpers.ReadRegistry(Helpers.RsPaths);
 		readonly PBScriptEditor m_form;
-		ColoredTextBox m_output = new ColoredTextBox();
+		FastColoredTextBox m_output = new FastColoredTextBox();
 
 		public ProtocolWindowTests()
 		{

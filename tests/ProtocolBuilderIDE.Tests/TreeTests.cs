@@ -67,7 +67,7 @@ namespace ProtocolBuilderIDE.Tests
 
 			string file = Path.GetTempFileName();
 			// As File > Save: a save that cannot write reports the error and keeps the protocol marked changed.
-			ColoredTextBoxNS.ColoredTextBox script = new ColoredTextBoxNS.ColoredTextBox(), output = new ColoredTextBoxNS.ColoredTextBox();
+			FastColoredTextBoxNS.FastColoredTextBox script = new FastColoredTextBoxNS.FastColoredTextBox(), output = new FastColoredTextBoxNS.FastColoredTextBox();
 			script.IsChanged = true;
 			PBScriptEditor saver = Helpers.Form("networkDef", net, "schemaFilename", Path.GetDirectoryName(file), "ctbScript", script, "ctbOutput", output,
 				"saveToolStripButtonX", new ToolStripButton(), "saveToolStripMenuItemX", new ToolStripMenuItem());
@@ -169,8 +169,8 @@ namespace ProtocolBuilderIDE.Tests
 			XTree tree = NewTree(net, out slave);
 			IntPtr handle = tree.Handle;
 			Panel panelCmd = new Panel(), panelQ = new Panel(), panelR = new Panel();
-			ColoredTextBoxNS.ColoredTextBox output = null;
-			tree.SetCmd(null, null, null, null, panelCmd, new ColoredTextBoxNS.ColoredTextBox(), ref output, null, panelQ, panelR);
+			FastColoredTextBoxNS.FastColoredTextBox output = null;
+			tree.SetCmd(null, null, null, null, panelCmd, new FastColoredTextBoxNS.FastColoredTextBox(), ref output, null, panelQ, panelR);
 			TreeNode cmd = tree.AddChild(slave, Template("Cmd03"));
 			tree.SelectedNode = cmd.Nodes[0];
 			Assert.True(panelQ.Visible);

@@ -7,13 +7,13 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 
-namespace ColoredTextBoxNS
+namespace FastColoredTextBoxNS
 {
     /// <summary>Vertical scroll position in pixels; setting it does not raise Scroll.</summary>
     public class ScrollValue
     {
-        readonly ColoredTextBox tb;
-        internal ScrollValue(ColoredTextBox tb) { this.tb = tb; }
+        readonly FastColoredTextBox tb;
+        internal ScrollValue(FastColoredTextBox tb) { this.tb = tb; }
         public int Value { set { tb.m_vy = value; tb.UpdateScrollbars(); } }
     }
 
@@ -22,7 +22,7 @@ namespace ColoredTextBoxNS
     /// line numbers and tracepoints in the left margin, undo/redo, PBScript highlighting and an
     /// autocomplete popup. Edits made from code ignore ReadOnly; keyboard, cut and paste honour it.
     /// </summary>
-    public class ColoredTextBox : UserControl
+    public class FastColoredTextBox : UserControl
     {
         internal readonly object SyncRoot = new object();
         internal readonly TextSource lines_;
@@ -45,7 +45,7 @@ namespace ColoredTextBoxNS
         internal AutocompleteMenu m_menu;
         FindForm m_findForm;
 
-        public ColoredTextBox()
+        public FastColoredTextBox()
         {
             lines_ = new TextSource(this);
             Selection = new Range(this) { isSelection = true };

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-namespace ColoredTextBoxNS
+namespace FastColoredTextBoxNS
 {
     /// <summary>A look given to ranges of text; the box calls Draw for each run of chars that carries it.</summary>
     public abstract class Style : IDisposable

@@ -6,7 +6,7 @@ using System.Drawing.Printing;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
-namespace ColoredTextBoxNS
+namespace FastColoredTextBoxNS
 {
     /// <summary>Print settings. Header/Footer codes: &amp;w title, &amp;p page number, &amp;b next part (left&amp;bcentre&amp;bright).</summary>
     public class PrintDialogSettings
@@ -19,7 +19,7 @@ namespace ColoredTextBoxNS
     /// <summary>Prints the text of a box page by page with header and footer.</summary>
     static class Printer
     {
-        public static void Print(ColoredTextBox tb, PrintDialogSettings s)
+        public static void Print(FastColoredTextBox tb, PrintDialogSettings s)
         {
             var lines = tb.Lines;
             int line = 0, page = 0;
@@ -52,7 +52,7 @@ namespace ColoredTextBoxNS
         }
 
         /// <summary>Without a printer the pages (A4 at 100 dpi) are shown in a window.</summary>
-        static void Preview(ColoredTextBox tb, PrintDialogSettings s, IList<string> lines)
+        static void Preview(FastColoredTextBox tb, PrintDialogSettings s, IList<string> lines)
         {
             var panel = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true, BackColor = Color.Gray };
             int line = 0, page = 0;
@@ -95,13 +95,13 @@ namespace ColoredTextBoxNS
     /// <summary>The Find / Replace dialog of a box.</summary>
     class FindForm : Form
     {
-        readonly ColoredTextBox tb;
+        readonly FastColoredTextBox tb;
         readonly TextBox tbFind = new TextBox(), tbReplace = new TextBox();
         readonly CheckBox cbCase = new CheckBox { Text = "Match case" }, cbWord = new CheckBox { Text = "Whole word" }, cbRegex = new CheckBox { Text = "Regex" };
         readonly Button btReplace = new Button { Text = "Replace" }, btAll = new Button { Text = "Replace all" };
         readonly Label lbReplace = new Label { Text = "Replace:" };
 
-        public FindForm(ColoredTextBox tb)
+        public FindForm(FastColoredTextBox tb)
         {
             this.tb = tb;
             FormBorderStyle = FormBorderStyle.FixedToolWindow;

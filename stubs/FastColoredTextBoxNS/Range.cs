@@ -7,7 +7,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
-namespace ColoredTextBoxNS
+namespace FastColoredTextBoxNS
 {
     /// <summary>Bit mask of the registered styles a char carries (bit i = Styles[i]).</summary>
     [Flags]
@@ -79,18 +79,18 @@ namespace ColoredTextBoxNS
     /// <summary>Per-line layout, computed from the line index and the row height.</summary>
     public class LineInfoList
     {
-        readonly ColoredTextBox tb;
-        internal LineInfoList(ColoredTextBox tb) { this.tb = tb; }
+        readonly FastColoredTextBox tb;
+        internal LineInfoList(FastColoredTextBox tb) { this.tb = tb; }
         public LineInfo this[int i] { get { return new LineInfo(tb.Paddings.Top + i * tb.CharHeight); } }
     }
 
-    /// <summary>The line storage of a ColoredTextBox.</summary>
+    /// <summary>The line storage of a FastColoredTextBox.</summary>
     public class TextSource
     {
-        readonly ColoredTextBox tb;
+        readonly FastColoredTextBox tb;
         internal readonly List<Line> lines = new List<Line>();
 
-        internal TextSource(ColoredTextBox tb) { this.tb = tb; lines.Add(new Line()); }
+        internal TextSource(FastColoredTextBox tb) { this.tb = tb; lines.Add(new Line()); }
 
         public int Count { get { return lines.Count; } }
         public Line this[int i] { get { return lines[i]; } }
@@ -117,14 +117,14 @@ namespace ColoredTextBoxNS
     /// </summary>
     public class Range : IEnumerable<Place>
     {
-        public readonly ColoredTextBox tb;
+        public readonly FastColoredTextBox tb;
         Place start, end;
         internal bool isSelection;
         int updating;
         bool changedWhileUpdating;
 
-        public Range(ColoredTextBox tb) { this.tb = tb; }
-        public Range(ColoredTextBox tb, Place start, Place end) { this.tb = tb; this.start = start; this.end = end; }
+        public Range(FastColoredTextBox tb) { this.tb = tb; }
+        public Range(FastColoredTextBox tb, Place start, Place end) { this.tb = tb; this.start = start; this.end = end; }
 
         public Place Start
         {
@@ -284,9 +284,9 @@ namespace ColoredTextBoxNS
     public class Tracepoint
     {
         internal readonly Line line;
-        public ColoredTextBox TB { get; private set; }
+        public FastColoredTextBox TB { get; private set; }
 
-        internal Tracepoint(ColoredTextBox tb, Line line) { TB = tb; this.line = line; }
+        internal Tracepoint(FastColoredTextBox tb, Line line) { TB = tb; this.line = line; }
 
         internal int LineIndex { get { return TB.lines.lines.IndexOf(line); } }
         public string Name { get { return "Tracepoint " + (LineIndex + 1); } }
@@ -305,10 +305,10 @@ namespace ColoredTextBoxNS
     /// <summary>The tracepoints of one box, keyed by 0-based line index.</summary>
     public class Tracepoints : IEnumerable<Tracepoint>
     {
-        readonly ColoredTextBox tb;
+        readonly FastColoredTextBox tb;
         readonly List<Tracepoint> items = new List<Tracepoint>();
 
-        internal Tracepoints(ColoredTextBox tb) { this.tb = tb; }
+        internal Tracepoints(FastColoredTextBox tb) { this.tb = tb; }
 
         public bool Contains(int iLine) { return Find(iLine) != null; }
 

@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
-namespace ColoredTextBoxNS
+namespace FastColoredTextBoxNS
 {
     public enum CompareResult { Hidden, Visible, VisibleAndSelected }
 
@@ -145,7 +145,7 @@ namespace ColoredTextBoxNS
     /// </summary>
     public class AutocompleteMenu
     {
-        readonly ColoredTextBox tb;
+        readonly FastColoredTextBox tb;
 
         public AutocompleteListView Items { get; private set; }
         public event EventHandler<CancelEventArgs> Opening;
@@ -154,7 +154,7 @@ namespace ColoredTextBoxNS
         public Range Fragment { get; private set; }
         public bool Visible { get { return Items.Visible; } }
 
-        public AutocompleteMenu(ColoredTextBox tb)
+        public AutocompleteMenu(FastColoredTextBox tb)
         {
             this.tb = tb;
             tb.m_menu = this;
