@@ -377,20 +377,20 @@ namespace ProtocolBuilderIDE {
 
 			items.Clear();
 
-			if (m_strSection == Section.None) {
+			if (m_section == Section.None) {
 				foreach (var item in snippets) {
 					items.Add(new SnippetAutocompleteItem(item) { ImageIndex = 1 });
 				}
 			}
 			// User variables are refreshed here only outside any section and only when snippets
 			// were added.
-			if (m_strSection == Section.None) {
+			if (m_section == Section.None) {
 				if (items.Count > 0) {
 					SetUserAutocompleteVariables();
 				}
 			}
 
-			if (m_strSection == Section.Config) {
+			if (m_section == Section.Config) {
 				foreach (KeyValuePair<string, string> kvp in commands_Config) {
 					DeclarationSnippet configItem = new DeclarationSnippet(kvp.Key);
 					// The "^" marker in the snippet text is removed for the tooltip title.
@@ -402,7 +402,7 @@ namespace ProtocolBuilderIDE {
 				}
 			}
 
-			if (m_strSection == Section.Init) {
+			if (m_section == Section.Init) {
 				foreach (KeyValuePair<string, string> kvp in commands_Init) {
 					DeclarationSnippet configItem = new DeclarationSnippet(kvp.Key);
 					configItem.ToolTipTitle = configItem.Text.Replace("^", "");
@@ -413,7 +413,7 @@ namespace ProtocolBuilderIDE {
 				}
 			}
 
-			if (m_strSection == Section.Run ) {
+			if (m_section == Section.Run ) {
 				foreach (KeyValuePair<string, string> kvp in commands_Run) {
 					DeclarationSnippet configItem = new DeclarationSnippet(kvp.Key);
 					configItem.ToolTipTitle = configItem.Text.Replace("^", "");
@@ -424,7 +424,7 @@ namespace ProtocolBuilderIDE {
 				}
 			}
 
-			if (m_strSection == Section.Error) {
+			if (m_section == Section.Error) {
 				foreach (KeyValuePair<string, string> kvp in commands_Error) {
 					DeclarationSnippet configItem = new DeclarationSnippet(kvp.Key);
 					configItem.ToolTipTitle = configItem.Text.Replace("^", "");
@@ -435,7 +435,7 @@ namespace ProtocolBuilderIDE {
 				}
 			}
 
-			if (m_strSection == Section.Fatal) {
+			if (m_section == Section.Fatal) {
 				foreach (KeyValuePair<string, string> kvp in commands_Fatal) {
 					DeclarationSnippet configItem = new DeclarationSnippet(kvp.Key);
 					configItem.ToolTipTitle = configItem.Text.Replace("^", "");
@@ -612,7 +612,7 @@ namespace ProtocolBuilderIDE {
 
 				#region AUTOCOMPLETE
 				// A new tab starts outside any section, so its first menu holds the snippets.
-				m_strSection = Section.None;
+				m_section = Section.None;
 				//build autocomplete menu
 
 
@@ -716,7 +716,7 @@ namespace ProtocolBuilderIDE {
 		/// <summary>
 		/// Walks upward from the caret line, and the first line containing a SECTION_ marker
 		/// decides the section. The match is a plain substring test, so a marker anywhere in a line
-		/// counts. If no line above holds a marker, the label is cleared and m_strSection keeps its
+		/// counts. If no line above holds a marker, the label is cleared and m_section keeps its
 		/// previous value.
 		/// </summary>
 		private void SetSection(FastColoredTextBox tb)
@@ -732,35 +732,35 @@ namespace ProtocolBuilderIDE {
 				if (index >= 0)
 				{
 					lbWordUnderMouse.Text = "SECTION_CONFIG";
-					m_strSection = Section.Config;
+					m_section = Section.Config;
 					return;
 				}
 				index = s.IndexOf("SECTION_INIT");	 // if we're in INIT section
 				if (index >= 0)
 				{
 					lbWordUnderMouse.Text = "SECTION_INIT";
-					m_strSection = Section.Init;
+					m_section = Section.Init;
 					return;
 				}
 				index = s.IndexOf("SECTION_RUN");	 // if we're in RUN section
 				if (index >= 0)
 				{
 					lbWordUnderMouse.Text = "SECTION_RUN";
-					m_strSection = Section.Run;
+					m_section = Section.Run;
 					return;
 				}
 				index = s.IndexOf("SECTION_ERROR");	 // if we're in ERROR section
 				if (index >= 0)
 				{
 					lbWordUnderMouse.Text = "SECTION_ERROR";
-					m_strSection = Section.Error;
+					m_section = Section.Error;
 					return;
 				}
 				index = s.IndexOf("SECTION_FATAL");	 // if we're in FATAL section
 				if (index >= 0)
 				{
 					lbWordUnderMouse.Text = "SECTION_FATAL";
-					m_strSection = Section.Fatal;
+					m_section = Section.Fatal;
 					return;
 				}
 				else
@@ -813,13 +813,13 @@ namespace ProtocolBuilderIDE {
 				// any other state only the editor's marker changes.
 				if (tb.Tracepoints.Contains(p.iLine)) {
 					tb.Tracepoints.Remove(p.iLine);
-					if (m_strComStatus == ComStatus.Run || m_strComStatus == ComStatus.Download ) {
+					if (m_comStatus == ComStatus.Run || m_comStatus == ComStatus.Download ) {
 						m_oScriptDebugger.setTracepoint(0, 0, m_iTraceType);
 						
 					}
 				} else {
 					tb.Tracepoints.Add(p.iLine);
-					if (m_strComStatus == ComStatus.Run || m_strComStatus == ComStatus.Download ) {
+					if (m_comStatus == ComStatus.Run || m_comStatus == ComStatus.Download ) {
 						m_oScriptDebugger.setTracepoint(m_TProw, m_TPcol, m_iTraceType);
 						
 					}
@@ -828,7 +828,7 @@ namespace ProtocolBuilderIDE {
 		}
  
 		void tb_KeyDown(object sender, KeyEventArgs e) {
-			if (m_strSection == Section.Config) {
+			if (m_section == Section.Config) {
 				// we want the variables..
 				if (e.Modifiers == Keys.Shift && e.KeyCode == Keys.Oemcomma) {
 

@@ -36,7 +36,7 @@ namespace ProtocolBuilderIDE
                 // This is cleared only after the write succeeds, so a failed write leaves the tab
                 // marked as changed.
                 tb.IsChanged = false;
-                GetDisplayDisplayCmds(tb);
+                GetDisplayCmds(tb);
                 e.Window.Message = string.Format("Compiling script file " + tab.Title + " started...");
                 LogFCTB2("Compiling script file " + tab.Title + " started...", inf);
                 returnCode = ManagedScripCompiler_o.compileScript(m_BuildFileName, 2);
@@ -487,12 +487,12 @@ namespace ProtocolBuilderIDE
         {
             if (m_bDebuging)
             {
-                m_strComStatus = ComStatus.Run;
+                m_comStatus = ComStatus.Run;
                 sdTree.IsDebuging = true;
             }
             else
             {
-                m_strComStatus = ComStatus.Stop;
+                m_comStatus = ComStatus.Stop;
                 sdTree.IsDebuging = false;
                 tsTrace.Enabled = false;
             }
@@ -589,7 +589,7 @@ namespace ProtocolBuilderIDE
             if (m_bDebuging)
             {
                 cmMain.Enabled = false;
-                m_strComStatus = ComStatus.Run;//Change the Com-State to Running			
+                m_comStatus = ComStatus.Run;//Change the Com-State to Running			
                 m_mniDebugStart.Enabled = false;
                 m_mniDebugStartT.Enabled = false;
                 m_mniDebugRun.Enabled = false;
@@ -636,7 +636,7 @@ namespace ProtocolBuilderIDE
             else
             {
                 cmMain.Enabled = true;
-                m_strComStatus = ComStatus.Stop;
+                m_comStatus = ComStatus.Stop;
                 m_mniDebugStart.Enabled = true;
                 m_mniDebugStartT.Enabled = true;
                 m_mniDebugRun.Enabled = true;
@@ -851,7 +851,7 @@ namespace ProtocolBuilderIDE
                     m_BuildFileName = tab.Tag.ToString();
                     File.WriteAllText(tab.Tag as string, tb.Text);
                     tb.IsChanged = false;
-                    GetDisplayDisplayCmds(tb);
+                    GetDisplayCmds(tb);
                     bool ret = false;
 
                     var BinName = ".bin";
@@ -983,7 +983,7 @@ namespace ProtocolBuilderIDE
                 return;
             }
             tb.Tracepoints.Add(iLine);
-            if ((m_strComStatus == ComStatus.Run) || (m_strComStatus == ComStatus.Download))
+            if ((m_comStatus == ComStatus.Run) || (m_comStatus == ComStatus.Download))
                 m_oScriptDebugger.setTracepoint(m_TProw, m_TPcol, m_iTraceType);
         }
 
@@ -1026,7 +1026,7 @@ namespace ProtocolBuilderIDE
                 LogFCTB2("Could not send reset to device...", inf);
 
             // The communication state becomes None whether or not a reset was sent.
-            m_strComStatus = ComStatus.None;
+            m_comStatus = ComStatus.None;
         }
 
         private void ResetX()
@@ -1054,7 +1054,7 @@ namespace ProtocolBuilderIDE
             else
                 Log("Device reset failed. No serial ports found", err);
 
-            m_strComStatus = ComStatus.None;
+            m_comStatus = ComStatus.None;
         }
 
         private void m_mniDebugStop_Click(object sender, EventArgs e)

@@ -11,7 +11,7 @@ namespace ProtocolBuilderIDE {
         /// <summary>
         /// Gets Display and Debug Commands from open tab
         /// </summary>
-        public void GetDisplayDisplayCmds(FastColoredTextBoxNS.FastColoredTextBox tb)
+        public void GetDisplayCmds(FastColoredTextBoxNS.FastColoredTextBox tb)
         {
             // Fills the tables read by DisplayRunningCommandSeparate and
             // DisplayRunningCommandSimple. The mode is chosen by how often "SECTION_RUN" occurs
@@ -213,7 +213,7 @@ namespace ProtocolBuilderIDE {
         {
             m_bTraceErrorSimple = false;
             
-            // Keys.Last throws when the table is empty, so GetDisplayDisplayCmds must have found
+            // Keys.Last throws when the table is empty, so GetDisplayCmds must have found
             // at least one command.
             int iLastKey = m_DisplayCmdsSimple.Keys.Last();
 
@@ -542,7 +542,7 @@ namespace ProtocolBuilderIDE {
                     // The setting must parse as an unsigned number. Reaching the limit blocks the
                     // calling thread for one second and then replaces the whole trace with a
                     // separator line.
-                    uint maxLogLines = uint.Parse(m_GetMaxLinesLoggingTab);
+                    uint maxLogLines = uint.Parse(m_MaxLinesLoggingTabCount);
 
                     if (ctbTrace.LinesCount >= maxLogLines)
                     {

@@ -40,7 +40,7 @@ namespace ProtocolBuilderIDE
             this.tsmiFind = new ToolStripMenuItem();
             this.tsmiPrint = new ToolStripMenuItem();
             this.toolStripSeparator14 = new ToolStripSeparator();
-            this.testToolStripMenuItem = new ToolStripMenuItem();
+            this.zoomToolStripMenuItem = new ToolStripMenuItem();
             this.toolStripMenuItem5 = new ToolStripMenuItem();
             this.toolStripMenuItem6 = new ToolStripMenuItem();
             this.toolStripMenuItem7 = new ToolStripMenuItem();
@@ -194,7 +194,7 @@ namespace ProtocolBuilderIDE
             this.m_mniOptions.Click += new System.EventHandler(this.m_mniOptions_Click);
             this.exitToolStripMenuItem.Text = "E&xit";
             this.exitToolStripMenuItem.Click += new System.EventHandler(this.quitToolStripMenuItem_Click);
-            this.m_mniEdit.DropDownItems.AddRange(new ToolStripItem[] { this.m_mniEditUndo, this.m_mniEditRedo, this.toolStripSeparator11, this.m_mniEditCut, this.m_mniEditCopy, this.m_mniEditPaste, mniEditDelete, this.toolStripSeparator12, this.m_mniEditSelectAll, this.toolStripSeparator13, this.tsmiFind, this.tsmiPrint, this.toolStripSeparator14, this.testToolStripMenuItem });
+            this.m_mniEdit.DropDownItems.AddRange(new ToolStripItem[] { this.m_mniEditUndo, this.m_mniEditRedo, this.toolStripSeparator11, this.m_mniEditCut, this.m_mniEditCopy, this.m_mniEditPaste, mniEditDelete, this.toolStripSeparator12, this.m_mniEditSelectAll, this.toolStripSeparator13, this.tsmiFind, this.tsmiPrint, this.toolStripSeparator14, this.zoomToolStripMenuItem });
             this.m_mniEdit.Text = "&Edit";
             this.m_mniEditUndo.ShortcutKeyDisplayString = "Ctrl+Z";
             this.m_mniEditUndo.Text = "&Undo";
@@ -223,8 +223,8 @@ namespace ProtocolBuilderIDE
             this.tsmiPrint.ShortcutKeys = ((Keys)((Keys.Control | Keys.P)));
             this.tsmiPrint.Text = "P&rint...";
             this.tsmiPrint.Click += new System.EventHandler(this.tsmiPrint_Click);
-            this.testToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.toolStripMenuItem5, this.toolStripMenuItem6, this.toolStripMenuItem7, mniZoom100, mniZoom50 });
-            this.testToolStripMenuItem.Text = "&Zoom";
+            this.zoomToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.toolStripMenuItem5, this.toolStripMenuItem6, this.toolStripMenuItem7, mniZoom100, mniZoom50 });
+            this.zoomToolStripMenuItem.Text = "&Zoom";
             this.toolStripMenuItem5.Tag = "300";
             this.toolStripMenuItem5.Text = "300%";
             this.toolStripMenuItem5.Click += new System.EventHandler(this.Zoom_click);
@@ -544,17 +544,17 @@ namespace ProtocolBuilderIDE
             this.btGotToEndTA.Name = "btGotToEndTA";
             this.btGotToEndTA.Size = new Size(55, 22);
             this.btGotToEndTA.Text = "End";
-            this.btGotToEndTA.Click += new System.EventHandler(this.Button_Click_1);
+            this.btGotToEndTA.Click += new System.EventHandler(this.btGotToEndTA_Click);
             this.btStartLog.Location = new Point(119, 3);
             this.btStartLog.Name = "btStartLog";
             this.btStartLog.Size = new Size(55, 22);
             this.btStartLog.Text = "Start";
-            this.btStartLog.Click += new System.EventHandler(this.Button_Click_3);
+            this.btStartLog.Click += new System.EventHandler(this.btStartLog_Click);
             this.btStopLog.Location = new Point(177, 3);
             this.btStopLog.Name = "btStopLog";
             this.btStopLog.Size = new Size(55, 22);
             this.btStopLog.Text = "Stop";
-            this.btStopLog.Click += new System.EventHandler(this.Button_Click_2);
+            this.btStopLog.Click += new System.EventHandler(this.btStopLog_Click);
             this.bnClearAll.Location = new Point(235, 3);
             this.bnClearAll.Name = "bnClearAll";
             this.bnClearAll.Size = new Size(55, 22);
@@ -625,7 +625,7 @@ namespace ProtocolBuilderIDE
             this.Name = "PBScriptEditor";
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "PBScript Editor";
-            this.FormClosing += new FormClosingEventHandler(this.PBharpEditor_FormClosing);
+            this.FormClosing += new FormClosingEventHandler(this.PBScriptEditor_FormClosing);
             this.Load += new System.EventHandler(this.PBScriptEditor_Load);
             this.msMain.ResumeLayout(false);
             this.msMain.PerformLayout();

@@ -368,7 +368,7 @@ namespace ProtocolBuilderIDE
                         LogFCTB2("ScriptDebugger: Error while trying to remove connection...", inf);
                     }
             }
-            m_strComStatus = ComStatus.Stop;
+            m_comStatus = ComStatus.Stop;
             m_bDebuging = false;
         }
         /// <summary>
@@ -387,7 +387,7 @@ namespace ProtocolBuilderIDE
             }
             else
             {
-                PBharpEditor_FormClosing(sender, null);
+                PBScriptEditor_FormClosing(sender, null);
             }
         }
         /// <summary>
@@ -438,7 +438,7 @@ namespace ProtocolBuilderIDE
         /// step also stops debugging, and it must come before the tabs are closed because tab
         /// closing is refused while debugging.
         /// </summary>
-        private void PBharpEditor_FormClosing(object sender, FormClosingEventArgs e)
+        private void PBScriptEditor_FormClosing(object sender, FormClosingEventArgs e)
         {
             if (m_bOpenInEditor == true)
             {
@@ -596,20 +596,20 @@ namespace ProtocolBuilderIDE
                     // Disconnect is violet-red here and yellow in the editor, Connect is green,
                     // Download and Run are green with different blink arguments, and Stop is red.
                     // Each check compares the same value, so one status applies per tick.
-                    if (m_strComStatus == ComStatus.Disconnect)
+                    if (m_comStatus == ComStatus.Disconnect)
                     {
                         Comm.LedComm LoadingLedComm = this.llX.LoadingLedCommControl;
                         LoadingLedComm.Color = System.Drawing.Color.MediumVioletRed;
 
                     }
 
-                    if (m_strComStatus == ComStatus.Connect)
+                    if (m_comStatus == ComStatus.Connect)
                     {
                         Comm.LedComm LoadingLedComm = this.llX.LoadingLedCommControl;
                         LoadingLedComm.Color = System.Drawing.Color.LawnGreen;
                     }
 
-                    if (m_strComStatus == ComStatus.Download)
+                    if (m_comStatus == ComStatus.Download)
                     {
                         Comm.LedComm LoadingLedComm = this.llX.LoadingLedCommControl;
                         LoadingLedComm.Color = System.Drawing.Color.LawnGreen;
@@ -617,14 +617,14 @@ namespace ProtocolBuilderIDE
 
                     }
 
-                    if (m_strComStatus == ComStatus.Run)
+                    if (m_comStatus == ComStatus.Run)
                     {
                         Comm.LedComm LoadingLedComm = this.llX.LoadingLedCommControl;
                         LoadingLedComm.Color = System.Drawing.Color.LawnGreen;
                         LoadingLedComm.Blink(2500);
                     }
 
-                    if (m_strComStatus == ComStatus.Stop)
+                    if (m_comStatus == ComStatus.Stop)
                     {
                         Comm.LedComm LoadingLedComm = this.llX.LoadingLedCommControl;
                         LoadingLedComm.Color = System.Drawing.Color.Red;
@@ -633,7 +633,7 @@ namespace ProtocolBuilderIDE
 
                     // Trace data is pulled only while running or downloading with a trace type
                     // active.
-                    if (m_strComStatus == ComStatus.Run || m_strComStatus == ComStatus.Download)
+                    if (m_comStatus == ComStatus.Run || m_comStatus == ComStatus.Download)
                     {
                         if ((m_iTraceType == (int)TraceType.Single) || (m_iTraceType == (int)TraceType.Continous))
                         {
@@ -837,20 +837,20 @@ namespace ProtocolBuilderIDE
                         toolStripStatusLabel1.Text = m_oConfigEditor.ComPort;
 
 
-                    if (m_strComStatus == ComStatus.Disconnect)
+                    if (m_comStatus == ComStatus.Disconnect)
                     {
                         Comm.LedComm LoadingLedComm = this.ll1.LoadingLedCommControl;
                         LoadingLedComm.Color = System.Drawing.Color.Yellow;
 
                     }
 
-                    if (m_strComStatus == ComStatus.Connect)
+                    if (m_comStatus == ComStatus.Connect)
                     {
                         Comm.LedComm LoadingLedComm = this.ll1.LoadingLedCommControl;
                         LoadingLedComm.Color = System.Drawing.Color.LawnGreen;
                     }
 
-                    if (m_strComStatus == ComStatus.Download)
+                    if (m_comStatus == ComStatus.Download)
                     {
                         Comm.LedComm LoadingLedComm = this.ll1.LoadingLedCommControl;
                         LoadingLedComm.Color = System.Drawing.Color.LawnGreen;
@@ -858,14 +858,14 @@ namespace ProtocolBuilderIDE
 
                     }
 
-                    if (m_strComStatus == ComStatus.Run)
+                    if (m_comStatus == ComStatus.Run)
                     {
                         Comm.LedComm LoadingLedComm = this.ll1.LoadingLedCommControl;
                         LoadingLedComm.Color = System.Drawing.Color.LawnGreen;
                         LoadingLedComm.Blink(2500);
                     }
 
-                    if (m_strComStatus == ComStatus.Stop)
+                    if (m_comStatus == ComStatus.Stop)
                     {
                         Comm.LedComm LoadingLedComm = this.ll1.LoadingLedCommControl;
                         LoadingLedComm.Color = System.Drawing.Color.Red;
@@ -873,7 +873,7 @@ namespace ProtocolBuilderIDE
                     }
 
 
-                    if (m_strComStatus == ComStatus.Run || m_strComStatus == ComStatus.Download)
+                    if (m_comStatus == ComStatus.Run || m_comStatus == ComStatus.Download)
                     {
                         if ((m_iTraceType == (int)TraceType.Single) || (m_iTraceType == (int)TraceType.Continous))
                         {

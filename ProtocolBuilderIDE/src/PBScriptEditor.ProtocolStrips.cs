@@ -84,11 +84,11 @@ namespace ProtocolBuilderIDE
 			tsTrace = new ToolStrip();
             startToolStripButtonX = new ToolStripButton(ProtocolBuilderIDE.Properties.Resources.RightHoverKRBBlue);
             startToolStripButtonX.ToolTipText = "Start Logging";
-            startToolStripButtonX.Click += new System.EventHandler(Button_Click_3);
+            startToolStripButtonX.Click += new System.EventHandler(btStartLog_Click);
             tsTrace.Items.Add(startToolStripButtonX);
             stopToolStripButtonX = new ToolStripButton(ProtocolBuilderIDE.Properties.Resources.Stop);
             stopToolStripButtonX.ToolTipText = "Stop Logging";
-            stopToolStripButtonX.Click += new System.EventHandler(Button_Click_2);
+            stopToolStripButtonX.Click += new System.EventHandler(btStopLog_Click);
             tsTrace.Items.Add(stopToolStripButtonX);
             clearToolStripButtonX = new ToolStripButton(ProtocolBuilderIDE.Properties.Resources.delete_12x12);
             clearToolStripButtonX.ToolTipText = "Clear Logging";
@@ -101,7 +101,7 @@ namespace ProtocolBuilderIDE
             tsTrace.Items.Add(gototopToolStripButtonX);
             gotoendToolStripButtonX = new ToolStripButton(ProtocolBuilderIDE.Properties.Resources.GoToEnd);
             gotoendToolStripButtonX.ToolTipText = "Go to End";
-            gotoendToolStripButtonX.Click += new System.EventHandler(Button_Click_1);
+            gotoendToolStripButtonX.Click += new System.EventHandler(btGotToEndTA_Click);
             tsTrace.Items.Add(gotoendToolStripButtonX);
             
             form.Controls.Add(tsTrace);
@@ -138,23 +138,21 @@ namespace ProtocolBuilderIDE
             saveToolStripButtonX.Enabled = false;
             saveToolStripButtonX.Click += new System.EventHandler(OnSave);
 			ts.Items.Add(saveToolStripButtonX);
-            // This button collapses the tree, going by its tooltip, image and handler. The next
-            // button expands it.
-            expandToolStripButtonX = new ToolStripButton(ProtocolBuilderIDE.Properties.Resources.collapse);
-            expandToolStripButtonX.ToolTipText = "Collapse";
+            collapseToolStripButtonX = new ToolStripButton(ProtocolBuilderIDE.Properties.Resources.collapse);
+            collapseToolStripButtonX.ToolTipText = "Collapse";
             // The handler is bound to the sdTree instance current at this call. sdTree must
             // already be set before this method runs, and a later replacement of sdTree is not
             // followed by these three buttons.
-            expandToolStripButtonX.Click += new System.EventHandler(sdTree.OnCollapse);
-			ts.Items.Add(expandToolStripButtonX);
-            collapseToolStripButtonX = new ToolStripButton(ProtocolBuilderIDE.Properties.Resources.expand);
-            collapseToolStripButtonX.ToolTipText = "Expand";
-            collapseToolStripButtonX.Click += new System.EventHandler(sdTree.OnExpand);
+            collapseToolStripButtonX.Click += new System.EventHandler(sdTree.OnCollapse);
 			ts.Items.Add(collapseToolStripButtonX);
-            collapseAllToolStripButtonX = new ToolStripButton(ProtocolBuilderIDE.Properties.Resources.ExpandAll);
-            collapseAllToolStripButtonX.ToolTipText = "Expand All";
-            collapseAllToolStripButtonX.Click += new System.EventHandler(sdTree.OnExpandAll);
-			ts.Items.Add(collapseAllToolStripButtonX);
+            expandToolStripButtonX = new ToolStripButton(ProtocolBuilderIDE.Properties.Resources.expand);
+            expandToolStripButtonX.ToolTipText = "Expand";
+            expandToolStripButtonX.Click += new System.EventHandler(sdTree.OnExpand);
+			ts.Items.Add(expandToolStripButtonX);
+            expandAllToolStripButtonX = new ToolStripButton(ProtocolBuilderIDE.Properties.Resources.ExpandAll);
+            expandAllToolStripButtonX.ToolTipText = "Expand All";
+            expandAllToolStripButtonX.Click += new System.EventHandler(sdTree.OnExpandAll);
+			ts.Items.Add(expandAllToolStripButtonX);
 			ts.Items.Add(new ToolStripSeparator());
             generateToolStripButtonX = new ToolStripButton(ProtocolBuilderIDE.Properties.Resources.wizardSmall);
             generateToolStripButtonX.ToolTipText = "Generate Script";
@@ -212,7 +210,7 @@ namespace ProtocolBuilderIDE
 		/// <summary>
 		/// Adds the main menu strip.
 		/// </summary>
-		private void AddMainContextMenuStrip()
+		private void AddMainMenuStrip()
 		{
 			ms = new MenuStrip();
 			// Docked to the top, the menu bar takes the full width above the other top-docked

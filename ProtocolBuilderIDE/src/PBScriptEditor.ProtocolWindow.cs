@@ -332,7 +332,7 @@ namespace ProtocolBuilderIDE
                 formOptions_FormClosing(null, null);
                 if (m_oOptions != null)
                 {
-                    m_GetMaxLinesLoggingTab = m_oOptions.GetMaxLinesLoggingTab();
+                    m_MaxLinesLoggingTabCount = m_oOptions.GetMaxLinesLoggingTab();
                 }
             }
         }

@@ -213,7 +213,7 @@ namespace ProtocolBuilderIDE
             }
         }
 
-        private void Button_Click_1(object sender, EventArgs e)
+        private void btGotToEndTA_Click(object sender, EventArgs e)
         {
             // Mode 0 works on the trace pane. Any other mode works on fctbAll.
             if (m_wizMode == 0x00)
@@ -234,7 +234,7 @@ namespace ProtocolBuilderIDE
                 fctbAll.GoHome();
         }
 
-        private void Button_Click_2(object sender, EventArgs e)
+        private void btStopLog_Click(object sender, EventArgs e)
         {
             if (m_wizMode == 0x00)
                 mkTabControl1.StartLog = false;
@@ -242,7 +242,7 @@ namespace ProtocolBuilderIDE
                 m_bLoggingAll = false;
         }
 
-        private void Button_Click_3(object sender, EventArgs e)
+        private void btStartLog_Click(object sender, EventArgs e)
         {
             if (m_wizMode == 0x00)
             {
@@ -314,7 +314,7 @@ namespace ProtocolBuilderIDE
             // The option is stored as text, so only the exact string "1" shows the trace tab and
             // starts logging.
             if (this.m_ShowTraceTabInfo == "1")
-                this.Button_Click_3(null, null);
+                this.btStartLog_Click(null, null);
 
             string sText = "Single Tracing started...";
             Log(sText, inf);
@@ -335,7 +335,7 @@ namespace ProtocolBuilderIDE
         {
             m_iTraceType = 2; //continous
             if (this.m_ShowTraceTabInfo == "1")
-                this.Button_Click_3(null, null);
+                this.btStartLog_Click(null, null);
 
 
             string sText = "Continous Tracing started...";
@@ -354,9 +354,9 @@ namespace ProtocolBuilderIDE
         private void m_mnistopTracing_ClickX(object sender, EventArgs e)
         {
             m_iTraceType = 0;
-            // Stopping logging also goes through Button_Click_2, so the pane selected by m_wizMode
+            // Stopping logging also goes through btStopLog_Click, so the pane selected by m_wizMode
             // stops logging too.
-            this.Button_Click_2(null, null);
+            this.btStopLog_Click(null, null);
 
             string sText = "Tracing stopped manually...";
             Log(sText, inf);
@@ -552,7 +552,7 @@ namespace ProtocolBuilderIDE
             if (dic.ContainsKey("ShowScriptTabInfoAfterGen")) m_ShowScriptTabInfoAfterGen = dic["ShowScriptTabInfoAfterGen"];
 
             if (dic.ContainsKey("MaxLinesLoggingTab")) m_MaxLinesLoggingTab = dic["MaxLinesLoggingTab"];
-            if (options.GetMaxLinesLoggingTab() != "") m_GetMaxLinesLoggingTab = options.GetMaxLinesLoggingTab();
+            if (options.GetMaxLinesLoggingTab() != "") m_MaxLinesLoggingTabCount = options.GetMaxLinesLoggingTab();
             // The tree gets the whole dictionary after the form's own fields are set.
             if (sdTree != null) sdTree.SetOptions(dic);
         }

@@ -77,9 +77,9 @@ namespace ProtocolBuilderIDE
         protected int m_iTraceType;
         protected bool m_bDebuging = false;
         private enum ComStatus{Offline,Online,None,Run,Stop,Download,Connect,Disconnect};
-        private ComStatus m_strComStatus;
+        private ComStatus m_comStatus;
         private enum Section{ Config, Init, Run, Error, Fatal, None};
-        private Section m_strSection;
+        private Section m_section;
         private string _configFilename = "";
         public virtual string ConfigFilename
         {
@@ -167,7 +167,7 @@ namespace ProtocolBuilderIDE
         /// <summary>
         /// Held as a string, like the other option values in this region.
         /// </summary>
-        public string m_GetMaxLinesLoggingTab = "1000";
+        public string m_MaxLinesLoggingTabCount = "1000";
         #endregion
         #region Instanzen
         FarsiLibrary.Win.FATabStripItem m_tabDebugged;
@@ -222,9 +222,9 @@ namespace ProtocolBuilderIDE
         private GenericCommandLink.GenericCmdLinkCtrl m_commandCtrl;
         private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabel1X;
         private Comm.LoadLedComm llX;
-        private System.Windows.Forms.ToolStripButton expandToolStripButtonX;
         private System.Windows.Forms.ToolStripButton collapseToolStripButtonX;
-        private System.Windows.Forms.ToolStripButton collapseAllToolStripButtonX;
+        private System.Windows.Forms.ToolStripButton expandToolStripButtonX;
+        private System.Windows.Forms.ToolStripButton expandAllToolStripButtonX;
         private System.Windows.Forms.ToolStrip tsTrace;
         private System.Windows.Forms.ToolStripButton startToolStripButtonX;
         private System.Windows.Forms.ToolStripButton stopToolStripButtonX;
@@ -385,7 +385,7 @@ namespace ProtocolBuilderIDE
         private System.Windows.Forms.ToolStripButton tsbFind;
         private System.Windows.Forms.ToolStripMenuItem tsmiPrint;
         private System.Windows.Forms.ToolStripMenuItem tsmiFind;
-        private System.Windows.Forms.ToolStripMenuItem testToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem zoomToolStripMenuItem;
         private System.Windows.Forms.ImageList imageList2;
         private System.Windows.Forms.ToolStripMenuItem m_mniOptions;
         private System.Windows.Forms.Label labelGreen;
@@ -407,8 +407,8 @@ namespace ProtocolBuilderIDE
 
             GetKeywordsFromSettings();
             // Neither a script section nor a connection state has been seen yet.
-            m_strSection = Section.None;
-            m_strComStatus = ComStatus.None;
+            m_section = Section.None;
+            m_comStatus = ComStatus.None;
             // Created once here and kept hidden until it is needed.
             m_oConfigEditor = new ConfigEditor.frmConfigEditor();
             m_oConfigEditor.Hide();
@@ -533,7 +533,7 @@ namespace ProtocolBuilderIDE
                 AddTraceToolStrip();
                 AddMainToolStrip();
                 form.Controls.Add(tscTop);
-                AddMainContextMenuStrip();
+                AddMainMenuStrip();
                 // The trace toolstrip starts disabled. It is used right after AddTraceToolStrip,
                 // so that call must have created it.
                 tsTrace.Enabled = false;

@@ -79,7 +79,7 @@ SECTION_FATAL;
         /// <summary>Feeds trace rows as displayTrace does and lets the trace timer repaint the column.</summary>
         void Trace(string method, params int[] rows)
         {
-            Call("GetDisplayDisplayCmds", Tb);
+            Call("GetDisplayCmds", Tb);
             Set("m_bDebuging", true);
             foreach (int row in rows) Call(method, row);
             Call(method == "DisplayRunningCommandSimple" ? "m_timerTraceErrorSimple_Tick" : "m_timerTraceErrorSeparate_Tick", null, EventArgs.Empty);
@@ -115,7 +115,7 @@ SECTION_FATAL;
             Assert.InRange(y(Column) - y(Tb), -4, 4);
             // SECTION_RUN on the first line: its commands are the rows that follow it.
             Tb.Text = "SECTION_RUN;\n    send(q1);\n    receive(r1,9);\nSECTION_ERROR;";
-            Call("GetDisplayDisplayCmds", Tb);
+            Call("GetDisplayCmds", Tb);
             Assert.Equal(new[] { 2, 3 }, Get<Dictionary<int, int>>("m_DisplayCmdsSimple").Keys);
         }
 
