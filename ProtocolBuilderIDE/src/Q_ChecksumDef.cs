@@ -103,17 +103,17 @@ namespace ProtocolBuilderIDE
             {
                 _value = value;
                 // change Value Description
-                PropertyDescriptor Value = TypeDescriptor.GetProperties(this.GetType())["Value"];
+                PropertyDescriptor descriptor = TypeDescriptor.GetProperties(this.GetType())["Value"];
                 // MemberDescriptor keeps the help text in a private field, so reflection rewrites
                 // it; the descriptor is shared per type, so every Q_ChecksumDef sees the last text
                 // written.
-                FieldInfo f = typeof(MemberDescriptor).GetField("description", BindingFlags.NonPublic | BindingFlags.Instance);
+                FieldInfo field = typeof(MemberDescriptor).GetField("description", BindingFlags.NonPublic | BindingFlags.Instance);
                 // Only these four names change the text; any other value leaves the previous
                 // description in place.
-                if (_value == "CRC16") f.SetValue(Value, "Calculating a Checksum 16 with 0xA001 polynomial. At first is the Low-Byte transported, after that the High-Byte.");
-                if (_value == "BCC0") f.SetValue(Value, "The Checksum is calculated as zero minus the sum of the Data Bytes, using unsigned arithmetic.");
-                if (_value == "BCC1") f.SetValue(Value, "The Checksum of all the recived bytes will have be bite-wise negation.");
-                if (_value == "BCC2") f.SetValue(Value, "The Checksum is calculated as the addition of all received bytes.");
+                if (_value == "CRC16") field.SetValue(descriptor, "Calculating a Checksum 16 with 0xA001 polynomial. At first is the Low-Byte transported, after that the High-Byte.");
+                if (_value == "BCC0") field.SetValue(descriptor, "The Checksum is calculated as zero minus the sum of the Data Bytes, using unsigned arithmetic.");
+                if (_value == "BCC1") field.SetValue(descriptor, "The Checksum of all the recived bytes will have be bite-wise negation.");
+                if (_value == "BCC2") field.SetValue(descriptor, "The Checksum is calculated as the addition of all received bytes.");
             }
             get
             {

@@ -78,18 +78,18 @@ namespace ProtocolBuilderIDE
             {
                 _value = value;
                 //change Value readonly attribute
-                PropertyDescriptor Value = TypeDescriptor.GetProperties(this.GetType())["Value"];
+                PropertyDescriptor descriptor = TypeDescriptor.GetProperties(this.GetType())["Value"];
                 // ReadOnlyAttribute comes from the type's property descriptor, not this instance,
                 // so this flag is shared by every Q_DWordDef; the last Value set decides it for
                 // all of them.
-                ReadOnlyAttribute V = (ReadOnlyAttribute)Value.Attributes[typeof(ReadOnlyAttribute)];
+                ReadOnlyAttribute attribute = (ReadOnlyAttribute)descriptor.Attributes[typeof(ReadOnlyAttribute)];
                 // The attribute has no public setter, so reflection writes its private isReadOnly
                 // field.
-                FieldInfo f = V.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
-                    ?? V.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance); // the field's name under Mono
+                FieldInfo field = attribute.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
+                    ?? attribute.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance); // the field's name under Mono
                 // ValueRO is read at this moment, so it must be set before Value for the lock to
                 // apply.
-                f.SetValue(V, this.ValueRO);
+                field.SetValue(attribute, this.ValueRO);
             }
             get
             {

@@ -73,17 +73,17 @@ namespace ProtocolBuilderIDE
             {
                 _value = value;
                 //change Value readonly attribute
-                PropertyDescriptor Value = TypeDescriptor.GetProperties(this.GetType())["Value"];
+                PropertyDescriptor descriptor = TypeDescriptor.GetProperties(this.GetType())["Value"];
                 // This ReadOnlyAttribute belongs to the type's descriptor, so changing it affects
                 // every R_ByteDef shown in a grid.
-                ReadOnlyAttribute V = (ReadOnlyAttribute)Value.Attributes[typeof(ReadOnlyAttribute)];
+                ReadOnlyAttribute attribute = (ReadOnlyAttribute)descriptor.Attributes[typeof(ReadOnlyAttribute)];
                 // The private isReadOnly field is written by reflection because ReadOnlyAttribute
                 // has no setter.
-                FieldInfo f = V.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
-                    ?? V.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance); // the field's name under Mono
+                FieldInfo field = attribute.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
+                    ?? attribute.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance); // the field's name under Mono
                 // The lock follows ValueRO as it is at this moment, so ValueRO must be set before
                 // Value.
-                f.SetValue(V, this.ValueRO);
+                field.SetValue(attribute, this.ValueRO);
             }
             get
             {

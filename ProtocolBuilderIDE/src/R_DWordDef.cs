@@ -74,17 +74,17 @@ namespace ProtocolBuilderIDE
             {
                 _value = value;
                 //change Value readonly attribute
-                PropertyDescriptor Value = TypeDescriptor.GetProperties(this.GetType())["Value"];
+                PropertyDescriptor descriptor = TypeDescriptor.GetProperties(this.GetType())["Value"];
                 // The descriptor is per type, so this read-only flag is shared by all R_DWordDef
                 // instances.
-                ReadOnlyAttribute V = (ReadOnlyAttribute)Value.Attributes[typeof(ReadOnlyAttribute)];
+                ReadOnlyAttribute attribute = (ReadOnlyAttribute)descriptor.Attributes[typeof(ReadOnlyAttribute)];
                 // Reflection on the private isReadOnly field is the only way to change a
                 // ReadOnlyAttribute after it has been created.
-                FieldInfo f = V.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
-                    ?? V.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance); // the field's name under Mono
+                FieldInfo field = attribute.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
+                    ?? attribute.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance); // the field's name under Mono
                 // The last Value set across all instances decides whether the field can be edited,
                 // using that instance's ValueRO.
-                f.SetValue(V, this.ValueRO);
+                field.SetValue(attribute, this.ValueRO);
             }
             get
             {

@@ -74,17 +74,17 @@ namespace ProtocolBuilderIDE
             {
                 _value = value;
                 //change Value readonly attribute
-                PropertyDescriptor Value = TypeDescriptor.GetProperties(this.GetType())["Value"];
+                PropertyDescriptor descriptor = TypeDescriptor.GetProperties(this.GetType())["Value"];
                 // This attribute instance belongs to the type, so every R_WordDef shares one lock
                 // flag.
-                ReadOnlyAttribute V = (ReadOnlyAttribute)Value.Attributes[typeof(ReadOnlyAttribute)];
+                ReadOnlyAttribute attribute = (ReadOnlyAttribute)descriptor.Attributes[typeof(ReadOnlyAttribute)];
                 // The private isReadOnly field is reached by reflection because the attribute
                 // cannot be changed in any public way.
-                FieldInfo f = V.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
-                    ?? V.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance); // the field's name under Mono
+                FieldInfo field = attribute.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
+                    ?? attribute.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance); // the field's name under Mono
                 // ValueRO must be set before Value, because only this setter copies it into the
                 // attribute.
-                f.SetValue(V, this.ValueRO);
+                field.SetValue(attribute, this.ValueRO);
             }
             get
             {
