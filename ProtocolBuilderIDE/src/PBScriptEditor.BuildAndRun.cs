@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using FastColoredTextBoxNS;
 using FarsiLibrary.Win;
 using NJFLib.Controls;
+using TraceInterface;
 using WaitWindowNS;
 
 namespace ProtocolBuilderIDE
@@ -56,7 +57,7 @@ namespace ProtocolBuilderIDE
                 }
                 else
                 {
-                    e.Window.Message = string.Format("Build succeeded! Binary file created!");
+                    e.Window.Message = "Build succeeded! Binary file created!";
                     LogFCTB2("Build succeeded! Binary file created.", inf);
                     m_mniDebugStart.Enabled = true;
                     m_mniDebugStartT.Enabled = true;
@@ -82,12 +83,11 @@ namespace ProtocolBuilderIDE
             var tab = tsFiles.SelectedItem;
             if (tab != null)
             {
-                var tb = tab.Controls[0];
                 // An untitled tab gets its title and Tag from the save dialog before the binary
                 // name is derived.
                 if (tab.Tag == null)
                 {
-                    var result1 = sfdMain.ShowDialog();
+                    sfdMain.ShowDialog();
                     tab.Title = Path.GetFileName(sfdMain.FileName);
                     tab.Tag = sfdMain.FileName;
                 }
@@ -107,7 +107,6 @@ namespace ProtocolBuilderIDE
         /// </summary>
         private string GetBinFileX()
         {
-            var BinName = ".bin";
             var sFilename = string.Empty;
             if (!form.Text.Contains(" - "))
             {
@@ -121,7 +120,7 @@ namespace ProtocolBuilderIDE
             }
             // The name comes from sfdMain, whatever the dialog outcome, so it is the last file
             // name that dialog held.
-            BinName = sfdMain.FileName;
+            var BinName = sfdMain.FileName;
             BinName = BinName.Replace(".pbs", ".bin");
             return BinName;
         }
@@ -182,8 +181,7 @@ namespace ProtocolBuilderIDE
         {
             Control.CheckForIllegalCrossThreadCalls = false;
             var ret = false;
-            var BinName = ".bin";
-            BinName = GetBinFileX();
+            var BinName = GetBinFileX();
             try
             {
                 // Nothing is attempted unless the configuration uses a serial connection.
@@ -295,13 +293,13 @@ namespace ProtocolBuilderIDE
         {
             // The order is positional for sdTree.OnGenerateScript: port, baud rate, parity, stop
             // bits. The second array follows the same rule, so do not reorder either one.
-            string[] networks = {networkDef.Port, networkDef.Baudrate, networkDef.Parity, networkDef.StopBits};
+            string[] serialSettings = {networkDef.Port, networkDef.Baudrate, networkDef.Parity, networkDef.StopBits};
 
-            string[] screenXml = {networkDef.LoopCounterAddress, networkDef.ErrorCounterAddress, networkDef.FatalCounterAddress,networkDef.WaitTime, networkDef.ReceiveTimeout, networkDef.ErrorHandling};
+            string[] handlingSettings = {networkDef.LoopCounterAddress, networkDef.ErrorCounterAddress, networkDef.FatalCounterAddress,networkDef.WaitTime, networkDef.ReceiveTimeout, networkDef.ErrorHandling};
             // The changed flag is saved and restored, so whatever sdTree.OnGenerateScript does to
             // ctbScript leaves its changed state as it was before generation.
             var bFlag = ctbScript.IsChanged;
-            var sRet = sdTree.OnGenerateScript(networks, screenXml);
+            var sRet = sdTree.OnGenerateScript(serialSettings, handlingSettings);
             ctbScript.IsChanged = bFlag;
             // With no configured commands, nothing is saved, renamed or compiled.
             if (sRet.Contains("There are no Commands configured!"))
@@ -333,10 +331,10 @@ namespace ProtocolBuilderIDE
                 }
                 else
                 {
-                    var result2 = MessageBox.Show("The configuration has changed.\nDo you want to save changes before continuing?", @"Save configuration",
+                    var result = MessageBox.Show("The configuration has changed.\nDo you want to save changes before continuing?", @"Save configuration",
                     MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 
-                    if (result2 == DialogResult.Yes)
+                    if (result == DialogResult.Yes)
                     {
                         OnSaveAs(null, null);
                         bCompile = true;
@@ -366,9 +364,6 @@ namespace ProtocolBuilderIDE
                     if (result == DialogResult.Yes)
                     {
                         OnSave(null, null);
-                    }
-                    else
-                    {
                     }
                 }
 
@@ -465,7 +460,7 @@ namespace ProtocolBuilderIDE
                     else
                     {
                         Log("Script compiling succeeded! Binary file created...", inf);
-                        e.Window.Message = string.Format("Script compiling succeeded! Binary file created...");
+                        e.Window.Message = "Script compiling succeeded! Binary file created...";
                         m_bSetBinFile = true;
                     }
                 }
@@ -503,8 +498,7 @@ namespace ProtocolBuilderIDE
             Control.CheckForIllegalCrossThreadCalls = false;
             var ret = false;
 
-            var BinName = ".bin";
-            BinName = GetBinFileX();
+            var BinName = GetBinFileX();
             try
             {
                 if (m_oConfigEditor.m_bSerial)
@@ -712,7 +706,7 @@ namespace ProtocolBuilderIDE
         {
             Control.CheckForIllegalCrossThreadCalls = false;
             // Trace type and row bookkeeping start from zero for each debug session.
-            m_iTraceType = 0;
+            m_iTraceType = (int)TraceType.None;
 
             m_sCmdEndRow = string.Empty;
             m_sCmdStart = string.Empty;
@@ -725,18 +719,17 @@ namespace ProtocolBuilderIDE
 
             var ret = false;
 
-            var BinName = ".bin";
-            BinName = GetBinFile();
+            var BinName = GetBinFile();
             try
             {
                 if (m_oConfigEditor.m_bSerial)
                 {
-                    e.Window.Message = string.Format("Set communication data...");
+                    e.Window.Message = "Set communication data...";
                     LogFCTB2("Apply communication data....", inf);
                     ret = SetCommDataToDebugger();
                     if (!ret)
                     {
-                        e.Window.Message = string.Format("Error - There are no COM Ports detected on this computer...");
+                        e.Window.Message = "Error - There are no COM Ports detected on this computer...";
                         LogFCTB2("Error - SetCommDataToDebugger: There are no COM Ports detected on this computer...", err);
                         return;
                     }
@@ -744,12 +737,12 @@ namespace ProtocolBuilderIDE
                     // each successful compile. Later starts only verify it through debugEnable.
                     if (m_bSetBinFile) //The file need to be downloaded to the tool the first time only;
                     {
-                        e.Window.Message =string.Format("Downloading Binary File...");
+                        e.Window.Message = "Downloading Binary File...";
                         LogFCTB2("Downloading binary file to device...", inf);
                         ret = m_oScriptDebugger.setBinFile(BinName);
                         if (!ret)
                         {
-                            e.Window.Message = string.Format("Error - SetBinFile: Connection error..Please check your connection settings...");
+                            e.Window.Message = "Error - SetBinFile: Connection error..Please check your connection settings...";
                             LogFCTB2("Error - SetBinFile: Connection error...Please check your connection settings...", err);
                             return;
                         }
@@ -763,7 +756,7 @@ namespace ProtocolBuilderIDE
                         ret = m_oScriptDebugger.debugEnable(BinName);
                         if (!ret)
                         {
-                            e.Window.Message =string.Format("Error - debugEnable: Downloaded script doesn't match...Please compile again the script");
+                            e.Window.Message = "Error - debugEnable: Downloaded script doesn't match...Please compile again the script";
                             LogFCTB2("Error - debugEnable: Downloaded script doesn't match...Please compile again the script", err);
                             return;
                         }
@@ -771,13 +764,13 @@ namespace ProtocolBuilderIDE
                     if (!ret)
                     {
                         m_bDebuging = false;
-                        e.Window.Message = string.Format("Error - Debug failed while debugging script()");
+                        e.Window.Message = "Error - Debug failed while debugging script()";
                         LogFCTB2("Debug failed while debugging script.", err);
                     }
                     else
                     {
                         m_bDebuging = true;
-                        e.Window.Message =string.Format("Debugging started successfully!");
+                        e.Window.Message = "Debugging started successfully!";
                         LogFCTB2("Debugging started successfully!", inf);
                     }
                     if (ret)
@@ -854,9 +847,8 @@ namespace ProtocolBuilderIDE
                     GetDisplayCmds(tb);
                     bool ret = false;
 
-                    var BinName = ".bin";
-                    BinName = GetBinFile();
-                    e.Window.Message = string.Format("Checking binary file... ");
+                    var BinName = GetBinFile();
+                    e.Window.Message = "Checking binary file... ";
                     LogFCTB2("Checking binary file... ", inf);
                     ret = m_oScriptDebugger.debugEnable(BinName);
                     if (!ret)
@@ -871,7 +863,7 @@ namespace ProtocolBuilderIDE
                     m_bDebuging = true;
                     m_tabDebugged = tsFiles.SelectedItem;
                     
-                    e.Window.Message = string.Format("Device connected successfully to device!");
+                    e.Window.Message = "Device connected successfully to device!";
                     LogFCTB2("Device connected successfully to device!", inf);
                     var text = "Receiving data from device...Select Single ";
                     text = text + ":ST";
@@ -880,7 +872,7 @@ namespace ProtocolBuilderIDE
                     text = text + " to get the trace data.";
                     m_bSmilies = true;
                     LogFCTB2(text, inf);
-                    e.Window.Message = string.Format("Receiving data from device...");
+                    e.Window.Message = "Receiving data from device...";
  
                 }
                 
@@ -908,7 +900,6 @@ namespace ProtocolBuilderIDE
             var tab = tsFiles.SelectedItem;
             if (tab != null)
             {
-                var tb = tab.Controls[0];
                 var args = new TabStripItemClosingEventArgs(tab);
                 // The closing handler runs first so it can cancel. When it cancels, the tab and
                 // the buttons are left unchanged.

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
 using System.Diagnostics;
+using GenericCommandLink;
 
 namespace ProtocolBuilderIDE {
     public partial class PBScriptEditor : Form {
@@ -35,13 +36,12 @@ namespace ProtocolBuilderIDE {
             {
                 int i = 0;
                 string sLine;
-                int j = 1, x = 1, y = 1, z = 1, k = 0;
+                int x = 1, y = 1, z = 1, k = 0;
                 string startendpoint = string.Empty;
 
                 // At the top of every pass x equals i + 1, so x is the one-based row number of
                 // line i. The SECTION_RUN branch advances both counters twice and the other
                 // branches once each.
-                x = j;
 
                 while (i < tb.lines.Count)
                 {
@@ -163,17 +163,17 @@ namespace ProtocolBuilderIDE {
             // the window stays open until its end row is reported.
             if (m_sCmdEndRow == string.Empty && m_bTraceErrorSeparate == false)
             {
-                string[] iStartEnd;
+                string[] sStartEnd;
 
                 foreach (KeyValuePair<string, int> pair in m_DisplayCmdsSeparate)
                 {
-                    iStartEnd = pair.Key.Split('|');
+                    sStartEnd = pair.Key.Split('|');
 
-                    if (int.Parse(sRow) >= int.Parse(iStartEnd[0]) && int.Parse(sRow) <= int.Parse(iStartEnd[1]))
+                    if (int.Parse(sRow) >= int.Parse(sStartEnd[0]) && int.Parse(sRow) <= int.Parse(sStartEnd[1]))
                     {
-                        m_sCmdStart = iStartEnd[0];
-                        m_sCmdEnd = iStartEnd[1];
-                        m_sCmdEndRow = iStartEnd[1];
+                        m_sCmdStart = sStartEnd[0];
+                        m_sCmdEnd = sStartEnd[1];
+                        m_sCmdEndRow = sStartEnd[1];
                         break;
                     }
                 }
@@ -264,12 +264,6 @@ namespace ProtocolBuilderIDE {
                 {
                     e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
                     Brush brush1 = new SolidBrush(fctb1.PaddingBackColor);
-                    Color currentLine = fctb1.CurrentLineColor;
-                    // A fully opaque current-line colour is drawn at alpha 50 so that the text
-                    // underneath stays readable.
-                    int cLAlpha = currentLine.A != 255 ? fctb1.CurrentLineColor.A : 50;
-
-                    Brush currentLineBrush = new SolidBrush(Color.FromArgb(cLAlpha, fctb1.CurrentLineColor));
                     Rectangle rectTxtArea = fctb1.TextAreaRect;
 
                     e.Graphics.FillRectangle(brush1, 0, -VerticalScroll.Value, ClientSize.Width, Math.Max(0, fctb1.Paddings.Top - 1));
@@ -282,13 +276,7 @@ namespace ProtocolBuilderIDE {
                         e.Graphics.FillRectangle(brush1, fctb1.LeftIndent - HorizontalScroll.Value - 2, 0, Math.Max(0, fctb1.Paddings.Left - 1), ClientSize.Height);
                     }
 
-                    int LeftIndentMy = Math.Max(fctb1.LeftIndent, fctb1.LeftIndent + fctb1.Paddings.Left - HorizontalScroll.Value);
-                    int textAreaOffset = rectTxtArea.Width;
-                    int n, i;
-
-                    n = 1;
-
-                    for (i = n; i < fctb1.Lines.Count; i++)
+                    for (int i = 1; i < fctb1.Lines.Count; i++)
                     {
                         FastColoredTextBoxNS.Line line = fctb1.lines[i];
                         FastColoredTextBoxNS.LineInfo info = fctb1.LineInfos[i];
@@ -317,8 +305,7 @@ namespace ProtocolBuilderIDE {
                                     // stored rows, so lines start to end-1 are marked.
                                     if (i >= int.Parse(m_sCmdStart) && i < int.Parse(m_sCmdEndRow) && m_bTraceErrorSeparate)
                                     {
-                                        Brush errBrush = new SolidBrush(Color.FromArgb(60, Color.Red));
-                                        line.BackgroundBrush = errBrush;
+                                        line.BackgroundBrush = new SolidBrush(Color.FromArgb(60, Color.Red));
                                         if (line.BackgroundBrush != null)
                                             e.Graphics.FillRectangle(line.BackgroundBrush,
                                                                         new Rectangle(
@@ -344,8 +331,7 @@ namespace ProtocolBuilderIDE {
                                     && i < m_nextReceivedRow - 1 
                                     && m_bTraceErrorSimple == true)
                                 {
-                                    Brush errBrushS = new SolidBrush(Color.FromArgb(60, Color.Red));
-                                    line.BackgroundBrush = errBrushS;
+                                    line.BackgroundBrush = new SolidBrush(Color.FromArgb(60, Color.Red));
 
                                     if (line.BackgroundBrush != null)
                                     {
@@ -476,8 +462,6 @@ namespace ProtocolBuilderIDE {
                 string[] tmpArray = text.Split(',');
                 byte[] byteArray = new Byte[tmpArray.Length];
 
-                int count = 0;
-
                 List<string> ans = new List<string>();
 
                 for (int k = 0; k < tmpArray.Length; k++)
@@ -492,7 +476,6 @@ namespace ProtocolBuilderIDE {
                         // "0x1234", and the unpaired trailing byte is dropped.
                         text = string.Format("0x{0:X2}{1:X2}", byteArray[k - 1], byteArray[k]);
                         ans.Add(text);// Add 2 Bytes to array
-                        count++;
                     }
 
                 }
@@ -513,7 +496,7 @@ namespace ProtocolBuilderIDE {
 
         private void LogAll(string text, FastColoredTextBoxNS.Style style)
         {
-            if (m_wizMode == 0)
+            if (m_wizMode == (int)FormWizard.eMode.edit)
             {
                 ctbTrace.BeginUpdate();
                 ctbTrace.Selection.BeginUpdate();
@@ -886,7 +869,6 @@ namespace ProtocolBuilderIDE {
             {
                 CurrentTB.TracepointLine(CurrentTB.Selection.Start.iLine);
 
-                int col = 0;
                 int row = 0;
 
                 FastColoredTextBoxNS.FastColoredTextBox ctb = CurrentTB;
@@ -896,7 +878,6 @@ namespace ProtocolBuilderIDE {
                 m_TProw = ctb.Selection.Start.iLine;
                 m_TProw++;
 
-                col = ctb[row].StartSpacesCount;
                 m_TPcol = ctb[row].StartSpacesCount;
                 m_TPcol++;
             }
@@ -911,17 +892,12 @@ namespace ProtocolBuilderIDE {
             {
                 CurrentTB.UntracepointLine(CurrentTB.Selection.Start.iLine);
 
-                int col = 0;
-                int row = 0;
-
                 FastColoredTextBoxNS.FastColoredTextBox ctb = CurrentTB;
 
-                row = ctb.Selection.Start.iLine;
                 // Stored without the +1 used when adding: the zero-based line and the selection
                 // end column.
                 m_TProw = ctb.Selection.Start.iLine;
 
-                col = ctb.Selection.End.iChar;
                 m_TPcol = ctb.Selection.End.iChar;
             }
         }
@@ -1135,11 +1111,7 @@ namespace ProtocolBuilderIDE {
 
         private void toolStripButtonCompile_Click(object sender, EventArgs e)
         {
-            bool bDoSave;
-            
-            bDoSave = this.DoSaveNew();
-
-            if (bDoSave == true)
+            if (this.DoSaveNew())
             {
                 WaitWindowNS.WaitWindow.Show(WorkerMethod_BuildScript, "Please wait...");
             }
@@ -1147,11 +1119,7 @@ namespace ProtocolBuilderIDE {
 
         private void m_mniBuildScript_Click(object sender, EventArgs e)
         {
-            bool bDoSave;
-
-            bDoSave = this.DoSaveNew();
-
-            if (bDoSave == true)
+            if (this.DoSaveNew())
             {
                 WaitWindowNS.WaitWindow.Show(WorkerMethod_BuildScript, "Please wait...");
             }

@@ -242,12 +242,12 @@ namespace ProtocolBuilderIDE
             mniZoom50.Click += new System.EventHandler(this.Zoom_click);
             this.m_mniBuild.DropDownItems.AddRange(new ToolStripItem[] { this.m_mniBuildScript });
             this.m_mniBuild.Text = "&Build";
-            this.m_mniBuildScript.ShortcutKeys = ((Keys)((Keys.F6)));
+            this.m_mniBuildScript.ShortcutKeys = Keys.F6;
             this.m_mniBuildScript.Text = "&Build Script";
             this.m_mniBuildScript.Click += new System.EventHandler(this.m_mniBuildScript_Click);
             this.m_mniDebug.DropDownItems.AddRange(new ToolStripItem[] { this.m_mniDebugStart, this.m_mniDebugRun, this.m_mniDebugStop, this.m_mniDebugReset, this.toolStripSeparator17, this.m_mniDebugToggleBreakpoint, this.toolStripSeparator8, this.m_mniStartSingleTracing, this.m_mniStartContinousTracing, this.m_mnistopTracing });
             this.m_mniDebug.Text = "&Debug";
-            this.m_mniDebugStart.ShortcutKeys = ((Keys)((Keys.F5)));
+            this.m_mniDebugStart.ShortcutKeys = Keys.F5;
             this.m_mniDebugStart.Text = "&Start Debugging";
             this.m_mniDebugStart.Click += new System.EventHandler(this.m_mniDebugStart_Click);
             this.m_mniDebugRun.ShortcutKeys = ((Keys)((Keys.Control | Keys.F5)));
@@ -258,7 +258,7 @@ namespace ProtocolBuilderIDE
             this.m_mniDebugStop.Click += new System.EventHandler(this.m_mniDebugStop_Click);
             this.m_mniDebugReset.Text = "&Reset Device";
             this.m_mniDebugReset.Click += new System.EventHandler(this.m_mniDebugReset_Click);
-            this.m_mniDebugToggleBreakpoint.ShortcutKeys = ((Keys)((Keys.F9)));
+            this.m_mniDebugToggleBreakpoint.ShortcutKeys = Keys.F9;
             this.m_mniDebugToggleBreakpoint.Text = "Toggle Trace&point";
             this.m_mniDebugToggleBreakpoint.Click += new System.EventHandler(this.m_mniDebugToggleBreakpoint_Click);
             this.m_mniStartSingleTracing.Text = "Start Si&ngle Tracing";
@@ -269,7 +269,7 @@ namespace ProtocolBuilderIDE
             this.m_mnistopTracing.Click += new System.EventHandler(this.m_mnistopTracing_Click);
             this.m_mniHelp.DropDownItems.AddRange(new ToolStripItem[] { this.m_mniDocumentation, this.m_mniHelpAbout });
             this.m_mniHelp.Text = "&Help";
-            this.m_mniDocumentation.ShortcutKeys = ((Keys)((Keys.F1)));
+            this.m_mniDocumentation.ShortcutKeys = Keys.F1;
             this.m_mniDocumentation.Text = "&Documentation";
             this.m_mniDocumentation.Click += new System.EventHandler(this.m_mniDocumentation_Click);
             this.m_mniHelpAbout.Text = "&About...";

@@ -2,6 +2,7 @@ namespace ProtocolBuilderIDE
 {
     using Comm;
     using FarsiLibrary.Win;
+    using GenericCommandLink;
     using MK.Controls;
     using TraceInterface;
     using System;
@@ -309,7 +310,7 @@ namespace ProtocolBuilderIDE
             // m_bOpenInEditor marks that the editor is showing the wizard's script; closing and
             // quitting then return to the wizard instead of exiting.
             m_bOpenInEditor = true;
-            m_wizMode = 1;
+            m_wizMode = (int)FormWizard.eMode.editor;
             form.DialogResult = DialogResult.Cancel;
             form.Hide();
             this.AddOwnedForm(form);
@@ -331,7 +332,7 @@ namespace ProtocolBuilderIDE
                 DoEnableDisableControlsX();
             }
 
-            m_wizMode = 0;
+            m_wizMode = (int)FormWizard.eMode.edit;
             this.Hide();
             form.Show();
         }
@@ -345,7 +346,7 @@ namespace ProtocolBuilderIDE
             if (m_oScriptDebugger != null)
             {
                 bool success = m_oScriptDebugger.RemoveConnection();
-                if (m_wizMode == 0)
+                if (m_wizMode == (int)FormWizard.eMode.edit)
                 {
                     if (success == true)
                     {
@@ -544,7 +545,7 @@ namespace ProtocolBuilderIDE
         {
             FastColoredTextBoxNS.FastColoredTextBox tb;
 
-            if (m_wizMode == 0 && m_bShown == true)
+            if (m_wizMode == (int)FormWizard.eMode.edit && m_bShown == true)
             {
                 try
                 {
@@ -670,7 +671,7 @@ namespace ProtocolBuilderIDE
                     s += DateTime.Now + "\tError:   ";
                     s += "The connection to the communication module is interrupted. Please check the connection!";
                     s += "\n\r";
-                    ctbOutput.AppendText(s, (FastColoredTextBoxNS.Style)err);
+                    ctbOutput.AppendText(s, err);
                     mkTabControl1.SelectedTab = tabOutput;
                 }
             }
@@ -688,7 +689,7 @@ namespace ProtocolBuilderIDE
                             tb = CurrentTB;
                             this.undoStripButton.Enabled = this.undoToolStripMenuItem.Enabled = tb.UndoEnabled;
                             this.redoStripButton.Enabled = this.redoToolStripMenuItem.Enabled = tb.RedoEnabled;
-                            if (m_wizMode == 0)
+                            if (m_wizMode == (int)FormWizard.eMode.edit)
                             {
                                 this.saveToolStripButton.Enabled = this.m_mniFileSave.Enabled = tb.IsChanged;
                             }
@@ -822,7 +823,7 @@ namespace ProtocolBuilderIDE
                         this.Resize += new System.EventHandler(this.PBScriptEditor_Resize);
                         // bStartGui limits the splitter toggle to the first tick with no tab open;
                         // it is skipped while m_wizMode is -1.
-                        if (bStartGui == false && m_wizMode != -1)
+                        if (bStartGui == false && m_wizMode != (int)FormWizard.eMode.exit)
                         {
                             Splitter1.ToggleState();
                             Splitter1_Click(Splitter1, null);
@@ -1034,14 +1035,14 @@ namespace ProtocolBuilderIDE
                                 debugWindowResult = sDisplayWindow;
                             }
                         }
-                        if (m_wizMode == 0)
+                        if (m_wizMode == (int)FormWizard.eMode.edit)
                         {
                             LogWizard(CommandList[s].row, CommandList[s].col, CommandList[s].TraceSide, inf);
                             sdTree.DisplayRunningCommandX(CommandList[s].row);
                             sdTree.m_dataChartQ.label1.Text = "* Double-click Register Value for extended monitoring";
                             sdTree.m_dataChartR.label1.Text = "* Double-click Register Value for extended monitoring";
                         }
-                        if (m_wizMode != 0)
+                        if (m_wizMode != (int)FormWizard.eMode.edit)
                         {
                             //mark if command as error
                             if (CommandList[s].ScriptSide.StartsWith("ifExpr"))
@@ -1068,11 +1069,11 @@ namespace ProtocolBuilderIDE
                 }
                 else
                 {
-                    if (m_wizMode == 0)
+                    if (m_wizMode == (int)FormWizard.eMode.edit)
                     {
                         sdTree.DisplayRunningCommandX(CommandList[s].row);
                     }
-                    if (m_wizMode != 0)
+                    if (m_wizMode != (int)FormWizard.eMode.edit)
                     {
                         if (ErrorHandling == "Separate")
                         {
@@ -1088,7 +1089,7 @@ namespace ProtocolBuilderIDE
 
                 // Full logging is controlled by the log tab's StartLog flag in wizard mode and by
                 // m_bLoggingAll in the editor.
-                if (m_wizMode == 0)
+                if (m_wizMode == (int)FormWizard.eMode.edit)
                 {
                     if (mkTabControl1.StartLog == true)
                     {

@@ -282,9 +282,7 @@ namespace ProtocolBuilderIDE
 			m_mniDebugRunX.Click+= new EventHandler(toolStripButtonDebugRun_ClickX);
 			Debug_MenuStrip.Items.Add(m_mniDebugRunX);
             m_mniDebugStopX = new ToolStripMenuItem("Sto&p Debugging", ProtocolBuilderIDE.Properties.Resources.DebugStop);
-			// Ctrl+End is this shortcut, since LButton (1), RButton (2) and Space (32) OR together
-			// to 35, the value of Keys.End.
-			m_mniDebugStopX.ShortcutKeys = Keys.LButton | Keys.RButton | Keys.Space | Keys.Control;
+			m_mniDebugStopX.ShortcutKeys = Keys.End | Keys.Control;
 			m_mniDebugStopX.Click+= new EventHandler(m_mniDebugStop_ClickX);
 			Debug_MenuStrip.Items.Add(m_mniDebugStopX);
 			

@@ -20,7 +20,7 @@ using CALNELIA.Options;
 using ProtocolBuilderIDE.Properties;
 using MKTabControl;
 using System.Security.Cryptography;
-using System.Text;
+using GenericCommandLink;
 
 namespace ProtocolBuilderIDE
 {
@@ -401,14 +401,14 @@ namespace ProtocolBuilderIDE
                 ctbScript.IsChanged = false;
                 saveToolStripButtonX.Enabled = saveToolStripMenuItemX.Enabled = ctbScript.IsChanged;
 
-                string as2 = "Script Wizard project: " + Path.GetFileName(schemaFilename) + " saved successfully!";
+                string sMessage = "Script Wizard project: " + Path.GetFileName(schemaFilename) + " saved successfully!";
 
                 if (ctbScript.IsChanged)
                 {
-                    as2 += " (Autosave)";
+                    sMessage += " (Autosave)";
                 }
 
-                Log(as2, inf);
+                Log(sMessage, inf);
             }
         }
 
@@ -567,7 +567,7 @@ namespace ProtocolBuilderIDE
         protected void ClearAll()
         {
             sdTree.Clear();
-            if (this.m_wizMode == 0)
+            if (this.m_wizMode == (int)FormWizard.eMode.edit)
             {
                 ctbScript.Clear();
                 ctbTrace.Clear();

@@ -9,6 +9,8 @@ using System.ComponentModel;
 
 using FastColoredTextBoxNS;
 using CALNELIA.Options;
+using GenericCommandLink;
+using TraceInterface;
 
 namespace ProtocolBuilderIDE
 {
@@ -37,7 +39,7 @@ namespace ProtocolBuilderIDE
 
             tsTrace.Enabled = false;
             // 0 stops tracing.
-            m_iTraceType = 0; //Tracing überhaupt stoppen
+            m_iTraceType = (int)TraceType.None; //Tracing überhaupt stoppen
 
             //Checkbox hinter Logging-Tab löschen bzw die Haken
             mkTabControl1.StartLog = false;
@@ -49,7 +51,7 @@ namespace ProtocolBuilderIDE
 
             //Tabs
             mkTabControl1.ShowTab(tabProperties);
-            mkTabControl1.SelectedTab = (TabPage)tabProperties;
+            mkTabControl1.SelectedTab = tabProperties;
         }
 
         /// <summary>
@@ -58,7 +60,7 @@ namespace ProtocolBuilderIDE
         private void DebugStop()
         {
             // 0 stops tracing. The start handlers set 1 for single and 2 for continuous.
-            m_iTraceType = 0; //Tracing stoppen
+            m_iTraceType = (int)TraceType.None; //Tracing stoppen
 
             //Trace Errors
             m_sCmdEndRow = string.Empty;
@@ -216,7 +218,7 @@ namespace ProtocolBuilderIDE
         private void btGotToEndTA_Click(object sender, EventArgs e)
         {
             // Mode 0 works on the trace pane. Any other mode works on fctbAll.
-            if (m_wizMode == 0x00)
+            if (m_wizMode == (int)FormWizard.eMode.edit)
             {
                 ctbTrace.GoEnd();
             }
@@ -228,7 +230,7 @@ namespace ProtocolBuilderIDE
 
         private void btGotToTopTA_Click(object sender, EventArgs e)
         {
-            if (m_wizMode == 0x00)
+            if (m_wizMode == (int)FormWizard.eMode.edit)
                 ctbTrace.GoHome();
             else
                 fctbAll.GoHome();
@@ -236,7 +238,7 @@ namespace ProtocolBuilderIDE
 
         private void btStopLog_Click(object sender, EventArgs e)
         {
-            if (m_wizMode == 0x00)
+            if (m_wizMode == (int)FormWizard.eMode.edit)
                 mkTabControl1.StartLog = false;
             else
                 m_bLoggingAll = false;
@@ -244,7 +246,7 @@ namespace ProtocolBuilderIDE
 
         private void btStartLog_Click(object sender, EventArgs e)
         {
-            if (m_wizMode == 0x00)
+            if (m_wizMode == (int)FormWizard.eMode.edit)
             {
                 mkTabControl1.ShowTab(tabTrace);
                 mkTabControl1.StartLog = true;
@@ -255,7 +257,7 @@ namespace ProtocolBuilderIDE
 
         private void bnClearAll_Click(object sender, EventArgs e)
         {
-            if (m_wizMode == 0x00)
+            if (m_wizMode == (int)FormWizard.eMode.edit)
                 ctbTrace.Clear();
             else
                 fctbAll.Clear();
@@ -263,7 +265,7 @@ namespace ProtocolBuilderIDE
 
         private void m_mniStartSingleTracing_Click(object sender, EventArgs e)
         {
-            m_iTraceType = 1;
+            m_iTraceType = (int)TraceType.Single;
             // The comparison is case-sensitive. Any other ErrorHandling value starts no error
             // timer.
             if (this.ErrorHandling == "Simple")
@@ -281,7 +283,7 @@ namespace ProtocolBuilderIDE
 
         private void m_mniStartContinousTracing_Click(object sender, EventArgs e)
         {
-            m_iTraceType = 2;
+            m_iTraceType = (int)TraceType.Continous;
             if (this.ErrorHandling == "Simple")
                 m_timerTraceErrorSimple.Start();
             if (this.ErrorHandling == "Separate")
@@ -296,7 +298,7 @@ namespace ProtocolBuilderIDE
 
         private void m_mnistopTracing_Click(object sender, EventArgs e)
         {
-            m_iTraceType = 0;
+            m_iTraceType = (int)TraceType.None;
             // The start handlers start them again.
             m_timerTraceErrorSimple.Stop();
             m_timerTraceErrorSeparate.Stop();
@@ -310,7 +312,7 @@ namespace ProtocolBuilderIDE
 
         private void m_mniStartSingleTracing_ClickX(object sender, EventArgs e)
         {
-            m_iTraceType = 1; //single
+            m_iTraceType = (int)TraceType.Single;
             // The option is stored as text, so only the exact string "1" shows the trace tab and
             // starts logging.
             if (this.m_ShowTraceTabInfo == "1")
@@ -333,7 +335,7 @@ namespace ProtocolBuilderIDE
 
         private void m_mniStartContinousTracing_ClickX(object sender, EventArgs e)
         {
-            m_iTraceType = 2; //continous
+            m_iTraceType = (int)TraceType.Continous;
             if (this.m_ShowTraceTabInfo == "1")
                 this.btStartLog_Click(null, null);
 
@@ -353,7 +355,7 @@ namespace ProtocolBuilderIDE
 
         private void m_mnistopTracing_ClickX(object sender, EventArgs e)
         {
-            m_iTraceType = 0;
+            m_iTraceType = (int)TraceType.None;
             // Stopping logging also goes through btStopLog_Click, so the pane selected by m_wizMode
             // stops logging too.
             this.btStopLog_Click(null, null);

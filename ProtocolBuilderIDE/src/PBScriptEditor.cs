@@ -578,7 +578,7 @@ namespace ProtocolBuilderIDE
             #endregion
             // In edit mode this runs after the runtime form has closed; in the other modes it runs
             // straight after the wizard.
-            if (m_wizMode == 1 && m_bOpenInEditor == false)
+            if (m_wizMode == (int)FormWizard.eMode.editor && m_bOpenInEditor == false)
             {
                 toolStripButtonWzd.Visible = false;
             }

@@ -59,12 +59,12 @@ namespace MK.Windows.Forms
 
 		/// <summary>
 		/// Writes the script of every command that has a query into m_ctbScript and returns it.
-		/// networks = { Port, Baudrate, Parity, StopBits }; screenXml = { LoopCounterAddress,
+		/// serialSettings = { Port, Baudrate, Parity, StopBits }; handlingSettings = { LoopCounterAddress,
 		/// ErrorCounterAddress, FatalCounterAddress, WaitTime, ReceiveTimeout, ErrorHandling }.
 		/// A counter address of 0 leaves its counter out. "Separate" writes one RUN/ERROR pair per
 		/// command (one command: one pair, which the editor reads as Simple).
 		/// </summary>
-		public string OnGenerateScript(string[] networks, string[] screenXml)
+		public string OnGenerateScript(string[] serialSettings, string[] handlingSettings)
 		{
 			ClearDisplayCmds();
 			NetworkDef net = Network();
@@ -82,17 +82,17 @@ namespace MK.Windows.Forms
 				return none;
 			}
 
-			uint loop = Num(screenXml[0]), error = Num(screenXml[1]), fatal = Num(screenXml[2]);
-			m_separate = screenXml[5] == "Separate" && cmds.Count > 1;
+			uint loop = Num(handlingSettings[0]), error = Num(handlingSettings[1]), fatal = Num(handlingSettings[2]);
+			m_separate = handlingSettings[5] == "Separate" && cmds.Count > 1;
 			var s = new List<string> { "SECTION_CONFIG;" };
 			for (int n = 1; n <= cmds.Count; n++)
 			{
 				s.Add("decl(q" + n + ",buffer);");
 				s.Add("decl(r" + n + ",buffer);");
 			}
-			s.Add(string.Format("setSerial({0},{1},{2},{3});", networks));
-			s.Add("setTimeout(" + screenXml[4] + ");");
-			s.Add("setWaitTime(" + screenXml[3] + ");");
+			s.Add(string.Format("setSerial({0},{1},{2},{3});", serialSettings));
+			s.Add("setTimeout(" + handlingSettings[4] + ");");
+			s.Add("setWaitTime(" + handlingSettings[3] + ");");
 			s.Add("");
 			s.Add("SECTION_INIT;");
 			for (int n = 1; n <= cmds.Count; n++)

@@ -442,7 +442,7 @@ namespace CALNELIA.Options
 		}
 		private void cbAutosaveByChanges_CheckedChanged(object sender, System.EventArgs e)
 		{
-			if (Convert.ToBoolean(cbAutosaveByChanges.Checked))
+			if (cbAutosaveByChanges.Checked)
 				m_AutosaveByChanges = "1";
 			else
 				m_AutosaveByChanges = "0";
@@ -450,7 +450,7 @@ namespace CALNELIA.Options
 
 		private void cbSaveAsProjectname_CheckedChanged(object sender, System.EventArgs e)
 		{
-			if (Convert.ToBoolean(cbSaveAsProjectname.Checked))
+			if (cbSaveAsProjectname.Checked)
 				m_SaveAsProjectname = "1";
 			else
 				m_SaveAsProjectname = "0";
@@ -458,7 +458,7 @@ namespace CALNELIA.Options
 
 		private void cbAskOnDelete_CheckedChanged(object sender, System.EventArgs e)
 		{
-			if (Convert.ToBoolean(cbAskOnDelete.Checked))
+			if (cbAskOnDelete.Checked)
 				m_AskOnDelete = "1";
 			else
 				m_AskOnDelete = "0";
@@ -466,7 +466,7 @@ namespace CALNELIA.Options
 
 		private void cbShowTraceTabInfo_CheckedChanged(object sender, System.EventArgs e)
 		{
-			if (Convert.ToBoolean(cbShowTraceTabInfo.Checked))
+			if (cbShowTraceTabInfo.Checked)
 				m_ShowTraceTabInfo = "1";
 			else
 				m_ShowTraceTabInfo = "0";
@@ -474,7 +474,7 @@ namespace CALNELIA.Options
 
 		private void cbShowScriptTabInfoAfterGen_CheckedChanged(object sender, System.EventArgs e)
 		{
-			if (Convert.ToBoolean(cbShowScriptTabInfoAfterGen.Checked))
+			if (cbShowScriptTabInfoAfterGen.Checked)
 				m_ShowScriptTabInfoAfterGen = "1";
 			else
 				m_ShowScriptTabInfoAfterGen = "0";
@@ -482,7 +482,7 @@ namespace CALNELIA.Options
 
 		private void cbShowMonitorTabInfo_CheckedChanged(object sender, System.EventArgs e)
 		{
-			if (Convert.ToBoolean(cbShowMonitorTabInfo.Checked))
+			if (cbShowMonitorTabInfo.Checked)
 				m_ShowMonitorTabInfo = "1";
 			else
 				m_ShowMonitorTabInfo = "0";
@@ -490,7 +490,7 @@ namespace CALNELIA.Options
 
 		private void cbMaxLinesLoggingTab_CheckedChanged(object sender, System.EventArgs e)
 		{
-			if (Convert.ToBoolean(cbMaxLinesLoggingTab.Checked))
+			if (cbMaxLinesLoggingTab.Checked)
 				m_MaxLinesLoggingTab = "1";
 			else
 				m_MaxLinesLoggingTab = "0";
