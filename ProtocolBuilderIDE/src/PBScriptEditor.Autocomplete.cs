@@ -920,8 +920,8 @@ namespace ProtocolBuilderIDE {
 			if (btInvisibleChars.Checked)
 				range.SetStyle(invisibleCharsStyle, @".$|.\r\n|\s");
 		}
-		#endregion
-
 		#endregion OTHER FUNCTIONS
+
+		#endregion AUTOCOMPLETE
 	}
 }

@@ -689,14 +689,7 @@ namespace ProtocolBuilderIDE
                             tb = CurrentTB;
                             this.undoStripButton.Enabled = this.undoToolStripMenuItem.Enabled = tb.UndoEnabled;
                             this.redoStripButton.Enabled = this.redoToolStripMenuItem.Enabled = tb.RedoEnabled;
-                            if (m_wizMode == (int)FormWizard.eMode.edit)
-                            {
-                                this.saveToolStripButton.Enabled = this.m_mniFileSave.Enabled = tb.IsChanged;
-                            }
-                            else
-                            {
-                                this.saveToolStripButton.Enabled = this.m_mniFileSave.Enabled = tb.IsChanged;
-                            }
+                            this.saveToolStripButton.Enabled = this.m_mniFileSave.Enabled = tb.IsChanged;
                             this.m_mniFileSaveAs.Enabled = true;
                             this.pasteToolStripButton.Enabled = this.pasteToolStripMenuItem.Enabled = true;
                             this.cutToolStripButton.Enabled = this.cutToolStripMenuItem.Enabled =
@@ -994,7 +987,7 @@ namespace ProtocolBuilderIDE
             int i = 0;
             string sDisplayWindow = string.Empty;
             // Padded to 41 by the format below, matching the 40-character column plus the "|".
-            string array41 = string.Empty;
+            string emptyColumn = string.Empty;
 
             for (int s = 0; s < CommandList.Count; s++)
             {
@@ -1023,11 +1016,11 @@ namespace ProtocolBuilderIDE
                         {
                             if (i == 0)
                             {
-                                sDisplayWindow += string.Format("{0}", strTraceSide[i]);
+                                sDisplayWindow += strTraceSide[i];
                             }
                             else
                             {
-                                sDisplayWindow += string.Format("\n{0,-41}{1}", array41, strTraceSide[i]);
+                                sDisplayWindow += string.Format("\n{0,-41}{1}", emptyColumn, strTraceSide[i]);
                             }
                             i++;
                             if (randomNr == s)
@@ -1047,8 +1040,7 @@ namespace ProtocolBuilderIDE
                             //mark if command as error
                             if (CommandList[s].ScriptSide.StartsWith("ifExpr"))
                             {
-                                int isIfError = (int)messageType.ifError;
-                                LogEditor(CommandList[s].row, CommandList[s].col, CommandList[s].TraceSide, inf, isIfError);
+                                LogEditor(CommandList[s].row, CommandList[s].col, CommandList[s].TraceSide, inf, (int)messageType.ifError);
                             }
                             else
                             {

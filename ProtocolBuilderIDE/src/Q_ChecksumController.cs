@@ -125,7 +125,6 @@ namespace ProtocolBuilderIDE
 						// least three rows and two columns, else this throws and nothing is added.
 						string sTable = sSelCmd + "_Q";
 						DataRow dr = ds.Tables[sTable].Rows[0];
-						dr = ds.Tables[sTable].Rows[0];
 						string sColType = dr.ItemArray[1].ToString(); // "ColType":
 						dr = ds.Tables[sTable].Rows[1];
 						string sColNr = dr.ItemArray[1].ToString(); // "ColNr":

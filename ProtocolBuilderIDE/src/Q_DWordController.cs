@@ -143,7 +143,6 @@ namespace ProtocolBuilderIDE
 						// three rows and two columns, else this throws before the def is added.
 						string sTable = sSelCmd + "_Q";
 						DataRow dr = ds.Tables[sTable].Rows[0];
-						dr = ds.Tables[sTable].Rows[0];
 						sColType = dr.ItemArray[1].ToString(); // "ColType":
 						dr = ds.Tables[sTable].Rows[1];
 						sColNr = dr.ItemArray[1].ToString(); // "ColNr":

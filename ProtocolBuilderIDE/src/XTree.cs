@@ -349,8 +349,7 @@ namespace MK.Windows.Forms
 				ToolStripMenuItem item = new ToolStripMenuItem(child.Popup);
 				foreach (NodeDef template in Templates.Where(t => t.Type == child.Type && t.Fieldbus == fieldbus))
 				{
-					NodeDef def = template;
-					item.DropDownItems.Add(def.Text, null, delegate { AddChild(node, def); });
+					item.DropDownItems.Add(template.Text, null, delegate { AddChild(node, template); });
 				}
 				if (item.DropDownItems.Count == 0)
 				{
