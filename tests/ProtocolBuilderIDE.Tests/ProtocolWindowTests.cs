@@ -76,7 +76,7 @@ namespace ProtocolBuilderIDE.Tests
 		}
 
 		/// <summary>
-		/// The trace timer for polls polls: what getTrace returned goes through RearangeTrace and
+		/// The trace timer for the given number of polls: what getTrace returned goes through RearangeTrace and
 		/// displayTrace; returns the words charted after each poll.
 		/// </summary>
 		List<string[]> Trace(int polls)

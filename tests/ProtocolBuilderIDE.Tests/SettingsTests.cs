@@ -31,13 +31,13 @@ namespace ProtocolBuilderIDE.Tests
         [Fact]
         public void Wizard_EachLinkGivesTheModeTheFormChecks_CloseBoxIsExit()
         {
-            var cases = new[] { Tuple.Create("cmdEdit", 0), Tuple.Create("cmdEditor", 1), Tuple.Create("cmdExit", -1), Tuple.Create("", -1) };
+            var cases = new[] { Tuple.Create("cmdEdit", FormWizard.eMode.edit), Tuple.Create("cmdEditor", FormWizard.eMode.editor), Tuple.Create("cmdExit", FormWizard.eMode.exit), Tuple.Create("", FormWizard.eMode.exit) };
             foreach (var c in cases)
             {
                 using (FormWizard w = new FormWizard())
                 {
                     ShowAndDo(w, () => { if (c.Item1 == "") w.Close(); else Find<GenericCmdLinkCtrl>(w, c.Item1).PerformClick(); });
-                    Assert.Equal(c.Item2, w.GetScriptManagerMode());
+                    Assert.Equal((int)c.Item2, w.GetScriptManagerMode());
                 }
             }
         }

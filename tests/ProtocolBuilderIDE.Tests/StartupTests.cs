@@ -1,9 +1,7 @@
-using System;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using MyXaml.Core;
-using ProtocolBuilderIDE;
 using Xunit;
 
 namespace ProtocolBuilderIDE.Tests

@@ -16,14 +16,14 @@ namespace ProtocolBuilderIDE.Tests
 	/// </summary>
 	public class TreeTests
 	{
-		static XtreeNodeController C(TreeNode n) { return ((NodeInstance)n.Tag).Instance; }
+		static XtreeNodeController Controller(TreeNode n) { return ((NodeInstance)n.Tag).Instance; }
 		static NodeDef Template(string key) { return XTree.Templates.Find(t => t.SelCmd == key); }
 		static NodeDef Kind(TreeNode n, string name) { return ((NodeInstance)n.Tag).NodeDef.Nodes.Find(d => d.Name == name); }
-		static string Fields(TreeNode n) { return string.Join(",", n.Nodes.Cast<TreeNode>().Select(x => x.Text + "#" + C(x).ColNr)); }
+		static string Fields(TreeNode n) { return string.Join(",", n.Nodes.Cast<TreeNode>().Select(x => x.Text + "#" + Controller(x).ColNr)); }
 
 		static string Dump(TreeNode n)
 		{
-			XtreeNodeController c = C(n);
+			XtreeNodeController c = Controller(n);
 			return n.Text + "[" + c.ColNr + "|" + c.Value + "|" + c.ValueRO + "|" + c.Length + "]("
 				+ string.Join(";", n.Nodes.Cast<TreeNode>().Select(Dump)) + ")";
 		}
@@ -88,7 +88,7 @@ namespace ProtocolBuilderIDE.Tests
 
 			Assert.Equal(Dump(tree.Nodes[0]), Dump(loaded.Nodes[0]));
 			Assert.Contains("Function[1|0x03|True|]", Dump(loaded.Nodes[0]));
-			NetworkDef back = ((NetworkController)C(loaded.Nodes[0])).NetworkDef;
+			NetworkDef back = ((NetworkController)Controller(loaded.Nodes[0])).NetworkDef;
 			Assert.Equal("7", back.Slaves[0].Address);
 			Assert.Equal("Cmd03", back.Slaves[0].Commands[0].DataType);
 			Assert.Equal("0x0004", back.Slaves[0].Commands[0].Responses[0].R_RegisterList[0].Length);

@@ -10,9 +10,9 @@ using Xunit;
 namespace ProtocolBuilderIDE.Tests
 {
     /// <summary>
-    /// The script editor's jobs through the form's own handlers, and the rules they rest on.
+    /// The script editor's commands through the form's own handlers, and the rules they rest on.
     /// </summary>
-    public class EditorJobsTests : IDisposable
+    public class ScriptEditorTests : IDisposable
     {
         // Two RUN/ERROR pairs ("Separate"); the second query's CRC is broken, so its check jumps.
         const string Separate =
@@ -40,7 +40,7 @@ SECTION_ERROR;
 SECTION_FATAL;
 ";
         readonly PBScriptEditor m_form = new PBScriptEditor();
-        readonly string m_file = Path.Combine(Path.GetTempPath(), "editorjobs_" + Guid.NewGuid().ToString("N") + ".pbs");
+        readonly string m_file = Path.Combine(Path.GetTempPath(), "scripteditor_" + Guid.NewGuid().ToString("N") + ".pbs");
 
         public void Dispose()
         {
@@ -69,7 +69,7 @@ SECTION_FATAL;
             File.WriteAllText(m_file, text.Replace("\r", ""));
             // Without the start-up wizard: the editor mode it returns.
             typeof(Form).GetEvent("Load").RemoveEventHandler(m_form, Delegate.CreateDelegate(typeof(EventHandler), m_form, "PBScriptEditor_Load"));
-            Set("m_wizMode", 1);
+            Set("m_wizMode", (int)GenericCommandLink.FormWizard.eMode.editor);
             m_form.Show();
             Call("CreateTab", m_file);
             Application.DoEvents();
