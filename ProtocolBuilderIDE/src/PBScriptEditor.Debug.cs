@@ -42,7 +42,6 @@ namespace ProtocolBuilderIDE {
                 // At the top of every pass x equals i + 1, so x is the one-based row number of
                 // line i. The SECTION_RUN branch advances both counters twice and the other
                 // branches once each.
-
                 while (i < tb.lines.Count)
                 {
                     sLine = tb.Lines[i];
